@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class C_AxeAnimStopper : MonoBehaviour
+{
+    void OnDisable()
+    {
+    }
+}
