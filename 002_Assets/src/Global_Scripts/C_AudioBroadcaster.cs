@@ -9,6 +9,8 @@ public class C_AudioBroadcaster : MonoBehaviour
     private static C_AudioBroadcaster _instance;
 
     public float VolumeFactor = 1.0f;
+    public enum TYPE { HunterFootstep = -2, Raven = -1, Generic = 0, TrapSnap = 1 } // the type handed to receivers
+    public static class SoundType { public const int Noise = (int)TYPE.Generic; }
 
     private static List<C_AudioReceiver> _receivers = new List<C_AudioReceiver>();
 
@@ -57,6 +59,8 @@ public class C_AudioBroadcaster : MonoBehaviour
             receiver.ReceiveSound(soundMaker, position, volume, type);
         }
     }
+
+    public static void MakeSound(GameObject soundMaker, Vector3 position, float volume) { MakeSound(soundMaker, position, volume, (int)TYPE.Generic); }
 
     private static void UpdateInstance()
     {

@@ -7,6 +7,7 @@ public class C_Tentacle : MonoBehaviour
 	public int m_MoveToTrigger = -1;
 	
 	public int m_State;
+	public enum TentState { rise = 0, idle = 1, strike = 2, submerge = 3 } // m_State
 	
 	public int m_WhichIdle;
 
@@ -18,6 +19,7 @@ public class C_Tentacle : MonoBehaviour
 	public float m_ReappearTime;
 
 	public int m_WhichAppearance = 1;
+	public enum TentAppearance { first = 1, face = 2 } // m_WhichAppearance
 
 	public bool m_IsStriker;
 	

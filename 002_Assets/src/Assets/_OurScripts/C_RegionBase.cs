@@ -252,7 +252,7 @@ public abstract class C_RegionBase : MonoBehaviour {
         m_CombineData[whichList].m_CombineMatrix.Add( pMat );
     }
 
-    public GameObject DropProp( int whichprefab, Vector3 spawnpos, Vector3 rotation, Vector3 scale, int CombineMaterialID ) {
+    public GameObject DropProp( int whichprefab, Vector3 spawnpos, Vector3 rotation, Vector3 scale, int CombineMaterialID = -1 ) {
         if( whichprefab >= m_pPropPrefabs.Length ) {
             Debug.Log( "ERROR:Prop ID" + whichprefab + " is out of bound for array of " + m_pPropPrefabs.Length );
         }

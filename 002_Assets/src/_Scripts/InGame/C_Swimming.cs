@@ -49,7 +49,7 @@ public class C_Swimming : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (UnderWaterScript.m_UnderWater)
+        if (UnderWaterScript.m_IsInWater)
         {
 
             if (AmISwimming) //we have covered the camera
@@ -64,7 +64,7 @@ public class C_Swimming : MonoBehaviour
 
             StartSwimming();
         }
-        else
+        else if (AmISwimming)
         {
             AmISwimming = false;
             StopSwimming();

@@ -9,6 +9,9 @@ public class C_Character : MonoBehaviour
 	public int m_StateIndicator = 0;
 	public Transform m_StateIndicatorPos = null;
 	public int m_Faction = 1;
+	public static class EnumFaction { public const int Player = 0, Faction1 = 1, Faction2 = 2, Faction3 = 3, Squire = 4, ScareCrow = 5, Poacher = 6, Rider = 7; } // C_NPCManager's numbers: 1, 2 hunter squads, 3 dogs
+	public enum FACTION { kPLAYER = EnumFaction.Player, kPOACHER = EnumFaction.Poacher, kBOAR = 8, kHARE = 9, kRANGER = 10 } // 8-10: no bot carries these
+	public static class EState { public const int ECalm = StateIndicator.glimpse, EAttacking = StateIndicator.combat; } // indicator states
 
     void OnEnable()
     {

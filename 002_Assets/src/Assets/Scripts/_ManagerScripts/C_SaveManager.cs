@@ -373,8 +373,8 @@ public class C_SaveManager : MonoBehaviour
 			Debug.Log("物品-" + i + "=" + itemname);
 
 			C_PickupItem p = InventoryFindPickupItem(itemname, itemvalue);
-			p.InventoryPositionLeft = inv.m_PickupPositionList[i].x;
-			p.InventoryPositionTop = inv.m_PickupPositionList[i].y;
+			p.InventoryPositionLeft = (int)inv.m_PickupPositionList[i].x;
+			p.InventoryPositionTop = (int)inv.m_PickupPositionList[i].y;
 			realplayer.AddItem(p);
 		}
 	}
@@ -461,8 +461,8 @@ public class C_SaveManager : MonoBehaviour
 				if(m_Instance.IsVerbose()) {Debug.Log("物品-" + itemname);}
 
 				C_PickupItem p = InventoryFindPickupItem(itemname, itemvalue);
-				p.InventoryPositionLeft = invArray[i].m_PickupPositionList[j].x;
-				p.InventoryPositionTop = invArray[i].m_PickupPositionList[j].y;
+				p.InventoryPositionLeft = (int)invArray[i].m_PickupPositionList[j].x;
+				p.InventoryPositionTop = (int)invArray[i].m_PickupPositionList[j].y;
 				m_pIslandInventories[i].AddItem(p);
 			}
 		}

@@ -10,7 +10,7 @@ public class C_InventoryFillerTeleBit : MonoBehaviour
     void Start() {
     }
 
-    public void DoFill(int which)
+    public void DoFill(int which = -1)
     {
         C_Inventory myInventory = GetComponent<C_Inventory>();
 

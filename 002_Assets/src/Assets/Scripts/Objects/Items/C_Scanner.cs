@@ -116,7 +116,7 @@ public class C_Scanner : MonoBehaviour {
 		}
 		else{
 			
-			m_TexOffsetY = Random.Range(1, 7);
+			m_TexOffsetY = UnityEngine.Random.Range(1, 7);
 			m_TexOffsetY *= 0.125f;
 			
 			

@@ -24,7 +24,7 @@ public class C_RegionShore:C_RegionBase
         
         float shrinkdist=5;
 
-        C_Cell cell;
+        C_VoronoiCell cell;
 
         cell=C_WorldGraph.m_Instance.m_Data.m_C_VoronoiCellList[cellID];
         point1=cell.m_CentrePoint;

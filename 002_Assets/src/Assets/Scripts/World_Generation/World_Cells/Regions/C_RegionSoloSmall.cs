@@ -25,9 +25,9 @@ public class C_RegionSoloSmall : C_RegionBase {
         GameObject tobby;
         tobby=DropProp(m_WhichBuilding,middle,islandeular,propSize,-1);
 
-        C_SoloBuildingSize tSBS=tobby.GetComponent<C_SoloBuildingSize>();
+        C_SoloBuildingSize tSBS=m_pPropPrefabs[m_WhichBuilding].GetComponent<C_SoloBuildingSize>();
 
-        Debug.Log("单独建筑为"+tobby.name);
+        Debug.Log("单独建筑为"+m_pPropPrefabs[m_WhichBuilding].name);
         if(tSBS.m_GardenType>0)
         {
             MakeGarden(islandeular.y);

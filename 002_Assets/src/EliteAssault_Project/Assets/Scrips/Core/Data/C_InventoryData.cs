@@ -29,6 +29,8 @@ public struct S_InvPoint
     [SerializeField]
     private float _z;
 
+    public S_InvPoint(float x, float y) : this() { _x = x; _y = y; }
+
     public float x
     {
         get { return _x; }

@@ -1,0 +1,124 @@
+// Stand-in for the A* Pathfinding Project: Pathfinding.Path and ABPath (a path from a start to a goal) and OnPathDelegate.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Pathfinding
+{
+	public delegate void OnPathDelegate(Path p);
+
+	public enum PathCompleteState
+	{
+		NotCalculated = 0,
+		Error = 1,
+		Complete = 2,
+		Partial = 3,
+	}
+
+	public class Path
+	{
+		public List<Vector3> vectorPath = new List<Vector3>();	// the points to walk through, in world space
+		public List<GraphNode> path = new List<GraphNode>();		// the nodes the path goes through
+		public OnPathDelegate callback;
+		public PathCompleteState CompleteState = PathCompleteState.NotCalculated;
+		public string errorLog = "";
+
+		private readonly List<object> m_Claimers = new List<object>();
+
+		public bool error { get { return CompleteState == PathCompleteState.Error; } }
+
+		public bool IsDone()
+		{
+			return CompleteState != PathCompleteState.NotCalculated;
+		}
+
+		public void Error(string message)
+		{
+			CompleteState = PathCompleteState.Error;
+			errorLog += message;
+		}
+
+		/// <summary>
+		/// the length of vectorPath in metres.
+		/// </summary>
+		public float GetTotalLength()
+		{
+			float length = 0.0f;
+			for (int i = 1; i < vectorPath.Count; i++)
+				length += Vector3.Distance(vectorPath[i - 1], vectorPath[i]);
+			return length;
+		}
+
+		public void Claim(object owner)
+		{
+			if (!m_Claimers.Contains(owner))
+				m_Claimers.Add(owner);
+		}
+
+		public void Release(object owner)
+		{
+			m_Claimers.Remove(owner);
+		}
+	}
+
+	/// <summary>
+	/// a path from one point to another.
+	/// </summary>
+	public class ABPath : Path
+	{
+		public Vector3 startPoint;
+		public Vector3 endPoint;
+		public Vector3 originalStartPoint;
+		public Vector3 originalEndPoint;
+		public GraphNode startNode;
+		public GraphNode endNode;
+
+		public static ABPath Construct(Vector3 start, Vector3 end, OnPathDelegate callback = null)
+		{
+			ABPath p = new ABPath();
+			p.originalStartPoint = start;
+			p.originalEndPoint = end;
+			p.startPoint = start;
+			p.endPoint = end;
+			p.callback = callback;
+			return p;
+		}
+
+		/// <summary>
+		/// finds the path: the nodes nearest the start and the goal, joined straight
+		/// (no graph is built, so nothing stands between them).
+		/// </summary>
+		internal void Calculate()
+		{
+			NNConstraint constraint = NNConstraint.Default;
+			NNInfo start = Nearest(originalStartPoint, constraint);
+			NNInfo end = Nearest(originalEndPoint, constraint);
+			if (start.constrainedNode == null || end.constrainedNode == null)
+			{
+				Error("Couldn't find a walkable node near the " + (start.constrainedNode == null ? "start" : "end") + " point.");
+				return;
+			}
+			startNode = start.constrainedNode;
+			endNode = end.constrainedNode;
+			startPoint = start.clampedPosition;
+			endPoint = end.clampedPosition;
+			path.Clear();
+			vectorPath.Clear();
+			path.Add(startNode);
+			path.Add(endNode);
+			vectorPath.Add(startPoint);
+			vectorPath.Add(endPoint);
+			CompleteState = PathCompleteState.Complete;
+		}
+
+		private static NNInfo Nearest(Vector3 position, NNConstraint constraint)
+		{
+			if (AstarPath.active != null)
+				return AstarPath.active.GetNearest(position, constraint);
+			GraphNode node = new GraphNode((Int3)position);
+			NNInfo info = new NNInfo(node);
+			info.clampedPosition = position;
+			info.constrainedNode = node;
+			return info;
+		}
+	}
+}

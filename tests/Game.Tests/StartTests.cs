@@ -1,0 +1,58 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Job 1: the intro, then the main menu, from the game's own start.
+public class StartTests
+{
+	internal static string NewFolder()
+	{
+		string folder = Path.Combine(Path.GetTempPath(), "game-tests", Path.GetRandomFileName());
+		Directory.CreateDirectory(folder);
+		return folder;
+	}
+
+	// Runs the intro until the main menu is up and its first frames have run.
+	internal static void StartToMainMenu(string folder)
+	{
+		SceneSetup.Start(folder);
+		for (int i = 0; i < 600 && Application.loadedLevelName != "_MainMenu"; i++) UnityHost.Step(1f / 30f);
+		UnityHost.Run(3, 1f / 30f);
+	}
+
+	[Fact]
+	public void IntroLeadsToHomeMenuWithDefaultsWritten()
+	{
+		string folder = NewFolder();
+		StartToMainMenu(folder);
+
+		Assert.Equal("_MainMenu", Application.loadedLevelName);
+		string saves = Path.Combine(folder, "SaveGames");
+		foreach (string file in new[] { "ControlOptions.xml", "KeyBinds3.txt", "GFXsettings.xml", "GameOptions.xml" })
+			Assert.True(File.Exists(Path.Combine(saves, file)), file);
+		Assert.Contains("Forward\tW", File.ReadAllText(Path.Combine(saves, "KeyBinds3.txt")));
+		Assert.True(C_MenuHomeScreen.m_Instance.m_pHolder.activeSelf);
+		string expected = C_SaveManager.m_Instance.m_GameOptionsData.m_IsMale ? "切换到女士" : "切换到先生";
+		Assert.Equal(expected, C_MenuHomeScreen.m_Instance.m_pTextSexToggle.Text);
+		Assert.Empty(UnityHost.Exceptions);
+	}
+
+	[Fact]
+	public void SecondRunReadsTheSavedOptionsBack()
+	{
+		string folder = NewFolder();
+		StartToMainMenu(folder);
+		string options = Path.Combine(folder, "SaveGames", "GameOptions.xml");
+		bool wasMale = C_SaveManager.m_Instance.m_GameOptionsData.m_IsMale;
+		File.WriteAllText(options, File.ReadAllText(options).Replace("<m_IsMale>" + wasMale.ToString().ToLower(), "<m_IsMale>" + (!wasMale).ToString().ToLower()));
+		string binds = Path.Combine(folder, "SaveGames", "KeyBinds3.txt");
+		File.WriteAllText(binds, File.ReadAllText(binds).Replace("Forward\tW", "Forward\tUpArrow"));
+
+		StartToMainMenu(folder);
+
+		Assert.Equal(!wasMale, C_SaveManager.m_Instance.m_GameOptionsData.m_IsMale);
+		Assert.Equal("UpArrow", cInput.GetText("Forward", 1));
+	}
+}
