@@ -5,11 +5,14 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public static class SceneSetup
+public static partial class SceneSetup
 {
 	public const string Intro = "_Intro";
 	static readonly Dictionary<string, GameObject> s_Prefabs = new Dictionary<string, GameObject>();
 	static List<GameObject> s_SceneRoots;
+	// Objects that several areas' parts use, set by the part that builds them.
+	internal static GameObject s_PlayerSystem;   // "P_PlayerSystem" (Scenes/Player.cs)
+	internal static GameObject s_UiCamera;       // "UiCamera", the root of the menus and HUD
 
 	/// <summary>A new play session in the data folder, starting at the intro scene.</summary>
 	public static void Start(string dataFolder)
@@ -29,6 +32,10 @@ public static class SceneSetup
 		{
 			case Intro: BuildIntro(); break;
 			case "_MainMenu": BuildMainMenu(); break;
+			case "_WorldGenOffline": BuildWorldGenScene(); break;
+			case "_GameScene": BuildGameScene(); break;
+			case "_EndCredits": BuildEndCredits(); break;
+			case "_EndGame": BuildEndGame(); break;
 			default: throw new ArgumentException("No scene setup for level " + level);
 		}
 		// Unity loads the whole scene, then sends Awake and OnEnable: the roots were built inactive.
@@ -39,7 +46,7 @@ public static class SceneSetup
 	// ---- building blocks ----
 
 	// A scene root (built inactive, woken with the scene), or a child of parent.
-	static GameObject Obj(string name, GameObject parent, params Type[] components)
+	internal static GameObject Obj(string name, GameObject parent, params Type[] components)
 	{
 		GameObject go = new GameObject(name);
 		if (parent != null) go.transform.parent = parent.transform;
@@ -49,20 +56,20 @@ public static class SceneSetup
 	}
 
 	// A placeholder for art: a renderer with a blank material.
-	static GameObject Quad(string name, GameObject parent)
+	internal static GameObject Quad(string name, GameObject parent)
 	{
 		GameObject go = Obj(name, parent, typeof(MeshFilter), typeof(MeshRenderer));
 		go.renderer.material = new Material(Shader.Find("Diffuse"));
 		return go;
 	}
 
-	static T Text<T>(string name, GameObject parent) where T : Component
+	internal static T Text<T>(string name, GameObject parent) where T : Component
 	{
 		return Obj(name, parent, typeof(T)).GetComponent<T>();
 	}
 
 	// Prefabs are assets: made once per session, outside the scene.
-	static GameObject Prefab(string name, Action<GameObject> build)
+	internal static GameObject Prefab(string name, Action<GameObject> build)
 	{
 		GameObject go;
 		if (s_Prefabs.TryGetValue(name, out go) && go != null) return go;
@@ -75,19 +82,19 @@ public static class SceneSetup
 		return go;
 	}
 
-	static GameObject PersistPrefab()
+	internal static GameObject PersistPrefab()
 	{
 		return Prefab("P_Persist", go => go.AddComponent<C_SaveManager>());
 	}
 
-	static GameObject MainCamera()
+	internal static GameObject MainCamera()
 	{
 		GameObject cam = Obj("MainCamera", null, typeof(Camera), typeof(SSAOEffectDepthCutoff));
 		cam.tag = "MainCamera";
 		return cam;
 	}
 
-	static void ScreenFader()
+	internal static void ScreenFader()
 	{
 		Quad("P_ScreenFader", null).AddComponent<C_ScreenFader>();
 	}
@@ -113,7 +120,7 @@ public static class SceneSetup
 		Obj("P_Light", sky, typeof(Light));
 		Obj("P_SkyMoonSun", null);
 
-		GameObject ui = Obj("UiCamera", null, typeof(Camera), typeof(C_UIMenuToggler));
+		GameObject ui = s_UiCamera = Obj("UiCamera", null, typeof(Camera), typeof(C_UIMenuToggler));
 		ui.GetComponent<C_UIMenuToggler>().m_MainMenu = true;
 
 		GameObject home = Obj("P_MenuHomeScreen", ui, typeof(C_MenuHomeScreen));
@@ -126,5 +133,44 @@ public static class SceneSetup
 		homeScreen.m_pTextDebugToggle = Text<SpriteText>("DebugToggle", holder);
 		homeScreen.m_pLoadLastSaveButton = Obj("LoadLastSave", holder);
 		homeScreen.m_pLoadLastSaveButtonGrey = Obj("LoadLastSaveGrey", holder);
+		BuildMainMenuParts(ui);
 	}
+
+	// The other scenes, each composed from the parts that the areas' files below build.
+	static void BuildWorldGenScene()
+	{
+		BuildWorldGenParts();
+	}
+
+	static void BuildGameScene()
+	{
+		MainCamera();
+		ScreenFader();
+		s_UiCamera = Obj("UiCamera", null, typeof(Camera), typeof(C_UIMenuToggler));
+		BuildWorldParts();
+		BuildSkyParts();
+		BuildPlayerParts();
+		BuildHudParts();
+		BuildInventoryParts();
+		BuildProgressParts();
+		BuildBotParts();
+		BuildGameMenuParts();
+	}
+
+	static void BuildEndCredits() { BuildEndCreditsParts(); }
+	static void BuildEndGame() { BuildEndGameParts(); }
+
+	// Each area fills its parts in its own file (Scenes/*.cs).
+	static partial void BuildMainMenuParts(GameObject uiCamera);   // Scenes/Menus.cs: the other menus
+	static partial void BuildGameMenuParts();                      // Scenes/Menus.cs: pause, exit, dead, end menus
+	static partial void BuildEndCreditsParts();                    // Scenes/Progress.cs
+	static partial void BuildEndGameParts();                       // Scenes/Menus.cs
+	static partial void BuildWorldGenParts();                      // Scenes/World.cs
+	static partial void BuildWorldParts();                         // Scenes/World.cs: managers, terrain, island
+	static partial void BuildSkyParts();                           // Scenes/Sky.cs
+	static partial void BuildPlayerParts();                        // Scenes/Player.cs: P_PlayerSystem
+	static partial void BuildHudParts();                           // Scenes/Player.cs: the HUD
+	static partial void BuildInventoryParts();                     // Scenes/Inventory.cs
+	static partial void BuildProgressParts();                      // Scenes/Progress.cs
+	static partial void BuildBotParts();                           // Scenes/Bots.cs
 }
