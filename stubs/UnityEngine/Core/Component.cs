@@ -89,6 +89,9 @@ namespace UnityEngine
 				if (value) UnityHost.CallEnable(this); else UnityHost.CallDisable(this);
 			}
 		}
+		// Engine components' own start-up when they come alive (playOnAwake, playAutomatically).
+		protected internal virtual void OnEngineEnable() { }
+
 		internal void SetEnabledSilently(bool value) { m_Enabled = value; }
 		public bool isActiveAndEnabled { get { return m_Enabled && m_GameObject != null && m_GameObject.activeInHierarchy; } }
 	}

@@ -146,7 +146,7 @@ namespace UnityEngine
 		internal static void CallEnable(Behaviour b)
 		{
 			MonoBehaviour mb = b as MonoBehaviour;
-			if (mb == null) return;
+			if (mb == null) { b.OnEngineEnable(); return; }
 			if (!mb.m_Awoken) { mb.m_Awoken = true; Messages.Call(mb, "Awake", null); }
 			Messages.Call(mb, "OnEnable", null);
 		}

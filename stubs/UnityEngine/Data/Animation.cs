@@ -240,6 +240,8 @@ namespace UnityEngine
 		public AnimationCullingType cullingType = AnimationCullingType.AlwaysAnimate;
 		public Bounds localBounds;
 
+		protected internal override void OnEngineEnable() { if (playAutomatically && clip != null) Play(); }
+
 		private List<AnimationState> MyStates
 		{
 			get

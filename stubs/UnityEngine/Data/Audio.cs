@@ -90,6 +90,8 @@ namespace UnityEngine
 		public AudioRolloffMode rolloffMode = AudioRolloffMode.Logarithmic;
 		public AudioVelocityUpdateMode velocityUpdateMode = AudioVelocityUpdateMode.Auto;
 
+		protected internal override void OnEngineEnable() { if (playOnAwake && clip != null) Play(); }
+
 		// What was played: the clip and the (real) time it started at; the clip plays for its length over the pitch.
 		private bool m_Playing;
 		private bool m_Paused;
