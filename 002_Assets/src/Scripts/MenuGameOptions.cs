@@ -97,8 +97,8 @@ public class C_MenuGameOptions : MonoBehaviour
 		}
 		float fov = 50.0f + (m_pFOV.Value * 50.0f);
 		m_pFOVText.Text = "视角FOV=" + (int)fov;
-		C_MenuControlOptions.m_Instance.ApplyCamSettings();
 		ReadFOVSlider();
+		C_MenuControlOptions.m_Instance.ApplyCamSettings();
 	}
 
 	public void ReadFOVSlider()

@@ -197,7 +197,7 @@ public class vp_FPSCamera : vp_Component
 	private void FindWeapons()
 	{
 		m_Weapons.Clear();
-		foreach (vp_FPSWeapon weapon in GetComponentsInChildren<vp_FPSWeapon>())
+		foreach (vp_FPSWeapon weapon in GetComponentsInChildren<vp_FPSWeapon>(true))
 			if (!m_Weapons.Contains(weapon.gameObject))
 				m_Weapons.Add(weapon.gameObject);
 		m_Weapons.Sort((a, b) => string.CompareOrdinal(a.name, b.name));

@@ -185,7 +185,7 @@ namespace UnityEngine
 		{
 			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
 			{
-				Type t = a.GetType(name, false);
+				Type t = a.GetType(name, false) ?? a.GetType("UnityEngine." + name, false);   // engine classes by their short name too
 				if (t != null && typeof(Component).IsAssignableFrom(t)) return t;
 			}
 			return null;

@@ -96,7 +96,7 @@ public class InventoryPanelManager : MonoBehaviour
 	private void Awake()
 	{
 		_validDropTargets.Add(BackgroundButton.gameObject, this);
-		_layerMask = LayerMask.NameToLayer("gui");
+		_layerMask = 1 << LayerMask.NameToLayer("gui");
 		if (PlayerFacingTransform == null)
 		{
 			Debug.LogError(string.Format("PlayerFacingTransform is null in InventoryPanelManager on {0}.", base.gameObject.name));

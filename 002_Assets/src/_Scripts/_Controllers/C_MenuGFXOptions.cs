@@ -29,6 +29,8 @@ public class C_GFXSettingsData
 	public bool m_FullScreen = true;
 	public bool m_VSynch = false;
 	public bool m_limitFps = false;
+
+	public C_GFXSettingsData Copy() { return (C_GFXSettingsData)MemberwiseClone(); }
 }
 
 public class C_MenuGFXOptions : MonoBehaviour 
@@ -119,6 +121,8 @@ public class C_MenuGFXOptions : MonoBehaviour
 	void SetupDefaults()
 	{
 		LoadSettings();
+		m_TerrainCastsShadows = C_SaveManager.m_Instance.m_GFXSettingsData.m_ShadowQuality >= 0.5f;
+		m_ShadowsOn = C_SaveManager.m_Instance.m_GFXSettingsData.m_ShadowQuality >= 0.1f;
 		
 		SetSliders();
 		
@@ -160,7 +164,7 @@ public class C_MenuGFXOptions : MonoBehaviour
 		C_SaveManager.m_Instance.m_GFXSettingsData.m_ResY = resY;
         bool limitFpsBeforeSet = C_SaveManager.m_Instance.m_GFXSettingsData.m_limitFps;
 		
-		C_SaveManager.m_Instance.m_GFXSettingsData = preset;
+		C_SaveManager.m_Instance.m_GFXSettingsData = preset.Copy();
 		
 		C_SaveManager.m_Instance.m_GFXSettingsData.m_FullScreen = fullScreen;
 		C_SaveManager.m_Instance.m_GFXSettingsData.m_VSynch = vSynch;
@@ -362,6 +366,7 @@ public class C_MenuGFXOptions : MonoBehaviour
 		{
 			m_pToggleFullScreen.SetState(0);
 		}
+		m_pToggleLimitFps.SetState(C_SaveManager.m_Instance.m_GFXSettingsData.m_limitFps ? 1 : 0);
 		
 		m_SetSliders = false;
 	}

@@ -131,7 +131,7 @@ public class C_SaveManager : MonoBehaviour
 				C_PlayerData data = ReadSaveXml<C_PlayerData>( path );
 				return data.m_SaveVersion == CURRENT_SAVE_VERSION;
 			}
-			catch( System.Runtime.Serialization.SerializationException )
+			catch( System.InvalidOperationException )
 			{
 				return false;
 			}
@@ -199,7 +199,7 @@ public class C_SaveManager : MonoBehaviour
 		}
 		if( m_SavePath.WorldName == string.Empty )
 		{
-			m_SavePath.WorldName = "World1";
+			m_SavePath.WorldName = "世界1";
 		}
 		if( m_SavePath.CurrentIsland == string.Empty )
 		{

@@ -252,6 +252,7 @@ public class AI_PoacherHunt : C_BasePriorityStateMachineState<C_BotAICore>
         if (Vector3.Distance(this.transform.position, _targetChasePosition) > 2.0f)
         {
             _bot.m_pC_BotNavigator.NavigateTowards(_targetChasePosition, m_ViewAndMotion.m_PathNodeHug);
+            _bot.m_DesiredFacingDirection = _bot.m_DesiredMovementDirection;
         }
         else
         {

@@ -202,6 +202,7 @@ public class AI_PoacherSearch : C_BasePriorityStateMachineState<C_BotAICore>
         if (Vector3.Distance(this.transform.position, m_CurrentDestination) > 2.0f)
         {
             _bot.m_pC_BotNavigator.NavigateTowards(m_CurrentDestination, m_PathNodeHug);
+            _bot.m_DesiredFacingDirection = _bot.m_DesiredMovementDirection;
         }
         else
         {

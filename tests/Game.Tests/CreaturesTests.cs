@@ -1,0 +1,398 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Jobs 33-39: hunter squads, dogs, riders, the landowner, scarecrows, the sea monster and the wildlife, each from its
+// prefab as the scene setup builds it, on a small island (land west of x=100, sea east of x=110) with a stand-in player.
+public class CreaturesTests
+{
+	const float kStep = 1f / 30f;
+	static GameObject s_Player;
+
+	// The island, the pathfinder, God, the stats, the player stand-in (what the bots look at and hurt) and the creatures.
+	static C_NPCManager Stage(Vector3 playerPos, Vector3 playerForward)
+	{
+		UnityHost.Reset(StartTests.NewFolder());
+		TerrainData data = new TerrainData();
+		data.heightmapResolution = 33;
+		data.size = new Vector3(200, 10, 200);
+		float[,] heights = new float[33, 33];
+		for (int z = 0; z < 33; z++)
+			for (int x = 0; x < 33; x++)
+				heights[z, x] = x * 200f / 32f < 100f ? 0.5f : 0.0f;
+		data.SetHeights(0, 0, heights);
+		Terrain.CreateTerrainGameObject(data);
+		new GameObject("A*", typeof(AstarPath));
+		new GameObject("P_God", typeof(God));
+		God.Settings.Invisible = false;
+		God.Settings.NoDamage = false;
+		God.Settings.NoPlayerDamage = false;
+		God.Settings.IgnoreAudio = false;
+		new GameObject("P_GameStats", typeof(C_GameStatsManager)).GetComponent<C_GameStatsManager>().Reset();
+		new GameObject("P_AudioBroadcaster", typeof(C_AudioBroadcaster));
+
+		GameObject player = s_Player = new GameObject("P_PlayerSystem");
+		player.AddComponent<CharacterController>();
+		player.AddComponent<C_FPSPlayer>().enabled = false;
+		player.AddComponent<C_PlayerStealthMonitor>().enabled = false;
+		player.AddComponent<C_CharacterHealth>();
+		player.AddComponent<C_Character>().m_Faction = C_Character.EnumFaction.Player;
+		GameObject pinCamera = new GameObject("PinCamera", typeof(vp_FPSCamera));
+		pinCamera.GetComponent<vp_FPSCamera>().enabled = false;
+		C_TrappedMonitor trapped = player.AddComponent<C_TrappedMonitor>();
+		trapped.m_pvp_FPSCamera = pinCamera.GetComponent<vp_FPSCamera>();
+		trapped.m_pTrappedIndicator = new GameObject("Indicator-trapped", typeof(MeshRenderer));
+		trapped.m_pTrappedIndicator.renderer.material = new Material(Shader.Find("Diffuse"));
+		GameObject camera = new GameObject("FPSCamera", typeof(Camera));
+		camera.tag = "MainCamera";
+		camera.transform.parent = player.transform;
+		camera.transform.localPosition = new Vector3(0, 0.6f, 0);
+		Place(player, playerPos, playerForward);
+		God.Settings.PlayerGameObject = player;
+
+		GameObject managerObject = new GameObject("P_NPCManager");
+		C_NPCManager manager = managerObject.AddComponent<C_NPCManager>();
+		manager.enabled = false;		// spawning is job 30's; here each creature is placed by hand
+		SceneSetup.BuildCreatures(manager);
+		return manager;
+	}
+
+	static void Place(GameObject go, Vector3 pos, Vector3 forward)
+	{
+		pos.y = Terrain.activeTerrain.SampleHeight(pos) + 1.0f;
+		go.transform.position = pos;
+		go.transform.rotation = Quaternion.LookRotation(forward);
+	}
+
+	static GameObject Spawn(string prefab, Vector3 pos, Vector3 forward)
+	{
+		pos.y = Terrain.activeTerrain.SampleHeight(pos) + 3.0f;		// dropped onto the ground, as the NPC manager drops its bots
+		GameObject go = (GameObject)Object.Instantiate(SceneSetup.CreaturePrefab(prefab), pos, Quaternion.LookRotation(forward));
+		return go;
+	}
+
+	static string State(GameObject bot)
+	{
+		return bot.GetComponent<C_BotAICore>().m_CurrentStateName;
+	}
+
+	static float Flat(Vector3 a, Vector3 b)
+	{
+		a.y = 0; b.y = 0;
+		return Vector3.Distance(a, b);
+	}
+
+	static void RunUntil(System.Func<bool> done, float seconds)
+	{
+		for (float t = 0; t < seconds && !done(); t += kStep) UnityHost.Step(kStep);
+	}
+
+	// A squad's members are its children.
+	static C_BotAICore[] Members(GameObject squad)
+	{
+		return squad.GetComponentsInChildren<C_BotAICore>();
+	}
+
+	static float PlayerHealth { get { return s_Player.GetComponent<C_CharacterHealth>()._currentHealth; } }
+
+	// ---- job 33: hunter squads ----
+
+	[Fact]
+	public void SquadTravelsToAHubThenGuardsWhatItIsGiven()
+	{
+		C_NPCManager manager = Stage(new Vector3(20, 0, 180), Vector3.forward);
+		C_RegionManager regions = new GameObject("P_RegionManager", typeof(C_RegionManager)).GetComponent<C_RegionManager>();
+		C_RegionBase hub = new GameObject("Village0", typeof(C_RegionShore)).GetComponent<C_RegionBase>();
+		hub.m_Data.m_RegionName = "Village";
+		hub.m_Data.m_Centre = new Vector3(60, 5, 40);
+		regions.m_pC_RegionScripts = new[] { hub };
+
+		GameObject squad = (GameObject)Object.Instantiate(manager.m_pSquadPrefab, new Vector3(30, 6, 40), Quaternion.identity);
+		RunUntil(() => squad.GetComponent<AI_SquadTravelling>().m_HasAnyoneArrived, 40);
+
+		AI_HunterSquad ai = squad.GetComponent<AI_HunterSquad>();
+		Assert.InRange(Members(squad).Length, 2, 3);
+		Assert.Same(hub, ai.CurrentTargetHub);
+		Assert.True(squad.GetComponent<AI_SquadTravelling>().m_HasAnyoneArrived);
+		Assert.Contains(Members(squad), bot => Flat(bot.transform.position, hub.m_Data.m_Centre) < 5);
+
+		// A squad sent to guard: every member takes a guard post by the item.
+		GameObject cache = new GameObject("TeleCache", typeof(C_GuardableItem));
+		cache.transform.position = new Vector3(40, 5, 80);
+		GameObject guards = (GameObject)Object.Instantiate(manager.m_pSquadPrefab, new Vector3(40, 6, 70), Quaternion.identity);
+		guards.GetComponent<AI_HunterSquad>().m_pGuardThisObject = cache;
+		UnityHost.RunSeconds(12, kStep);
+		AI_HunterSquad guardSquad = guards.GetComponent<AI_HunterSquad>();
+		Assert.Equal(Members(guards).Length, cache.GetComponent<C_GuardableItem>().m_NumGuards);
+		Assert.All(Members(guards), bot => Assert.Equal("Guarding", State(bot.gameObject)));
+		Assert.All(Members(guards), bot => Assert.InRange(Flat(bot.transform.position, cache.transform.position), 0, 20));
+		Assert.Empty(UnityHost.Exceptions);
+	}
+
+	[Fact]
+	public void HunterInvestigatesASoundThenSearches()
+	{
+		Stage(new Vector3(20, 0, 180), Vector3.forward);
+		GameObject hunter = Spawn("P_Hunter", new Vector3(40, 0, 40), Vector3.forward);
+		UnityHost.RunSeconds(1, kStep);
+		Assert.Equal("Idle", State(hunter));
+
+		GameObject stone = new GameObject("Stone");
+		stone.transform.position = new Vector3(40, 5, 60);
+		C_AudioBroadcaster.MakeSound(stone, stone.transform.position, 100.0f);
+		UnityHost.Step(kStep);
+		Assert.Equal("Investigate", State(hunter));
+		Assert.Equal(3, hunter.GetComponent<C_Character>().m_StateIndicator);
+
+		RunUntil(() => State(hunter) != "Investigate", 20);
+		Assert.InRange(Flat(hunter.transform.position, stone.transform.position), 0, 8);
+		Assert.Empty(UnityHost.Exceptions);
+	}
+
+	[Fact]
+	public void HunterShootsASeenPlayerThenHuntsAndSearches()
+	{
+		Stage(new Vector3(40, 0, 55), Vector3.back);
+		GameObject hunter = Spawn("P_Hunter", new Vector3(40, 0, 40), Vector3.forward);
+		RunUntil(() => PlayerHealth < 100, 30);
+
+		Assert.Equal("Attack", State(hunter));
+		Assert.True(PlayerHealth < 100, "the hunter's shots hit the player");
+		Assert.True(C_GameStatsManager.m_Instance.m_GameStatsData.m_NumTimesSpotted > 0);
+		Assert.True(GameObject.Find("__Projectiles").transform.childCount > 0 || PlayerHealth < 100);
+
+		// The player slips away out of sight: the hunter hunts; when the hunt is over (it searches where it lost the
+		// player, or forgets the player) a shot from afar sends it searching towards the shooter.
+		s_Player.transform.position = new Vector3(90, 6, 170);
+		RunUntil(() => State(hunter) == "Hunting", 10);
+		Assert.Equal("Hunting", State(hunter));
+		Assert.Equal(6, hunter.GetComponent<C_Character>().m_StateIndicator);
+		RunUntil(() => State(hunter) != "Hunting", 10);
+		hunter.SendMessage("ReceiveDamage", new C_IncomingDamageInformation(1, s_Player.transform.position, s_Player));
+		UnityHost.Step(kStep);
+		Assert.Equal("Searching", State(hunter));
+		Assert.Equal(3, hunter.GetComponent<C_Character>().m_StateIndicator);
+		Assert.Empty(UnityHost.Exceptions);
+	}
+
+	[Fact]
+	public void TrappedHunterStaysPutUntilReleased()
+	{
+		Stage(new Vector3(20, 0, 180), Vector3.forward);
+		GameObject hunter = Spawn("P_Hunter", new Vector3(40, 0, 40), Vector3.forward);
+		UnityHost.RunSeconds(1, kStep);
+		GameObject stone = new GameObject("Stone");
+		stone.transform.position = new Vector3(40, 5, 70);
+		C_AudioBroadcaster.MakeSound(stone, stone.transform.position, 300.0f);
+		UnityHost.RunSeconds(2, kStep);
+
+		hunter.SendMessage("OnTrapped", 3.0f);
+		UnityHost.Step(kStep);
+		Vector3 caught = hunter.transform.position;
+		UnityHost.RunSeconds(2.5f, kStep);
+		Assert.Equal("Trapped", State(hunter));
+		Assert.Equal(4, hunter.GetComponent<C_Character>().m_StateIndicator);
+		Assert.InRange(Flat(caught, hunter.transform.position), 0, 0.01f);
+
+		UnityHost.RunSeconds(2, kStep);
+		Assert.NotEqual("Trapped", State(hunter));
+		Assert.Empty(UnityHost.Exceptions);
+	}
+
+	[Fact]
+	public void DeadHunterDropsItsGearAndLeavesItsSquad()
+	{
+		C_NPCManager manager = Stage(new Vector3(20, 0, 180), Vector3.forward);
+		GameObject squad = (GameObject)Object.Instantiate(manager.m_pSquadPrefab, new Vector3(30, 6, 40), Quaternion.identity);
+		UnityHost.RunSeconds(1, kStep);
+		AI_HunterSquad ai = squad.GetComponent<AI_HunterSquad>();
+		int members = Members(squad).Length;
+		GameObject hunter = Members(squad)[0].gameObject;
+		C_HunterGear gear = hunter.GetComponent<C_HunterGear>();
+		GameObject hat = gear.m_HatAnchor;
+
+		hunter.SendMessage("ReceiveDamage", new C_IncomingDamageInformation(500, s_Player.transform.position, s_Player));
+		UnityHost.Step(kStep);
+
+		Assert.True(hunter == null);
+		Assert.Equal(members - 1, Members(squad).Length);
+		Assert.Equal("__DroppedItems", hat.transform.parent.name);
+		Assert.NotNull(hat.GetComponent<Rigidbody>());
+		Assert.NotNull(GameObject.Find("RaggyDoll"));
+		Assert.Empty(UnityHost.Exceptions);
+	}
+
+	// ---- job 34: the dog ----
+
+	[Fact]
+	public void DogHeelsItsOwner()
+	{
+		Stage(new Vector3(20, 0, 180), Vector3.forward);
+		GameObject owner = Spawn("P_Hunter", new Vector3(40, 0, 40), Vector3.forward);
+		UnityHost.Step(kStep);
+		GameObject dog = Spawn("P_Dog", new Vector3(40, 0, 70), Vector3.forward);
+		UnityHost.Step(kStep);
+
+		Assert.Same(owner, dog.GetComponent<AI_DogOrbit>().m_pOwner);
+		Assert.Equal(1, owner.GetComponent<C_DogOwner>().CountDogs());
+		RunUntil(() => Flat(dog.transform.position, owner.transform.position) < 16, 20);
+		Assert.Equal("FollowOwner", State(dog));
+		Assert.InRange(Flat(dog.transform.position, owner.transform.position), 0, 16);
+		Assert.Empty(UnityHost.Exceptions);
+	}
+
+	[Fact]
+	public void DogBarksAtThePlayerDrawingHuntersThenPinsAndReleases()
+	{
+		Stage(new Vector3(40, 0, 80), Vector3.forward);
+		GameObject dog = Spawn("P_Dog", new Vector3(40, 0, 67), Vector3.forward);
+		GameObject hunter = Spawn("P_Hunter", new Vector3(20, 0, 50), Vector3.back);
+		C_TrappedMonitor trapped = s_Player.GetComponent<C_TrappedMonitor>();
+
+		bool heard = false;
+		RunUntil(() => { heard |= State(hunter) == "Investigate"; return trapped.m_IsTrapped; }, 20);
+		Assert.True(heard, "the dog's barking drew the hunter");
+		Assert.True(trapped.m_IsTrapped && trapped.m_ByDog, "the dog pinned the player");
+		Assert.False(trapped.m_CanShoot);
+
+		RunUntil(() => PlayerHealth < 100, 3);
+		Assert.True(PlayerHealth < 100, "the dog bites");
+		RunUntil(() => !trapped.m_IsTrapped, 10);
+		Assert.False(trapped.m_IsTrapped, "released");
+		Assert.Empty(UnityHost.Exceptions);
+	}
+
+	// ---- job 35: the rider ----
+
+	[Fact]
+	public void RiderChargesKnocksThePlayerDownAndRetreats()
+	{
+		// The player stands on its way (with no regions to roam, it rides 10 m west and 20 m south).
+		Stage(new Vector3(43, 0, 56), Vector3.forward);
+		GameObject rider = Spawn("P_Rider", new Vector3(50, 0, 70), Vector3.back);
+		C_TrappedMonitor trapped = s_Player.GetComponent<C_TrappedMonitor>();
+		RunUntil(() => trapped.m_IsTrapped, 20);
+
+		Assert.True(trapped.m_IsTrapped, "knocked down: " + State(rider) + " " + rider.transform.position + " " + rider.GetComponent<AI_RiderAttack>().m_GlimpseTime);
+		Assert.Equal(80, PlayerHealth);
+		UnityHost.Step(kStep);
+		Assert.Equal("Retreat", State(rider));
+		Assert.Empty(UnityHost.Exceptions);
+	}
+
+	// ---- job 36: the landowner ----
+
+	[Fact]
+	public void LandownerFollowsAndStomps()
+	{
+		Stage(new Vector3(40, 0, 70), Vector3.forward);
+		GameObject landowner = Spawn("P_Landowner", new Vector3(40, 0, 40), Vector3.forward);
+		AI_LandownerAttack attack = landowner.GetComponent<AI_LandownerAttack>();
+		RunUntil(() => attack.m_LockedOn, 10);
+		Assert.True(attack.m_LockedOn);
+		Assert.Same(s_Player, attack.m_pTargetPlayer);
+
+		// The player walks off: it follows, and stomps within reach.
+		s_Player.transform.position += new Vector3(0, 0, 10);
+		C_TrappedMonitor trapped = s_Player.GetComponent<C_TrappedMonitor>();
+		RunUntil(() => trapped.m_IsTrapped, 30);
+		Assert.True(trapped.m_IsTrapped, "stomped");
+		Assert.Equal(90, PlayerHealth);
+		Assert.InRange(Flat(landowner.transform.position, s_Player.transform.position), 0, 6);
+		Assert.Empty(UnityHost.Exceptions);
+	}
+
+	// ---- job 37: the scarecrow ----
+
+	[Fact]
+	public void ScarecrowWakesWhenHurtAndMovesBehindTheUnseeingPlayer()
+	{
+		Stage(new Vector3(40, 0, 40), Vector3.forward);
+		GameObject crow = Spawn("P_ScareCrow", new Vector3(60, 0, 40), Vector3.left);
+		UnityHost.RunSeconds(2, kStep);
+		Assert.Equal("IdleScare", State(crow));
+		Assert.Equal(new Vector3(60, 0, 40).x, crow.transform.position.x, 1);
+
+		crow.SendMessage("ReceiveDamage", new C_IncomingDamageInformation(10, s_Player.transform.position, s_Player));
+		UnityHost.Step(kStep);
+		UnityHost.Step(kStep);
+		Assert.Equal("Active", State(crow));
+
+		Vector3 toCrow = crow.transform.position - s_Player.transform.position;
+		Assert.True(Vector3.Dot(toCrow, s_Player.transform.forward) < 0, "moved behind the player");
+		Assert.InRange(Flat(crow.transform.position, s_Player.transform.position), 2.9f, 10);
+		Assert.Empty(UnityHost.Exceptions);
+	}
+
+	// ---- job 38: the sea monster ----
+
+	[Fact]
+	public void SeaMonsterSurfacesByThePlayerOnTheShoreStrikesAndLeaves()
+	{
+		C_NPCManager manager = Stage(new Vector3(99, 0, 100), Vector3.right);
+		manager.CallSeaMonster();
+		C_SeaMonster monster = Object.FindObjectOfType<C_SeaMonster>();
+		UnityHost.Step(kStep);
+		Assert.InRange(Flat(monster.transform.position, s_Player.transform.position), 9, 11);
+		Assert.True(monster.transform.position.y < 0, "in the water");
+		Assert.Equal(4, monster.m_pTentacles.Count(t => t != null));
+
+		RunUntil(() => PlayerHealth < 100, 30);
+		Assert.True(PlayerHealth < 100, "a tentacle struck");
+
+		// The player goes inland: the monster submerges and is gone.
+		s_Player.transform.position = new Vector3(40, 6, 100);
+		RunUntil(() => monster == null, 30);
+		Assert.True(monster == null);
+		Assert.False(manager.m_SeaMonsterAlive);
+		Assert.Empty(UnityHost.Exceptions);
+	}
+
+	// ---- job 39: wildlife ----
+
+	[Fact]
+	public void HaresAreKeptAndFleeASound()
+	{
+		Stage(new Vector3(20, 0, 180), Vector3.forward);
+		C_WildLifeManager wildLife = C_WildLifeManager.m_Instance;
+		wildLife.transform.position = new Vector3(50, 5, 50);
+		wildLife.m_NumHares = 2;
+		wildLife.m_IsActive = true;
+		UnityHost.RunSeconds(1, kStep);
+		Assert.All(wildLife.m_Hares, h => Assert.NotNull(h));
+
+		C_Hare hare = wildLife.m_Hares[0].GetComponent<C_Hare>();
+		Vector3 at = hare.transform.position;
+		hare.m_PatrolSpots.Clear();
+		hare.m_PatrolSpots.Add(at + new Vector3(-20, 0, 10));
+		hare.m_PatrolSpots.Add(at + new Vector3(20, 0, 10));
+		GameObject stone = new GameObject("Stone");
+		stone.transform.position = at + new Vector3(-5, 0, 0);
+		C_AudioBroadcaster.MakeSound(stone, stone.transform.position, 50);
+		Assert.True(hare.m_ScaredTimer > Time.time);
+		Assert.Equal(at + new Vector3(20, 0, 10), hare.m_CurrentDestination);
+		UnityHost.RunSeconds(2, kStep);
+		Assert.True(hare.transform.position.x > at.x + 3, "ran from the sound");
+		Assert.Empty(UnityHost.Exceptions);
+	}
+
+	[Fact]
+	public void RavenTakesOffWhenThePlayerComesNear()
+	{
+		Stage(new Vector3(20, 0, 180), Vector3.forward);
+		GameObject ravenObject = Spawn("P_Raven", new Vector3(40, 0, 40), Vector3.forward);
+		C_Raven raven = ravenObject.GetComponent<C_Raven>();
+		GameObject hunter = Spawn("P_Hunter", new Vector3(40, 0, 25), Vector3.back);
+		UnityHost.RunSeconds(6, kStep);
+		Assert.InRange((int)raven.m_State, 1, 2);
+
+		s_Player.transform.position = ravenObject.transform.position + new Vector3(3, 1, 0);
+		float y = ravenObject.transform.position.y;
+		bool heard = false;
+		RunUntil(() => { heard |= State(hunter) == "Investigate"; return false; }, 3);
+		Assert.Equal(4, raven.m_State);
+		Assert.True(ravenObject.transform.position.y > y + 1, "flying");
+		Assert.True(heard, "its take-off is heard");
+		Assert.Empty(UnityHost.Exceptions);
+	}
+}
