@@ -49,12 +49,6 @@ public abstract class AutoSpriteControlBase : AutoSpriteBase, IUIObject
 		}
 	}
 
-	public virtual bool controlIsEnabled
-	{
-		get { return m_controlIsEnabled; }
-		set { m_controlIsEnabled = value; }
-	}
-
 	// Input --------------------------------------------------------------
 
 	// Handles what a pointer did: the input delegates run first, then the control reacts (HandleInput).
@@ -152,15 +146,7 @@ public abstract class AutoSpriteControlBase : AutoSpriteBase, IUIObject
 	// Delegates ----------------------------------------------------------
 
 	public void AddInputDelegate(EZInputDelegate del) { inputDelegate += del; }
-	public void RemoveInputDelegate(EZInputDelegate del) { inputDelegate -= del; }
-	public void SetInputDelegate(EZInputDelegate del) { inputDelegate = del; }
 
-	public void AddValueChangedDelegate(EZValueChangedDelegate del) { changeDelegate += del; }
-	public void RemoveValueChangedDelegate(EZValueChangedDelegate del) { changeDelegate -= del; }
-	public void SetValueChangedDelegate(EZValueChangedDelegate del) { changeDelegate = del; }
-
-	public void AddDragDropDelegate(EZDragDropDelegate del) { dragDropDelegate += del; }
-	public void RemoveDragDropDelegate(EZDragDropDelegate del) { dragDropDelegate -= del; }
 	public void SetDragDropDelegate(EZDragDropDelegate del) { dragDropDelegate = del; }
 
 	// Drag and drop ------------------------------------------------------

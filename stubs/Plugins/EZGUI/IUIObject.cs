@@ -4,29 +4,9 @@ using UnityEngine;
 public interface IUIObject
 {
 	GameObject gameObject { get; }
-	Transform transform { get; }
-	string name { get; set; }
-
-	bool controlIsEnabled { get; set; }
-
-	void OnInput(ref POINTER_INFO ptr);
-	void OnInput(POINTER_INFO ptr);
 
 	void AddInputDelegate(EZInputDelegate del);
-	void RemoveInputDelegate(EZInputDelegate del);
-	void SetInputDelegate(EZInputDelegate del);
 
-	void AddValueChangedDelegate(EZValueChangedDelegate del);
-	void RemoveValueChangedDelegate(EZValueChangedDelegate del);
-	void SetValueChangedDelegate(EZValueChangedDelegate del);
-
-	void AddDragDropDelegate(EZDragDropDelegate del);
-	void RemoveDragDropDelegate(EZDragDropDelegate del);
-	void SetDragDropDelegate(EZDragDropDelegate del);
-
-	// Drag and drop.
-	bool IsDraggable { get; set; }
-	bool IsDragging { get; set; }
 	GameObject DropTarget { get; set; }
 	bool DropHandled { get; set; }
 	void DragUpdatePosition(POINTER_INFO ptr);

@@ -30,7 +30,6 @@ public struct POINTER_INFO
 	public IUIObject targetObj;
 	public Ray ray;
 	public Camera camera;
-	public Vector3 devicePos;
 }
 
 public delegate void EZInputDelegate(ref POINTER_INFO ptr);

@@ -7,8 +7,6 @@ public abstract class SpriteRoot : MonoBehaviour
 	public float width = 1f;
 	public float height = 1f;
 
-	public Color color = Color.white;
-
 	// The camera that renders this sprite.
 	public Camera renderCamera;
 
@@ -19,28 +17,6 @@ public abstract class SpriteRoot : MonoBehaviour
 	{
 		get { return renderCamera; }
 		set { renderCamera = value; }
-	}
-
-	public virtual void SetColor(Color c)
-	{
-		color = c;
-	}
-
-	public virtual void SetSize(float w, float h)
-	{
-		width = w;
-		height = h;
-	}
-
-	// Hides or shows the sprite: its renderer is turned off or on.
-	public virtual void Hide(bool tf)
-	{
-		m_hidden = tf;
-		Renderer r = GetComponent<Renderer>();
-		if (r != null)
-		{
-			r.enabled = !tf;
-		}
 	}
 
 	public bool IsHidden()

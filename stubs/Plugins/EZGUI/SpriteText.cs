@@ -15,13 +15,6 @@ public class SpriteText : MonoBehaviour
 	{
 		Upper_Left,
 		Upper_Center,
-		Upper_Right,
-		Middle_Left,
-		Middle_Center,
-		Middle_Right,
-		Lower_Left,
-		Lower_Center,
-		Lower_Right
 	}
 
 	public string text = string.Empty;
@@ -39,12 +32,6 @@ public class SpriteText : MonoBehaviour
 	{
 		get { return text; }
 		set { text = value ?? string.Empty; }
-	}
-
-	// The text without its colour tags, as it would be shown.
-	public string DisplayString
-	{
-		get { return StripColorTags(text); }
 	}
 
 	public void SetColor(Color c)
@@ -65,15 +52,6 @@ public class SpriteText : MonoBehaviour
 	public void SetCharacterSize(float size)
 	{
 		characterSize = size;
-	}
-
-	public virtual void Hide(bool tf)
-	{
-		Renderer r = GetComponent<Renderer>();
-		if (r != null)
-		{
-			r.enabled = !tf;
-		}
 	}
 
 	// Width in world units that the string takes at this label's size: its widest line, colour tags left out.

@@ -3,16 +3,4 @@ using UnityEngine;
 
 public class UIButton : AutoSpriteControlBase
 {
-	public enum CONTROL_STATE
-	{
-		NORMAL,
-		OVER,
-		ACTIVE,
-		DISABLED
-	}
-
-	public CONTROL_STATE controlState
-	{
-		get { return (CONTROL_STATE)m_StateNum; }
-	}
 }

@@ -13,35 +13,10 @@ public class UIScrollList : MonoBehaviour
 
 	readonly List<IUIListObject> m_Items = new List<IUIListObject>();
 
-	public int Count
-	{
-		get { return m_Items.Count; }
-	}
-
-	public float ScrollPosition
-	{
-		get { return m_ScrollPosition; }
-		set { m_ScrollPosition = Mathf.Clamp01(value); }
-	}
-
-	public IUIListObject GetItem(int index)
-	{
-		if (index < 0 || index >= m_Items.Count)
-		{
-			return null;
-		}
-		return m_Items[index];
-	}
-
 	// Adds an item at the end of the list: it becomes a child of the list.
 	public void AddItem(IUIListObject item)
 	{
 		InsertItem(item, m_Items.Count);
-	}
-
-	public void AddItem(GameObject itemObject)
-	{
-		AddItem(ListObjectOf(itemObject));
 	}
 
 	public void InsertItem(IUIListObject item, int position)
@@ -56,37 +31,6 @@ public class UIScrollList : MonoBehaviour
 		item.List = this;
 		m_Items.Insert(position, item);
 		PositionItems();
-	}
-
-	// Makes a copy of the prefab and adds it at the end of the list.
-	public IUIListObject CreateItem(GameObject prefab)
-	{
-		GameObject itemObject = Object.Instantiate(prefab) as GameObject;
-		IUIListObject item = ListObjectOf(itemObject);
-		if (item == null)
-		{
-			item = itemObject.AddComponent<UIListItemContainer>();
-		}
-		AddItem(item);
-		return item;
-	}
-
-	// Takes an item out of the list; destroyed, or else no longer a child of the list and put away (inactive).
-	public void RemoveItem(int index, bool destroy)
-	{
-		if (index < 0 || index >= m_Items.Count)
-		{
-			return;
-		}
-		IUIListObject item = m_Items[index];
-		m_Items.RemoveAt(index);
-		Release(item, destroy);
-		PositionItems();
-	}
-
-	public void RemoveItem(IUIListObject item, bool destroy)
-	{
-		RemoveItem(m_Items.IndexOf(item), destroy);
 	}
 
 	public void ClearList(bool destroy)
@@ -113,20 +57,6 @@ public class UIScrollList : MonoBehaviour
 			return;
 		}
 		m_ScrollPosition = m_Items.Count > 1 ? (float)index / (m_Items.Count - 1) : 0f;
-	}
-
-	static IUIListObject ListObjectOf(GameObject itemObject)
-	{
-		if (itemObject == null)
-		{
-			return null;
-		}
-		IUIListObject item = itemObject.GetComponent<UIListItemContainer>();
-		if (item == null)
-		{
-			item = itemObject.GetComponent<UIListItem>();
-		}
-		return item;
 	}
 
 	void Release(IUIListObject item, bool destroy)

@@ -35,11 +35,6 @@ public class UISlider : AutoSpriteControlBase
 		}
 	}
 
-	public UIScrollKnob GetKnob()
-	{
-		return knob;
-	}
-
 	// The knob sits along the slider's width, at the left end for 0 and the right end for 1.
 	void PlaceKnob()
 	{

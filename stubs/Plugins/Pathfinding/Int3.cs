@@ -5,20 +5,12 @@ namespace Pathfinding
 {
 	public struct Int3
 	{
-		public const int Precision = 1000;
 		public const float FloatPrecision = 1000.0f;
 		public const float PrecisionFactor = 0.001f;
 
 		public int x;
 		public int y;
 		public int z;
-
-		public Int3(int x, int y, int z)
-		{
-			this.x = x;
-			this.y = y;
-			this.z = z;
-		}
 
 		public Int3(Vector3 position)
 		{
@@ -37,8 +29,6 @@ namespace Pathfinding
 			return new Vector3(position.x * PrecisionFactor, position.y * PrecisionFactor, position.z * PrecisionFactor);
 		}
 
-		public static Int3 operator +(Int3 a, Int3 b) { return new Int3(a.x + b.x, a.y + b.y, a.z + b.z); }
-		public static Int3 operator -(Int3 a, Int3 b) { return new Int3(a.x - b.x, a.y - b.y, a.z - b.z); }
 		public static bool operator ==(Int3 a, Int3 b) { return a.x == b.x && a.y == b.y && a.z == b.z; }
 		public static bool operator !=(Int3 a, Int3 b) { return !(a == b); }
 

@@ -11,7 +11,6 @@ namespace Pathfinding
 		NotCalculated = 0,
 		Error = 1,
 		Complete = 2,
-		Partial = 3,
 	}
 
 	public class Path
@@ -21,8 +20,6 @@ namespace Pathfinding
 		public OnPathDelegate callback;
 		public PathCompleteState CompleteState = PathCompleteState.NotCalculated;
 		public string errorLog = "";
-
-		private readonly List<object> m_Claimers = new List<object>();
 
 		public bool error { get { return CompleteState == PathCompleteState.Error; } }
 
@@ -35,28 +32,6 @@ namespace Pathfinding
 		{
 			CompleteState = PathCompleteState.Error;
 			errorLog += message;
-		}
-
-		/// <summary>
-		/// the length of vectorPath in metres.
-		/// </summary>
-		public float GetTotalLength()
-		{
-			float length = 0.0f;
-			for (int i = 1; i < vectorPath.Count; i++)
-				length += Vector3.Distance(vectorPath[i - 1], vectorPath[i]);
-			return length;
-		}
-
-		public void Claim(object owner)
-		{
-			if (!m_Claimers.Contains(owner))
-				m_Claimers.Add(owner);
-		}
-
-		public void Release(object owner)
-		{
-			m_Claimers.Remove(owner);
 		}
 	}
 

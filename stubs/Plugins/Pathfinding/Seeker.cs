@@ -24,19 +24,6 @@ public class Seeker : MonoBehaviour
 		return m_Path;
 	}
 
-	/// <summary>
-	/// whether the latest path asked for has been handed to its callback.
-	/// </summary>
-	public bool IsDone()
-	{
-		return m_PendingPath == null;
-	}
-
-	public Path StartPath(Vector3 start, Vector3 end)
-	{
-		return StartPath(start, end, null);
-	}
-
 	public Path StartPath(Vector3 start, Vector3 end, OnPathDelegate callback)
 	{
 		return StartPath(ABPath.Construct(start, end, null), callback);

@@ -6,5 +6,4 @@ using UnityEngine;
 [AddComponentMenu("Image Effects/SSAO Depth Cutoff")]
 public class SSAOEffectDepthCutoff : MonoBehaviour
 {
-	public float m_DepthCutoff = 100.0f;	// distance beyond which no occlusion is drawn
 }

@@ -33,11 +33,6 @@ namespace TrackIRUnity
 			s_HeadPose = new LPTRACKIRDATA();
 		}
 
-		public bool IsConnected
-		{
-			get { return m_Connected; }
-		}
-
 		// Connects to the device; the status text says whether one was found.
 		public string TrackIR_Enhanced_Init()
 		{

@@ -16,16 +16,6 @@ public class vp_Component : MonoBehaviour
 
 	protected vp_State m_DefaultState;
 
-	public vp_State DefaultState
-	{
-		get
-		{
-			if (m_DefaultState == null)
-				RefreshDefaultState();
-			return m_DefaultState;
-		}
-	}
-
 	protected virtual void Start()
 	{
 		if (m_DefaultState == null)

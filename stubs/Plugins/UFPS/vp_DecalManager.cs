@@ -8,8 +8,6 @@ public static class vp_DecalManager
 
 	private static readonly Queue<GameObject> s_Decals = new Queue<GameObject>();
 
-	public static int Count { get { return s_Decals.Count; } }
-
 	/// <summary>
 	/// registers a decal; when there are more than MaxDecals, the oldest ones are destroyed.
 	/// </summary>

@@ -60,9 +60,6 @@ public class vp_FPSCamera : vp_Component
 		}
 	}
 
-	public float Yaw { get { return m_Yaw; } set { m_Yaw = value; } }
-	public float Pitch { get { return m_Pitch; } set { m_Pitch = ClampPitch(value); } }
-
 	public List<GameObject> Weapons
 	{
 		get

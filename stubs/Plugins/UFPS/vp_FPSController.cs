@@ -24,10 +24,6 @@ public class vp_FPSController : vp_Component
 	protected Vector3 m_MotorThrottle = Vector3.zero;	// horizontal velocity, world frame
 	protected float m_FallSpeed = 0.0f;				// vertical velocity
 
-	public Vector3 Velocity { get { return new Vector3(m_MotorThrottle.x, m_FallSpeed, m_MotorThrottle.z); } }
-
-	public bool Grounded { get { return m_CharacterController != null && m_CharacterController.isGrounded; } }
-
 	protected virtual void Awake()
 	{
 		m_CharacterController = GetComponent<CharacterController>();
@@ -66,13 +62,6 @@ public class vp_FPSController : vp_Component
 	public void Jump()
 	{
 		m_JumpAsked = true;
-	}
-
-	public void Stop()
-	{
-		m_MotorThrottle = Vector3.zero;
-		m_FallSpeed = 0.0f;
-		m_MoveInput = Vector3.zero;
 	}
 
 	protected virtual void FixedUpdate()

@@ -7,14 +7,6 @@ public class vp_MuzzleFlash : MonoBehaviour
 
 	protected float m_Alpha = 0.0f;
 
-	public float Alpha { get { return m_Alpha; } }
-	public bool Visible { get { return m_Alpha > 0.0f; } }
-
-	public void SetFadeSpeed(float fadeSpeed)
-	{
-		FadeSpeed = fadeSpeed;
-	}
-
 	/// <summary>
 	/// shows the flash at full strength; it then fades by FadeSpeed.
 	/// </summary>

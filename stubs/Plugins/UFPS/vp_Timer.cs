@@ -30,7 +30,6 @@ public class vp_Timer
 	private bool m_Cancelled;
 	private bool m_Done;
 
-	public float DueTime { get { return m_DueTime; } }
 	public bool Active { get { return !m_Cancelled && !m_Done; } }
 
 	/// <summary>
@@ -56,15 +55,6 @@ public class vp_Timer
 		m_Cancelled = true;
 		s_Pending.Remove(this);
 	}
-
-	public static void CancelAll()
-	{
-		foreach (vp_Timer timer in s_Pending.ToArray())
-			timer.m_Cancelled = true;
-		s_Pending.Clear();
-	}
-
-	public static int PendingCount { get { return s_Pending.Count; } }
 
 	private static void EnsureDriver()
 	{

@@ -85,11 +85,6 @@ public static class cInput
 		s_Forbidden.Add(Normalise(keyName));
 	}
 
-	public static void ForbidKey(KeyCode key)
-	{
-		ForbidKey(key.ToString());
-	}
-
 	public static bool IsKeyDefined(string action)
 	{
 		return Find(action) != null;
@@ -98,12 +93,6 @@ public static class cInput
 	public static bool IsAxisDefined(string axis)
 	{
 		return FindAxis(axis) != null;
-	}
-
-	// Defines the action (or redefines it) with its primary and secondary input.
-	public static void SetKey(string action, string primary)
-	{
-		SetKey(action, primary, NoInput);
 	}
 
 	public static void SetKey(string action, string primary, string secondary)
@@ -131,12 +120,6 @@ public static class cInput
 		a.inputs[2] = Normalise(secondary);
 	}
 
-	public static void ChangeKey(string action, string primary)
-	{
-		Action a = Find(action);
-		ChangeKey(action, primary, a != null ? a.inputs[2] : NoInput);
-	}
-
 	// Starts scanning for a new input for the action (input 1 primary, 2 secondary): the next input pressed of the kinds allowed
 	// (mouse axes, mouse buttons, joystick axes, joystick buttons, keyboard) becomes the action's; a forbidden one cancels the scan.
 	public static void ChangeKey(int index, int input = 1, bool mouseAx = false, bool mouseBut = true, bool joyAx = true, bool joyBut = true, bool keyb = true)
@@ -155,11 +138,6 @@ public static class cInput
 		s_ScanJoystickButtons = joyBut;
 		s_ScanKeyboard = keyb;
 		s_ScanStartFrame = Time.frameCount;
-	}
-
-	public static void ChangeKey(string action, int input, bool mouseAx = false, bool mouseBut = true, bool joyAx = true, bool joyBut = true, bool keyb = true)
-	{
-		ChangeKey(IndexOf(action), input, mouseAx, mouseBut, joyAx, joyBut, keyb);
 	}
 
 	// True while a scan waits for an input.
@@ -228,11 +206,6 @@ public static class cInput
 	public static bool GetButtonDown(string action)
 	{
 		return GetKeyDown(action);
-	}
-
-	public static bool GetButtonUp(string action)
-	{
-		return GetKeyUp(action);
 	}
 
 	// The axis' value from -1 to 1 (not smoothed: the same as GetAxisRaw).

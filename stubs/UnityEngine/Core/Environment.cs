@@ -76,9 +76,7 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode key) { return s_Held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return s_Held.Contains(key) && !s_HeldLastFrame.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return !s_Held.Contains(key) && s_HeldLastFrame.Contains(key); }
-		public static bool GetKey(string name) { return GetKey(KeyFromName(name)); }
 		public static bool GetKeyDown(string name) { return GetKeyDown(KeyFromName(name)); }
-		public static bool GetKeyUp(string name) { return GetKeyUp(KeyFromName(name)); }
 		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
@@ -97,9 +95,7 @@ namespace UnityEngine
 			}
 			return new KeyCode[0];
 		}
-		public static bool GetButton(string name) { return Array.Exists(ButtonKeys(name), GetKey); }
 		public static bool GetButtonDown(string name) { return Array.Exists(ButtonKeys(name), GetKeyDown); }
-		public static bool GetButtonUp(string name) { return Array.Exists(ButtonKeys(name), GetKeyUp); }
 
 		public static float GetAxis(string name) { return GetAxisRaw(name); }
 		public static float GetAxisRaw(string name)
@@ -110,9 +106,6 @@ namespace UnityEngine
 			if (name == "Vertical") return (GetKey(KeyCode.W) || GetKey(KeyCode.UpArrow) ? 1f : 0f) - (GetKey(KeyCode.S) || GetKey(KeyCode.DownArrow) ? 1f : 0f);
 			return 0f;
 		}
-
-		public static bool anyKey { get { return s_Held.Count > 0; } }
-		public static bool anyKeyDown { get { foreach (KeyCode k in s_Held) if (!s_HeldLastFrame.Contains(k)) return true; return false; } }
 
 		// Unity's key names: "a", "escape", "left shift", "joystick button 0", "mouse 0"...
 		public static KeyCode KeyFromName(string name)
@@ -160,7 +153,6 @@ namespace UnityEngine
 		public static bool showCursor = true;
 		public static bool lockCursor;
 		public static Resolution[] resolutions = new Resolution[0];
-		public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
 
 		internal static void Reset()
 		{
@@ -178,22 +170,17 @@ namespace UnityEngine
 		}
 	}
 
-	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor = 7, LinuxPlayer = 13 }
-
 	public static class Application
 	{
 		static string s_DataFolder = Directory.GetCurrentDirectory();
 		static string s_PendingLevel;
 
 		public static string dataPath { get { return s_DataFolder.Replace('\\', '/').TrimEnd('/') + "/Assets"; } }
-		public static string persistentDataPath { get { return s_DataFolder.Replace('\\', '/').TrimEnd('/'); } }
 		public static string loadedLevelName { get; private set; }
 		public static int loadedLevel { get; private set; }
 		public static bool isEditor { get { return false; } }
-		public static bool isPlaying { get { return true; } }
 		public static bool runInBackground;
 		public static int targetFrameRate = -1;
-		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 		/// <summary>Set when a script asked the application to quit.</summary>
 		public static bool quitRequested { get; private set; }
 		/// <summary>The levels asked for, in order.</summary>
@@ -217,7 +204,6 @@ namespace UnityEngine
 			levelsRequested.Add(name);
 			s_PendingLevel = name;
 		}
-		public static void LoadLevel(int index) { LoadLevel(index.ToString()); }
 
 		internal static void LoadPendingLevel()
 		{
@@ -235,27 +221,16 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static bool isDebugBuild { get { return true; } }
 		static void Write(string kind, object message)
 		{
 			if (UnityHost.Log != null) UnityHost.Log.WriteLine(kind + (message == null ? "Null" : message.ToString()));
 		}
 		public static void Log(object message) { Write("", message); }
-		public static void Log(object message, Object context) { Write("", message); }
 		public static void LogWarning(object message) { Write("Warning: ", message); }
-		public static void LogWarning(object message, Object context) { Write("Warning: ", message); }
 		public static void LogError(object message) { UnityHost.Errors.Add(message == null ? "Null" : message.ToString()); Write("Error: ", message); }
-		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception exception) { UnityHost.Errors.Add(exception.ToString()); Write("Exception: ", exception); }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration, bool depthTest) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration, bool depthTest) { }
-		public static void Break() { }
 	}
 
 	public struct LayerMask
@@ -265,7 +240,6 @@ namespace UnityEngine
 			"", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "" };
 
 		int m_Mask;
-		public int value { get { return m_Mask; } set { m_Mask = value; } }
 		public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
 		public static implicit operator LayerMask(int intVal) { LayerMask m; m.m_Mask = intVal; return m; }
 
@@ -274,7 +248,6 @@ namespace UnityEngine
 			for (int i = 0; i < s_LayerNames.Length; i++) if (s_LayerNames[i] == layerName && layerName != "") return i;
 			return -1;
 		}
-		public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? s_LayerNames[layer] : ""; }
 	}
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
@@ -282,8 +255,6 @@ namespace UnityEngine
 	{
 		public Type m_Type0, m_Type1, m_Type2;
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
 	}
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }

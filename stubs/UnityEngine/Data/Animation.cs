@@ -8,10 +8,6 @@ namespace UnityEngine
 	{
 		Default = 0,
 		Once = 1,
-		Clamp = 1,
-		Loop = 2,
-		PingPong = 4,
-		ClampForever = 8,
 	}
 
 	public enum PlayMode
@@ -20,60 +16,21 @@ namespace UnityEngine
 		StopAll = 4,
 	}
 
-	public enum QueueMode
-	{
-		CompleteOthers = 0,
-		PlayNow = 2,
-	}
-
 	public enum AnimationBlendMode
 	{
 		Blend = 0,
-		Additive = 1,
-	}
-
-	public enum AnimationCullingType
-	{
-		AlwaysAnimate = 0,
-		BasedOnRenderers = 1,
-		BasedOnClipBounds = 2,
-		BasedOnUserBounds = 3,
 	}
 
 	public sealed class AnimationEvent
 	{
-		public string stringParameter = "";
-		public float floatParameter;
-		public int intParameter;
 		public Object objectReferenceParameter;
-		public string functionName = "";
-		public float time;
-		public SendMessageOptions messageOptions = SendMessageOptions.RequireReceiver;
-		internal AnimationState m_State;
-
-		public AnimationState animationState { get { return m_State; } }
 	}
 
 	public sealed class AnimationClip : Object
 	{
-		private readonly List<AnimationEvent> m_Events = new List<AnimationEvent>();
-
 		// Seconds; the asset holds it (the host sets it on the clips it makes).
 		public float length;
-		public float frameRate = 60f;
 		public WrapMode wrapMode = WrapMode.Default;
-		public Bounds localBounds;
-
-		public AnimationEvent[] events
-		{
-			get { return m_Events.ToArray(); }
-			set { m_Events.Clear(); if (value != null) m_Events.AddRange(value); }
-		}
-
-		public void AddEvent(AnimationEvent evt)
-		{
-			if (evt != null) m_Events.Add(evt);
-		}
 	}
 
 	// One clip's play state on an Animation: its time runs at `speed` while enabled.
@@ -109,8 +66,6 @@ namespace UnityEngine
 			copy.blendMode = blendMode;
 			return copy;
 		}
-
-		public AnimationClip clip { get { return m_Clip; } }
 
 		public string name
 		{
@@ -163,29 +118,6 @@ namespace UnityEngine
 			}
 		}
 
-		public float time
-		{
-			get
-			{
-				CheckEnd();
-				float t = RawTime;
-				WrapMode w = EffectiveWrap;
-				if (w == WrapMode.ClampForever) return Mathf.Clamp(t, 0f, length);
-				return t;
-			}
-			set
-			{
-				m_TimeAtMark = value;
-				m_Mark = Now;
-			}
-		}
-
-		public float normalizedTime
-		{
-			get { return length > 0f ? time / length : 0f; }
-			set { time = value * length; }
-		}
-
 		public float speed
 		{
 			get { return m_Speed; }
@@ -195,12 +127,6 @@ namespace UnityEngine
 				m_Mark = Now;
 				m_Speed = value;
 			}
-		}
-
-		public float normalizedSpeed
-		{
-			get { return length > 0f ? m_Speed / length : 0f; }
-			set { speed = value * length; }
 		}
 
 		internal void Start()
@@ -236,9 +162,6 @@ namespace UnityEngine
 		public AnimationClip clip;
 		public bool playAutomatically = true;
 		public WrapMode wrapMode = WrapMode.Default;
-		public bool animatePhysics;
-		public AnimationCullingType cullingType = AnimationCullingType.AlwaysAnimate;
-		public Bounds localBounds;
 
 		protected internal override void OnEngineEnable() { if (playAutomatically && clip != null) Play(); }
 
@@ -273,18 +196,6 @@ namespace UnityEngine
 
 		public IEnumerator GetEnumerator() { return MyStates.ToArray().GetEnumerator(); }
 
-		public int GetClipCount() { return MyStates.Count; }
-
-		public bool isPlaying
-		{
-			get
-			{
-				foreach (AnimationState s in MyStates)
-					if (s.enabled) return true;
-				return false;
-			}
-		}
-
 		public bool IsPlaying(string name)
 		{
 			AnimationState s = this[name];
@@ -298,22 +209,6 @@ namespace UnityEngine
 			AnimationState old = Find(list, newName);
 			if (old != null) list.Remove(old);
 			list.Add(new AnimationState(this, clip, newName));
-		}
-
-		public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame) { AddClip(clip, newName); }
-
-		public void RemoveClip(string clipName)
-		{
-			AnimationState s = Find(MyStates, clipName);
-			if (s != null) MyStates.Remove(s);
-		}
-
-		public void RemoveClip(AnimationClip clip) { MyStates.RemoveAll(s => s.clip == clip); }
-
-		public AnimationClip GetClip(string name)
-		{
-			AnimationState s = this[name];
-			return s != null ? s.clip : null;
 		}
 
 		public bool Play() { return Play(PlayMode.StopSameLayer); }
@@ -339,11 +234,6 @@ namespace UnityEngine
 			return true;
 		}
 
-		// Fades are instant here: the target plays at full weight at once and the others stop.
-		public void CrossFade(string animation) { CrossFade(animation, 0.3f, PlayMode.StopSameLayer); }
-
-		public void CrossFade(string animation, float fadeLength) { CrossFade(animation, fadeLength, PlayMode.StopSameLayer); }
-
 		public void CrossFade(string animation, float fadeLength, PlayMode mode)
 		{
 			AnimationState target = this[animation];
@@ -355,53 +245,5 @@ namespace UnityEngine
 			if (!wasPlaying) target.Start();
 			target.weight = 1f;
 		}
-
-		public void Blend(string animation) { Blend(animation, 1f, 0.3f); }
-
-		public void Blend(string animation, float targetWeight) { Blend(animation, targetWeight, 0.3f); }
-
-		public void Blend(string animation, float targetWeight, float fadeLength)
-		{
-			AnimationState target = this[animation];
-			if (target == null) return;
-			if (!target.enabled) target.Start();
-			target.weight = targetWeight;
-		}
-
-		public AnimationState PlayQueued(string animation) { return PlayQueued(animation, QueueMode.CompleteOthers, PlayMode.StopSameLayer); }
-
-		public AnimationState PlayQueued(string animation, QueueMode queue) { return PlayQueued(animation, queue, PlayMode.StopSameLayer); }
-
-		public AnimationState PlayQueued(string animation, QueueMode queue, PlayMode mode)
-		{
-			Play(animation, mode);
-			return this[animation];
-		}
-
-		public void Stop()
-		{
-			foreach (AnimationState s in MyStates) s.Halt();
-		}
-
-		public void Stop(string name)
-		{
-			AnimationState s = this[name];
-			if (s != null) s.Halt();
-		}
-
-		public void Rewind()
-		{
-			foreach (AnimationState s in MyStates) s.time = 0f;
-		}
-
-		public void Rewind(string name)
-		{
-			AnimationState s = this[name];
-			if (s != null) s.time = 0f;
-		}
-
-		public void Sample() { }
-
-		public void SyncLayer(int layer) { }
 	}
 }

@@ -21,34 +21,15 @@ namespace UnityEngine
 		// readonly: a copy made by Instantiate starts with its own, empty, parameters, as a new instance of the controller does.
 		private readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
 		private readonly Dictionary<string, int> m_Ints = new Dictionary<string, int>();
-		private readonly Dictionary<string, bool> m_Bools = new Dictionary<string, bool>();
 		private readonly Dictionary<int, float> m_LayerWeights = new Dictionary<int, float>();
 
 		public RuntimeAnimatorController runtimeAnimatorController;
-		public Avatar avatar;
 		public float speed = 1f;
-		public bool applyRootMotion;
-		public bool animatePhysics;
-		public AnimatorCullingMode cullingMode = AnimatorCullingMode.AlwaysAnimate;
 
 		public void SetFloat(string name, float value) { m_Floats[name] = value; }
-		public void SetFloat(string name, float value, float dampTime, float deltaTime)
-		{
-			// Moves towards the value as Unity's damping does: the gap shrinks by deltaTime/dampTime each call.
-			float current = GetFloat(name);
-			float k = dampTime > 0f ? Mathf.Clamp01(deltaTime / dampTime) : 1f;
-			m_Floats[name] = current + (value - current) * k;
-		}
 		public float GetFloat(string name) { float v; return m_Floats.TryGetValue(name, out v) ? v : 0f; }
 
 		public void SetInteger(string name, int value) { m_Ints[name] = value; }
-		public int GetInteger(string name) { int v; return m_Ints.TryGetValue(name, out v) ? v : 0; }
-
-		public void SetBool(string name, bool value) { m_Bools[name] = value; }
-		public bool GetBool(string name) { bool v; return m_Bools.TryGetValue(name, out v) && v; }
-
-		public void SetTrigger(string name) { m_Bools[name] = true; }
-		public void ResetTrigger(string name) { m_Bools[name] = false; }
 
 		public int layerCount
 		{
@@ -79,17 +60,9 @@ namespace UnityEngine
 				return new AnimationInfo[0];
 			return new AnimationInfo[] { new AnimationInfo { clip = c.layerClips[layerIndex], weight = 1f } };
 		}
-
-		public void Rebind() { }
 	}
 
 	public class Avatar : Object
 	{
-	}
-
-	public enum AnimatorCullingMode
-	{
-		AlwaysAnimate = 0,
-		BasedOnRenderers = 1,
 	}
 }

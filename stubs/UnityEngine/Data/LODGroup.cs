@@ -30,9 +30,6 @@ namespace UnityEngine
 
 		public int lodCount { get { return m_LODs.Length; } }
 
-		// The level that ForceLOD fixed; -1 when the levels follow the view.
-		public int forcedLOD { get { return m_ForcedLOD; } }
-
 		// Unity 4 spelling.
 		public void SetLODS(LOD[] lods)
 		{

@@ -28,26 +28,6 @@ namespace UnityEngine
 			m_Shader = source.m_Shader;
 		}
 
-		public Material(string contents)
-		{
-			m_Shader = new Shader();
-			m_Shader.name = contents;
-		}
-
-		public Shader shader
-		{
-			get { return m_Shader; }
-			set { m_Shader = value; }
-		}
-
-		public int renderQueue
-		{
-			get { return m_RenderQueue >= 0 ? m_RenderQueue : (m_Shader != null ? m_Shader.renderQueue : 2000); }
-			set { m_RenderQueue = value; }
-		}
-
-		public int passCount { get { return 1; } }
-
 		public Color color
 		{
 			get { return GetColor("_Color"); }
@@ -60,32 +40,14 @@ namespace UnityEngine
 			set { SetTexture("_MainTex", value); }
 		}
 
-		public Vector2 mainTextureOffset
-		{
-			get { return GetTextureOffset("_MainTex"); }
-			set { SetTextureOffset("_MainTex", value); }
-		}
-
 		public Vector2 mainTextureScale
 		{
 			get { return GetTextureScale("_MainTex"); }
 			set { SetTextureScale("_MainTex", value); }
 		}
 
-		public void SetFloat(string propertyName, float value) { m_Floats[propertyName] = value; }
-		public float GetFloat(string propertyName) { float v; return m_Floats.TryGetValue(propertyName, out v) ? v : 0f; }
-
-		public void SetInt(string propertyName, int value) { SetFloat(propertyName, value); }
-		public int GetInt(string propertyName) { return (int)GetFloat(propertyName); }
-
 		public void SetColor(string propertyName, Color color) { m_Colors[propertyName] = color; }
 		public Color GetColor(string propertyName) { Color c; return m_Colors.TryGetValue(propertyName, out c) ? c : new Color(0f, 0f, 0f, 0f); }
-
-		public void SetVector(string propertyName, Vector4 vector) { m_Vectors[propertyName] = vector; }
-		public Vector4 GetVector(string propertyName) { Vector4 v; return m_Vectors.TryGetValue(propertyName, out v) ? v : Vector4.zero; }
-
-		public void SetMatrix(string propertyName, Matrix4x4 matrix) { m_Matrices[propertyName] = matrix; }
-		public Matrix4x4 GetMatrix(string propertyName) { Matrix4x4 m; return m_Matrices.TryGetValue(propertyName, out m) ? m : Matrix4x4.identity; }
 
 		public void SetTexture(string propertyName, Texture texture) { m_Textures[propertyName] = texture; }
 		public Texture GetTexture(string propertyName) { Texture t; return m_Textures.TryGetValue(propertyName, out t) ? t : null; }
@@ -96,15 +58,6 @@ namespace UnityEngine
 		// Texture scale defaults to (1, 1), as in Unity.
 		public void SetTextureScale(string propertyName, Vector2 scale) { m_TextureScales[propertyName] = scale; }
 		public Vector2 GetTextureScale(string propertyName) { Vector2 v; return m_TextureScales.TryGetValue(propertyName, out v) ? v : new Vector2(1f, 1f); }
-
-		// True when the property was set on this material.
-		public bool HasProperty(string propertyName)
-		{
-			return m_Floats.ContainsKey(propertyName) || m_Colors.ContainsKey(propertyName) || m_Vectors.ContainsKey(propertyName)
-				|| m_Matrices.ContainsKey(propertyName) || m_Textures.ContainsKey(propertyName);
-		}
-
-		public void CopyPropertiesFromMaterial(Material source) { CopyFrom(source); }
 
 		private void CopyFrom(Material source)
 		{
@@ -117,8 +70,6 @@ namespace UnityEngine
 			m_TextureScales = new Dictionary<string, Vector2>(source.m_TextureScales);
 			m_RenderQueue = source.m_RenderQueue;
 		}
-
-		public bool SetPass(int pass) { return true; }
 
 		protected internal override Object CloneAsset()
 		{
@@ -136,12 +87,6 @@ namespace UnityEngine
 		private static readonly Dictionary<string, Vector4> s_GlobalVectors = new Dictionary<string, Vector4>();
 		private static readonly Dictionary<string, Texture> s_GlobalTextures = new Dictionary<string, Texture>();
 		private static readonly Dictionary<string, Matrix4x4> s_GlobalMatrices = new Dictionary<string, Matrix4x4>();
-
-		public int maximumLOD = 600;
-		public static int globalMaximumLOD = 600;
-		internal int renderQueue = 2000;
-
-		public bool isSupported { get { return true; } }
 
 		// No shader files here: each name stands for one shader, made when it is first asked for.
 		public static Shader Find(string name)
@@ -161,19 +106,8 @@ namespace UnityEngine
 		public static void SetGlobalFloat(string propertyName, float value) { s_GlobalFloats[propertyName] = value; }
 		public static float GetGlobalFloat(string propertyName) { float v; return s_GlobalFloats.TryGetValue(propertyName, out v) ? v : 0f; }
 
-		public static void SetGlobalInt(string propertyName, int value) { SetGlobalFloat(propertyName, value); }
-		public static int GetGlobalInt(string propertyName) { return (int)GetGlobalFloat(propertyName); }
-
 		public static void SetGlobalColor(string propertyName, Color color) { s_GlobalColors[propertyName] = color; }
 		public static Color GetGlobalColor(string propertyName) { Color c; return s_GlobalColors.TryGetValue(propertyName, out c) ? c : new Color(0f, 0f, 0f, 0f); }
-
-		public static void SetGlobalVector(string propertyName, Vector4 vector) { s_GlobalVectors[propertyName] = vector; }
-		public static Vector4 GetGlobalVector(string propertyName) { Vector4 v; return s_GlobalVectors.TryGetValue(propertyName, out v) ? v : Vector4.zero; }
-
-		public static void SetGlobalTexture(string propertyName, Texture texture) { s_GlobalTextures[propertyName] = texture; }
-		public static Texture GetGlobalTexture(string propertyName) { Texture t; return s_GlobalTextures.TryGetValue(propertyName, out t) ? t : null; }
-
-		public static void SetGlobalMatrix(string propertyName, Matrix4x4 matrix) { s_GlobalMatrices[propertyName] = matrix; }
 
 		internal static void ResetGlobals()
 		{

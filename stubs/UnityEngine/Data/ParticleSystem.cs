@@ -12,21 +12,8 @@ namespace UnityEngine
 	public class ParticleSystem : Component
 	{
 		public bool enableEmission = true;
-		public float emissionRate = 10f;
-		public Color startColor = new Color(1f, 1f, 1f, 1f);
-		public float startSize = 1f;
-		public float startSpeed = 5f;
 		public float startLifetime = 5f;
-		public float startRotation;
-		public float startDelay;
-		public float gravityModifier;
-		public float playbackSpeed = 1f;
-		public bool loop = true;
-		public bool playOnAwake = true;
 		public int maxParticles = 1000;
-		public float duration = 5f;
-		public ParticleSystemSimulationSpace simulationSpace = ParticleSystemSimulationSpace.Local;
-		public uint randomSeed;
 
 		private bool m_Playing;
 		private bool m_Paused;
@@ -38,28 +25,6 @@ namespace UnityEngine
 
 		private static float Now { get { return Time.time; } }
 
-		// Emitting: played, not paused, and (when not looping) still within its duration.
-		public bool isPlaying
-		{
-			get
-			{
-				if (!m_Playing || m_Paused) return false;
-				if (!loop && Now - m_StartTime > startDelay + duration / Mathf.Max(playbackSpeed, 1e-6f))
-					m_Playing = false;
-				return m_Playing;
-			}
-		}
-
-		public bool isPaused { get { return m_Paused; } }
-		public bool isStopped { get { return !isPlaying && !m_Paused && particleCount == 0; } }
-
-		// Seconds since Play, on the system's own clock.
-		public float time
-		{
-			get { return m_Playing ? ((m_Paused ? m_PausedAt : Now) - m_StartTime) * playbackSpeed : 0f; }
-			set { m_StartTime = (m_Paused ? m_PausedAt : Now) - value / Mathf.Max(playbackSpeed, 1e-6f); }
-		}
-
 		// The particles from Emit still within their lifetime.
 		public int particleCount
 		{
@@ -69,18 +34,6 @@ namespace UnityEngine
 				m_Particles.RemoveAll(death => death <= now);
 				return m_Particles.Count;
 			}
-		}
-
-		// How many particles Emit has made in all.
-		public int emittedCount { get { return m_EmittedTotal; } }
-
-		public bool IsAlive() { return IsAlive(true); }
-
-		public bool IsAlive(bool withChildren)
-		{
-			foreach (ParticleSystem ps in Systems(withChildren))
-				if (ps.isPlaying || ps.particleCount > 0) return true;
-			return false;
 		}
 
 		private ParticleSystem[] Systems(bool withChildren)
@@ -119,20 +72,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void Pause() { Pause(true); }
-
-		public void Pause(bool withChildren)
-		{
-			foreach (ParticleSystem ps in Systems(withChildren))
-			{
-				if (!ps.m_Paused)
-				{
-					ps.m_Paused = true;
-					ps.m_PausedAt = Now;
-				}
-			}
-		}
-
 		public void Clear() { Clear(true); }
 
 		public void Clear(bool withChildren)
@@ -149,27 +88,6 @@ namespace UnityEngine
 			{
 				m_Particles.Add(death);
 				m_EmittedTotal++;
-			}
-		}
-
-		public void Emit(Vector3 position, Vector3 velocity, float size, float lifetime, Color32 color)
-		{
-			if (particleCount >= maxParticles) return;
-			m_Particles.Add((m_Paused ? m_PausedAt : Now) + lifetime);
-			m_EmittedTotal++;
-		}
-
-		public void Simulate(float t) { Simulate(t, true, true); }
-
-		public void Simulate(float t, bool withChildren, bool restart)
-		{
-			foreach (ParticleSystem ps in Systems(withChildren))
-			{
-				if (restart) ps.m_Particles.Clear();
-				ps.m_Playing = true;
-				ps.m_Paused = true;
-				ps.m_PausedAt = Now;
-				ps.m_StartTime = Now - t;
 			}
 		}
 	}

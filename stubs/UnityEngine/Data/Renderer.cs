@@ -17,15 +17,6 @@ namespace UnityEngine
 		private Slots m_Slots;
 		private bool m_Enabled = true;
 
-		public bool castShadows = true;
-		public bool receiveShadows = true;
-		public int lightmapIndex = -1;
-		public Vector4 lightmapTilingOffset = new Vector4(1f, 1f, 0f, 0f);
-		public bool useLightProbes;
-		public Transform lightProbeAnchor;
-		public int sortingOrder;
-		public string sortingLayerName = "Default";
-
 		public bool enabled
 		{
 			get { return m_Enabled; }
@@ -50,17 +41,6 @@ namespace UnityEngine
 			set { SetSlot(value, false); }
 		}
 
-		public Material[] sharedMaterials
-		{
-			get { return (Material[])MySlots.materials.Clone(); }
-			set
-			{
-				Slots s = MySlots;
-				s.materials = value == null ? new Material[0] : (Material[])value.Clone();
-				s.own = new bool[s.materials.Length];
-			}
-		}
-
 		// The renderer's own copy of its first material: made from the shared one on first use.
 		public Material material
 		{
@@ -73,26 +53,6 @@ namespace UnityEngine
 				return s.materials[0];
 			}
 			set { SetSlot(value, true); }
-		}
-
-		public Material[] materials
-		{
-			get
-			{
-				Slots s = MySlots;
-				for (int i = 0; i < s.materials.Length; i++)
-					if (s.materials[i] != null)
-						MakeOwn(s, i);
-				return (Material[])s.materials.Clone();
-			}
-			set
-			{
-				Slots s = MySlots;
-				s.materials = value == null ? new Material[0] : (Material[])value.Clone();
-				s.own = new bool[s.materials.Length];
-				for (int i = 0; i < s.own.Length; i++)
-					s.own[i] = true;
-			}
 		}
 
 		private static void MakeOwn(Slots s, int i)
@@ -149,21 +109,6 @@ namespace UnityEngine
 			}
 			return world;
 		}
-
-		// Seen by some enabled camera: the renderer is on, its object active, and its box inside that camera's view.
-		public bool isVisible
-		{
-			get
-			{
-				if (!m_Enabled || gameObject == null || !gameObject.activeInHierarchy)
-					return false;
-				Bounds b = bounds;
-				foreach (Camera cam in Camera.allCameras)
-					if (cam.BoxInView(b))
-						return true;
-				return false;
-			}
-		}
 	}
 
 	public class MeshRenderer : Renderer
@@ -173,9 +118,6 @@ namespace UnityEngine
 	public class SkinnedMeshRenderer : Renderer
 	{
 		public Mesh sharedMesh;
-		public Transform[] bones;
-		public Transform rootBone;
-		public bool updateWhenOffscreen;
 		public Bounds localBounds;
 
 		internal override bool LocalBounds(out Bounds local)

@@ -3,14 +3,11 @@ namespace UnityEngine
 {
 	public enum FogMode
 	{
-		Linear = 1,
-		Exponential = 2,
 		ExponentialSquared = 3,
 	}
 
 	public enum ShadowProjection
 	{
-		CloseFit = 0,
 		StableFit = 1,
 	}
 
@@ -18,7 +15,6 @@ namespace UnityEngine
 	{
 		Disable = 0,
 		Enable = 1,
-		ForceEnable = 2,
 	}
 
 	public static class QualitySettings
@@ -49,12 +45,6 @@ namespace UnityEngine
 
 		static QualitySettings() { Reset(); }
 
-		public static string[] names { get { return (string[])s_Names.Clone(); } }
-
-		public static int GetQualityLevel() { return s_Level; }
-
-		public static void SetQualityLevel(int index) { SetQualityLevel(index, true); }
-
 		public static void SetQualityLevel(int index, bool applyExpensiveChanges)
 		{
 			s_Level = Mathf.Clamp(index, 0, s_Names.Length - 1);
@@ -67,11 +57,6 @@ namespace UnityEngine
 			antiAliasing = s_Level >= 4 ? 2 : 0;
 			anisotropicFiltering = s_Level >= 3 ? AnisotropicFiltering.Enable : AnisotropicFiltering.Disable;
 		}
-
-		public static void IncreaseLevel() { IncreaseLevel(false); }
-		public static void IncreaseLevel(bool applyExpensiveChanges) { SetQualityLevel(s_Level + 1, applyExpensiveChanges); }
-		public static void DecreaseLevel() { DecreaseLevel(false); }
-		public static void DecreaseLevel(bool applyExpensiveChanges) { SetQualityLevel(s_Level - 1, applyExpensiveChanges); }
 
 		internal static void Reset()
 		{

@@ -6,49 +6,24 @@ namespace UnityEngine
 {
 	public enum DetailRenderMode
 	{
-		GrassBillboard = 0,
-		VertexLit = 1,
-		Grass = 2,
 	}
 
 	public sealed class SplatPrototype
 	{
 		public Texture2D texture;
-		public Texture2D normalMap;
-		public Vector2 tileSize = new Vector2(15f, 15f);
-		public Vector2 tileOffset = Vector2.zero;
 	}
 
 	public sealed class DetailPrototype
 	{
-		public GameObject prototype;
 		public Texture2D prototypeTexture;
-		public float minWidth = 1f;
-		public float maxWidth = 2f;
-		public float minHeight = 1f;
-		public float maxHeight = 2f;
-		public float noiseSpread = 0.1f;
-		public float bendFactor = 0.1f;
-		public Color healthyColor = new Color(67f / 255f, 249f / 255f, 42f / 255f, 1f);
-		public Color dryColor = new Color(205f / 255f, 188f / 255f, 26f / 255f, 1f);
-		public DetailRenderMode renderMode = DetailRenderMode.Grass;
-		public bool usePrototypeMesh;
 	}
 
 	public sealed class TreePrototype
 	{
-		public GameObject prefab;
-		public float bendFactor;
 	}
 
 	public struct TreeInstance
 	{
-		public Vector3 position;
-		public float widthScale;
-		public float heightScale;
-		public Color color;
-		public Color lightmapColor;
-		public int prototypeIndex;
 	}
 
 	public sealed class TerrainData : Object
@@ -66,14 +41,7 @@ namespace UnityEngine
 		private int m_DetailResolutionPerPatch = 8;
 		private List<int[,]> m_DetailLayers = new List<int[,]>();
 
-		private TreePrototype[] m_TreePrototypes = new TreePrototype[0];
 		private TreeInstance[] m_TreeInstances = new TreeInstance[0];
-
-		public int baseMapResolution = 1024;
-		public float wavingGrassStrength = 0.5f;
-		public float wavingGrassAmount = 0.5f;
-		public float wavingGrassSpeed = 0.5f;
-		public Color wavingGrassTint = new Color(0.7f, 0.6f, 0.5f, 0f);
 
 		public TerrainData()
 		{
@@ -97,23 +65,10 @@ namespace UnityEngine
 			}
 		}
 
-		public int heightmapWidth { get { return m_HeightmapResolution; } }
-		public int heightmapHeight { get { return m_HeightmapResolution; } }
-
 		public Vector3 size
 		{
 			get { return m_Size; }
 			set { m_Size = value; }
-		}
-
-		// World size of one height-map cell (y: the full height).
-		public Vector3 heightmapScale
-		{
-			get
-			{
-				float cells = Mathf.Max(1, m_HeightmapResolution - 1);
-				return new Vector3(m_Size.x / cells, m_Size.y, m_Size.z / cells);
-			}
 		}
 
 		// heights[y, x], 0..1 of size.y.
@@ -136,14 +91,6 @@ namespace UnityEngine
 					m_Heights[yBase + y, xBase + x] = Mathf.Clamp01(heights[y, x]);
 		}
 
-		// World height (above the terrain's base) of one sample.
-		public float GetHeight(int x, int y)
-		{
-			x = Mathf.Clamp(x, 0, m_HeightmapResolution - 1);
-			y = Mathf.Clamp(y, 0, m_HeightmapResolution - 1);
-			return m_Heights[y, x] * m_Size.y;
-		}
-
 		// World height at normalised coordinates (0..1 across the terrain), bilinear between the samples.
 		public float GetInterpolatedHeight(float x, float y)
 		{
@@ -157,24 +104,6 @@ namespace UnityEngine
 			float h01 = m_Heights[y0 + 1, x0], h11 = m_Heights[y0 + 1, x0 + 1];
 			float h = (h00 * (1f - tx) + h10 * tx) * (1f - ty) + (h01 * (1f - tx) + h11 * tx) * ty;
 			return h * m_Size.y;
-		}
-
-		// Surface normal at normalised coordinates, from the slopes of the interpolated heights.
-		public Vector3 GetInterpolatedNormal(float x, float y)
-		{
-			float cells = Mathf.Max(1, m_HeightmapResolution - 1);
-			float du = 1f / cells;
-			float dx = GetInterpolatedHeight(x + du, y) - GetInterpolatedHeight(x - du, y);
-			float dz = GetInterpolatedHeight(x, y + du) - GetInterpolatedHeight(x, y - du);
-			float stepX = 2f * m_Size.x / cells;
-			float stepZ = 2f * m_Size.z / cells;
-			return new Vector3(-dx / stepX, 1f, -dz / stepZ).normalized;
-		}
-
-		// Slope in degrees at normalised coordinates.
-		public float GetSteepness(float x, float y)
-		{
-			return Vector3.Angle(GetInterpolatedNormal(x, y), Vector3.up);
 		}
 
 		// ---- Splat maps ----
@@ -253,10 +182,8 @@ namespace UnityEngine
 			}
 		}
 
-		public int detailResolution { get { return m_DetailResolution; } }
 		public int detailWidth { get { return m_DetailResolution; } }
 		public int detailHeight { get { return m_DetailResolution; } }
-		public int detailResolutionPerPatch { get { return m_DetailResolutionPerPatch; } }
 
 		// The detail layers are cleared, as in Unity.
 		public void SetDetailResolution(int detailResolution, int resolutionPerPatch)
@@ -305,26 +232,6 @@ namespace UnityEngine
 
 		// ---- Trees ----
 
-		public TreePrototype[] treePrototypes
-		{
-			get { return (TreePrototype[])m_TreePrototypes.Clone(); }
-			set { m_TreePrototypes = value == null ? new TreePrototype[0] : (TreePrototype[])value.Clone(); }
-		}
-
-		public TreeInstance[] treeInstances
-		{
-			get { return (TreeInstance[])m_TreeInstances.Clone(); }
-			set { m_TreeInstances = value == null ? new TreeInstance[0] : (TreeInstance[])value.Clone(); }
-		}
-
-		public int treeInstanceCount { get { return m_TreeInstances.Length; } }
-
-		public TreeInstance GetTreeInstance(int index) { return m_TreeInstances[index]; }
-
-		public void SetTreeInstance(int index, TreeInstance instance) { m_TreeInstances[index] = instance; }
-
-		public void RefreshPrototypes() { }
-
 		private static void CheckRect(int x, int y, int width, int height, int maxWidth, int maxHeight)
 		{
 			if (x < 0 || y < 0 || width < 0 || height < 0 || x + width > maxWidth || y + height > maxHeight)
@@ -349,23 +256,9 @@ namespace UnityEngine
 		private static Terrain s_Active;
 
 		public TerrainData terrainData;
-		public float treeDistance = 5000f;
-		public float treeBillboardDistance = 50f;
-		public float treeCrossFadeLength = 5f;
-		public int treeMaximumFullLODCount = 50;
 		public float detailObjectDistance = 80f;
 		public float detailObjectDensity = 1f;
-		public float heightmapPixelError = 5f;
-		public int heightmapMaximumLOD;
-		public float basemapDistance = 1000f;
-		public int lightmapIndex = -1;
 		public bool castShadows = true;
-		public Material materialTemplate;
-		public bool drawTreesAndFoliage = true;
-		public bool editorRenderFlags;
-
-		private Terrain m_Left, m_Top, m_Right, m_Bottom;
-		private int m_FlushCount;
 
 		// The terrain last enabled in the scene.
 		public static Terrain activeTerrain
@@ -379,18 +272,6 @@ namespace UnityEngine
 					if (t.enabled)
 						s_Active = t;
 				return s_Active;
-			}
-		}
-
-		public static Terrain[] activeTerrains
-		{
-			get
-			{
-				List<Terrain> list = new List<Terrain>();
-				foreach (Terrain t in Object.FindObjectsOfType<Terrain>())
-					if (t.enabled)
-						list.Add(t);
-				return list.ToArray();
 			}
 		}
 
@@ -408,19 +289,6 @@ namespace UnityEngine
 			float u = size.x != 0f ? local.x / size.x : 0f;
 			float v = size.z != 0f ? local.z / size.z : 0f;
 			return terrainData.GetInterpolatedHeight(u, v);
-		}
-
-		public Vector3 GetPosition() { return transform.position; }
-
-		// Tells the terrain its data changed: nothing is cached here, so it only counts.
-		public void Flush() { m_FlushCount++; }
-
-		public void SetNeighbors(Terrain left, Terrain top, Terrain right, Terrain bottom)
-		{
-			m_Left = left;
-			m_Top = top;
-			m_Right = right;
-			m_Bottom = bottom;
 		}
 
 		public static GameObject CreateTerrainGameObject(TerrainData assignTerrain)

@@ -65,28 +65,5 @@ namespace UnityEngine
                 return new Vector3(r * (float)Math.Cos(angle), r * (float)Math.Sin(angle), z);
             }
         }
-
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                float angle = Range(0f, Mathf.PI * 2f);
-                float r = (float)Math.Sqrt(value);
-                return new Vector2(r * (float)Math.Cos(angle), r * (float)Math.Sin(angle));
-            }
-        }
-
-        // A uniformly distributed rotation.
-        public static Quaternion rotation
-        {
-            get
-            {
-                float u1 = value, u2 = value * Mathf.PI * 2f, u3 = value * Mathf.PI * 2f;
-                float s1 = (float)Math.Sqrt(1f - u1), s2 = (float)Math.Sqrt(u1);
-                return new Quaternion(s1 * (float)Math.Sin(u2), s1 * (float)Math.Cos(u2), s2 * (float)Math.Sin(u3), s2 * (float)Math.Cos(u3));
-            }
-        }
-
-        public static Quaternion rotationUniform { get { return rotation; } }
     }
 }

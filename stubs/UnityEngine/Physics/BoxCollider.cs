@@ -6,12 +6,6 @@ namespace UnityEngine
         private Vector3 m_Center = Vector3.zero;
         private Vector3 m_Size = Vector3.one;
 
-        public Vector3 center
-        {
-            get { return m_Center; }
-            set { m_Center = value; }
-        }
-
         public Vector3 size
         {
             get { return m_Size; }

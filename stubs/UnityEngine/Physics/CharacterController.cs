@@ -9,10 +9,8 @@ namespace UnityEngine
         private float m_SlopeLimit = 45f;
         private float m_StepOffset = 0.3f;
         private float m_SkinWidth = 0.08f;
-        private bool m_DetectCollisions = true;
         private CollisionFlags m_CollisionFlags;
         private Vector3 m_Velocity;
-        private float m_FallSpeed;
 
         public Vector3 center
         {
@@ -30,36 +28,6 @@ namespace UnityEngine
         {
             get { return m_Height; }
             set { m_Height = value; }
-        }
-
-        public float slopeLimit
-        {
-            get { return m_SlopeLimit; }
-            set { m_SlopeLimit = value; }
-        }
-
-        public float stepOffset
-        {
-            get { return m_StepOffset; }
-            set { m_StepOffset = value; }
-        }
-
-        public float skinWidth
-        {
-            get { return m_SkinWidth; }
-            set { m_SkinWidth = value; }
-        }
-
-        public bool detectCollisions
-        {
-            get { return m_DetectCollisions; }
-            set { m_DetectCollisions = value; }
-        }
-
-        // The sides touched during the last Move.
-        public CollisionFlags collisionFlags
-        {
-            get { return m_CollisionFlags; }
         }
 
         // Whether the last Move ended on the ground.
@@ -170,19 +138,6 @@ namespace UnityEngine
             float deltaTime = Time.deltaTime;
             m_Velocity = deltaTime > 0f ? (position - start) / deltaTime : Vector3.zero;
             return flags;
-        }
-
-        // Moves at `speed` (its y ignored) over this frame's time, falling under gravity; true when on the ground.
-        public bool SimpleMove(Vector3 speed)
-        {
-            float deltaTime = Time.deltaTime;
-            if (isGrounded)
-                m_FallSpeed = 0f;
-            m_FallSpeed += Physics.gravity.y * deltaTime;
-            Move(new Vector3(speed.x, m_FallSpeed, speed.z) * deltaTime);
-            if (isGrounded)
-                m_FallSpeed = 0f;
-            return isGrounded;
         }
 
         // Offset from the position to the capsule's world middle, the world radius and half the world height.

@@ -11,12 +11,6 @@ namespace UnityEngine
         private bool m_Enabled = true;
         private bool m_IsTrigger;
 
-        public bool enabled
-        {
-            get { return m_Enabled; }
-            set { m_Enabled = value; }
-        }
-
         public bool isTrigger
         {
             get { return m_IsTrigger; }
@@ -62,23 +56,12 @@ namespace UnityEngine
             return RaycastShape(ray.origin, direction, distance, out hitInfo);
         }
 
-        public Vector3 ClosestPointOnBounds(Vector3 position)
-        {
-            return PhysicsGeometry.ClosestPointOnBox(bounds, position);
-        }
-
         // ---- for Physics and the subclasses ----
 
         // Not destroyed, enabled, on an active object.
         internal bool IsLive()
         {
             return this != null && m_Enabled && gameObject.activeInHierarchy;
-        }
-
-        // A CharacterController or a collider carried by a rigidbody: the ones that raise trigger and collision messages.
-        internal bool IsDynamic()
-        {
-            return this is CharacterController || attachedRigidbody != null;
         }
 
         internal virtual Bounds ComputeWorldBounds()

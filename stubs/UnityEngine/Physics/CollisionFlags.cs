@@ -8,8 +8,5 @@ namespace UnityEngine
         Sides = 1,
         Above = 2,
         Below = 4,
-        CollidedSides = 1,
-        CollidedAbove = 2,
-        CollidedBelow = 4
     }
 }

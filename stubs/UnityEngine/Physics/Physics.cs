@@ -16,12 +16,6 @@ namespace UnityEngine
         // The pairs that touched at the last step.
         private static Dictionary<PairKey, Contact> s_Contacts = new Dictionary<PairKey, Contact>();
 
-        public static Vector3 gravity
-        {
-            get { return s_Gravity; }
-            set { s_Gravity = value; }
-        }
-
         // ---- layers and pairs ----
 
         public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
@@ -47,32 +41,11 @@ namespace UnityEngine
             return (s_IgnoredLayers[layer1] & (1 << layer2)) != 0;
         }
 
-        public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore = true)
-        {
-            PairKey key = new PairKey(collider1, collider2);
-            if (ignore)
-                s_IgnoredPairs.Add(key);
-            else
-                s_IgnoredPairs.Remove(key);
-        }
-
         // ---- ray queries ----
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-        {
-            RaycastHit hit;
-            return Raycast(origin, direction, out hit, distance, layerMask);
-        }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
         {
             return Nearest(origin, direction, distance, layerMask, 0f, out hitInfo);
-        }
-
-        public static bool Raycast(Ray ray, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-        {
-            RaycastHit hit;
-            return Raycast(ray.origin, ray.direction, out hit, distance, layerMask);
         }
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
@@ -92,40 +65,6 @@ namespace UnityEngine
             return RaycastAll(ray.origin, ray.direction, distance, layerMask);
         }
 
-        public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers)
-        {
-            RaycastHit hit;
-            return Linecast(start, end, out hit, layerMask);
-        }
-
-        public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers)
-        {
-            Vector3 line = end - start;
-            return Raycast(start, line, out hitInfo, line.magnitude, layerMask);
-        }
-
-        // A sphere of `radius` swept along the ray; the hit point is where the sphere first touches.
-        public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-        {
-            return Nearest(origin, direction, distance, layerMask, radius, out hitInfo);
-        }
-
-        public static bool SphereCast(Ray ray, float radius, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-        {
-            RaycastHit hit;
-            return SphereCast(ray.origin, radius, ray.direction, out hit, distance, layerMask);
-        }
-
-        public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-        {
-            return SphereCast(ray.origin, radius, ray.direction, out hitInfo, distance, layerMask);
-        }
-
-        public static RaycastHit[] SphereCastAll(Ray ray, float radius, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-        {
-            return AllHits(ray.origin, ray.direction, distance, layerMask, radius).ToArray();
-        }
-
         // ---- overlap queries ----
 
         // The colliders that the sphere touches.
@@ -138,16 +77,6 @@ namespace UnityEngine
                     found.Add(collider);
             }
             return found.ToArray();
-        }
-
-        public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers)
-        {
-            foreach (Collider collider in Collider.CollectLive())
-            {
-                if (InMask(collider, layerMask) && collider.OverlapsSphere(position, radius))
-                    return true;
-            }
-            return false;
         }
 
         // ---- query helpers ----

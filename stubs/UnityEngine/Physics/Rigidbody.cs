@@ -27,58 +27,10 @@ namespace UnityEngine
             set { m_Velocity = value; m_Sleeping = false; }
         }
 
-        public Vector3 angularVelocity
-        {
-            get { return m_AngularVelocity; }
-            set { m_AngularVelocity = value; m_Sleeping = false; }
-        }
-
-        public float mass
-        {
-            get { return m_Mass; }
-            set { m_Mass = Mathf.Max(1e-7f, value); }
-        }
-
-        public float drag
-        {
-            get { return m_Drag; }
-            set { m_Drag = value; }
-        }
-
-        public float angularDrag
-        {
-            get { return m_AngularDrag; }
-            set { m_AngularDrag = value; }
-        }
-
         public bool isKinematic
         {
             get { return m_IsKinematic; }
             set { m_IsKinematic = value; }
-        }
-
-        public bool useGravity
-        {
-            get { return m_UseGravity; }
-            set { m_UseGravity = value; }
-        }
-
-        public bool freezeRotation
-        {
-            get { return m_FreezeRotation; }
-            set { m_FreezeRotation = value; }
-        }
-
-        public Vector3 position
-        {
-            get { return transform.position; }
-            set { transform.position = value; }
-        }
-
-        public Quaternion rotation
-        {
-            get { return transform.rotation; }
-            set { transform.rotation = value; }
         }
 
         protected internal override void OnComponentAdded()
@@ -142,35 +94,6 @@ namespace UnityEngine
             Vector3 direction = bodyPosition - source;
             direction = direction.sqrMagnitude > 1e-12f ? direction.normalized : Vector3.up;
             AddForce(direction * strength, mode);
-        }
-
-        public void MovePosition(Vector3 position)
-        {
-            transform.position = position;
-        }
-
-        public void MoveRotation(Quaternion rotation)
-        {
-            transform.rotation = rotation;
-        }
-
-        public void Sleep()
-        {
-            m_Sleeping = true;
-            m_Velocity = Vector3.zero;
-            m_AngularVelocity = Vector3.zero;
-            m_PendingAcceleration = Vector3.zero;
-            m_PendingAngularAcceleration = Vector3.zero;
-        }
-
-        public void WakeUp()
-        {
-            m_Sleeping = false;
-        }
-
-        public bool IsSleeping()
-        {
-            return m_Sleeping;
         }
 
         // ---- the physics step ----

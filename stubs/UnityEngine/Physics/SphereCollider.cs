@@ -6,12 +6,6 @@ namespace UnityEngine
         private Vector3 m_Center = Vector3.zero;
         private float m_Radius = 0.5f;
 
-        public Vector3 center
-        {
-            get { return m_Center; }
-            set { m_Center = value; }
-        }
-
         public float radius
         {
             get { return m_Radius; }
