@@ -59,6 +59,7 @@ public static class Program
 		}
 		Console.WriteLine("World made and island loaded after " + Time.frameCount + " frames, " + (watch.ElapsedMilliseconds / 1000f).ToString("F1") + "s");
 		PrintLoadedIsland();
+		PlayIsland();
 		foreach (string e in UnityHost.Errors) Console.WriteLine("Logged error: " + e.Split('\n')[0]);
 		foreach (Exception e in UnityHost.Exceptions) Console.WriteLine("Exception: " + e.GetType().Name + " " + (e.StackTrace ?? "").Trim().Split('\n')[0]);
 		return Application.loadedLevelName == "_GameScene" ? 0 : 1;
@@ -86,6 +87,46 @@ public static class Program
 		Console.Write("  files:");
 		foreach (string f in own) Console.Write(" " + Path.GetFileName(f));
 		Console.WriteLine(" + " + meshes.Length + " combined mesh files in " + island + "/");
+	}
+
+	// Play on the island: the NPC manager, started at the load's stage 13, spawns the stage's bots away from the player as
+	// time passes. The player puts the first equippable item of the class's kit on slot 1 (as dropping it there does), takes
+	// it in hand with the slot key and walks forward a little; then the player's and the bots' state.
+	static void PlayIsland()
+	{
+		const float seconds = 6f;
+		float end = Time.time + seconds;
+		C_Inventory kit = C_FPSPlayer.m_Instance.GetComponent<C_Inventory>();
+		Console.WriteLine("Player's inventory: " + string.Join(", ", kit.Items.ConvertAll(i => i.ItemName)));
+		C_PickupItem tool = kit.Items.Find(i => i.IsEquippable);
+		if (tool != null) C_PlayerEquipmentController.m_Instance.AssignItemToSlot(tool, 0);
+		Input.PressKey(KeyCode.Alpha1);
+		Input.SetKey(KeyCode.W, true);
+		for (int frame = 1; Time.time < end; frame++)
+		{
+			UnityHost.Step(kStep);
+			if (frame == 60) Input.SetKey(KeyCode.W, false);
+			if (frame % 60 == 0)
+				Console.WriteLine("  t+" + (frame * kStep).ToString("F0") + "s: " + UnityEngine.Object.FindObjectsOfType<C_BotAICore>().Length + " bots, "
+					+ UnityEngine.Object.FindObjectsOfType<AI_HunterSquad>().Length + " squads");
+		}
+
+		C_FPSPlayer player = C_FPSPlayer.m_Instance;
+		C_PlayerEquipmentController equipment = C_PlayerEquipmentController.m_Instance;
+		Console.WriteLine("After " + seconds + "s of play: player at " + player.transform.position
+			+ ", health " + player.GetComponent<C_CharacterHealth>().CurrentHealth
+			+ ", vitality " + player.GetComponent<C_CharacterVitality>().CurrentVitality
+			+ ", equipped " + (equipment._equippedItem != null ? equipment._equippedItem.name : "-")
+			+ " (slot " + (equipment.m_ActiveEquipSlot + 1) + ": " + string.Join(", ", equipment.m_SlotItems) + ")");
+		C_BotAICore[] bots = UnityEngine.Object.FindObjectsOfType<C_BotAICore>();
+		Console.WriteLine(bots.Length + " bots:");
+		foreach (C_BotAICore bot in bots)
+		{
+			C_Character character = bot.GetComponent<C_Character>();
+			Console.WriteLine("  " + bot.name + ": faction " + (character != null ? character.m_Faction.ToString() : "-") + ", state "
+				+ (string.IsNullOrEmpty(bot.m_CurrentStateName) ? "-" : bot.m_CurrentStateName) + ", at " + bot.transform.position
+				+ ", " + Vector3.Distance(bot.transform.position, player.transform.position).ToString("F0") + " m from the player");
+		}
 	}
 
 	// The island loaded into the game scene: where the player stands and what was rebuilt from the files.

@@ -82,9 +82,17 @@ public static partial class SceneSetup
 		return go;
 	}
 
+	// "P_Persist": the save manager (it keeps its object through the loads, DontDestroyOnLoad) with the item prefabs it
+	// saves and loads by name, and the managers whose data the island changer reads in before it asks for a level and a
+	// new world resets from the main menu: progress, voice-over, stats.
 	internal static GameObject PersistPrefab()
 	{
-		return Prefab("P_Persist", go => go.AddComponent<C_SaveManager>());
+		return Prefab("P_Persist", go =>
+		{
+			go.AddComponent<C_SaveManager>().m_PickupItems = AllItemPrefabs();   // Scenes/Inventory.cs
+			ProgressManagers(go);                                               // Scenes/Progress.cs
+			Obj("P_GameStats", go, typeof(C_GameStatsManager)).GetComponent<C_GameStatsManager>().m_GameStatsData = new C_GameStatsData();
+		});
 	}
 
 	internal static GameObject MainCamera()
@@ -142,14 +150,15 @@ public static partial class SceneSetup
 		BuildWorldGenParts();
 	}
 
+	// The player's camera is the scene's main camera (P_PlayerSystem/FPSCamera/MainCamera): the player comes before the
+	// sky, which puts its sun shafts on it.
 	static void BuildGameScene()
 	{
-		MainCamera();
 		ScreenFader();
-		s_UiCamera = Obj("UiCamera", null, typeof(Camera), typeof(C_UIMenuToggler));
+		s_UiCamera = Obj("UiCamera", null, typeof(Camera), typeof(C_UIMenuToggler), typeof(Vignetting), typeof(SepiaToneEffect));
 		BuildWorldParts();
-		BuildSkyParts();
 		BuildPlayerParts();
+		BuildSkyParts();
 		BuildHudParts();
 		BuildInventoryParts();
 		BuildProgressParts();
@@ -167,8 +176,8 @@ public static partial class SceneSetup
 	static partial void BuildEndGameParts();                       // Scenes/Menus.cs
 	static partial void BuildWorldGenParts();                      // Scenes/World.cs
 	static partial void BuildWorldParts();                         // Scenes/World.cs: managers, terrain, island
+	static partial void BuildPlayerParts();                        // Scenes/Player.cs: P_PlayerSystem with the main camera
 	static partial void BuildSkyParts();                           // Scenes/Sky.cs
-	static partial void BuildPlayerParts();                        // Scenes/Player.cs: P_PlayerSystem
 	static partial void BuildHudParts();                           // Scenes/Player.cs: the HUD
 	static partial void BuildInventoryParts();                     // Scenes/Inventory.cs
 	static partial void BuildProgressParts();                      // Scenes/Progress.cs

@@ -37,7 +37,8 @@ public static partial class SceneSetup
 		};
 		manager.m_ReleaseStages = manager.m_DefaultReleaseStages;
 		manager.m_ItemsToGuard = new C_PickupItem[0];
-		manager.m_RegionTypesToSpawnSquadIn = new List<string> { "Road", "Village" };
+		// (with the fields, so that every island has some: with none the squads drop at the manager's own place, off the island)
+		manager.m_RegionTypesToSpawnSquadIn = new List<string> { "Road", "Village", "VillageIndustrial", "HedgedField", "WalledField", "FencedField" };
 		manager.m_RegionTypesToSpawnSquireIn = new List<string> { "Village", "Keep" };
 		manager.m_RegionTypesToSpawnScareCrowIn = new List<string> { "WalledField", "HedgedField" };
 		manager.m_RegionTypesToSpawnPoacherIn = new List<string> { "Forest", "DecidForest", "Copse" };
@@ -188,6 +189,7 @@ public static partial class SceneSetup
 
 		GameObject headCollider = Obj("HeadCollider", root, typeof(SphereCollider), typeof(AudioSource), typeof(C_HeadCollider));
 		headCollider.GetComponent<SphereCollider>().radius = 0.2f;
+		headCollider.GetComponent<SphereCollider>().isTrigger = true;   // hit by shots and sight rays; the bot's own capsule doesn't stand on it
 		headCollider.transform.localPosition = new Vector3(0, 1.7f, 0);
 		headCollider.GetComponent<C_HeadCollider>().m_pHeadTransform = head;
 

@@ -33,11 +33,7 @@ public static partial class SceneSetup
 
 	static partial void BuildInventoryParts()
 	{
-		C_PickupItem[] items = AllItemPrefabs();
-		// The save manager came with the persistent object; its prefab holds the list too, for later sessions.
-		PersistPrefab().GetComponent<C_SaveManager>().m_PickupItems = items;
-		if (C_SaveManager.m_Instance != null) C_SaveManager.m_Instance.m_PickupItems = items;
-
+		// (the save manager's item list is on the persistent object's prefab: SceneSetup.PersistPrefab)
 		GameObject player = s_PlayerSystem;
 		Transform facing = player != null ? player.transform.Find("FPSCamera") : null;
 		InventoryUiManager ui = BuildInventoryUi(facing);
@@ -188,7 +184,7 @@ public static partial class SceneSetup
 					binoculars.m_ZoomedOutFOV = 30;   // under 40: the look slows by (40 - fov) / 5
 					binoculars.m_ZoomedInFOV = 5;
 					binoculars.m_pViewCamera = fpsCamera.GetComponent<Camera>();
-					binoculars.m_pWeaponCamera = fpsCamera.GetComponent<Camera>();   // the camera with the vignette
+					binoculars.m_pWeaponCamera = fpsCamera.transform.Find("MainCamera/WeaponCamera").GetComponent<Camera>();   // the camera with the vignette
 					binoculars.m_pC_PlayerEquipmentController = equipment;
 					binoculars.m_pC_FPSPlayer = fpsPlayer;
 					binoculars.m_pvp_FPSCamera = fpsCam;

@@ -78,16 +78,17 @@ public static partial class SceneSetup
 		MenuManagers();
 	}
 
-	// The master volume on the listening camera, and the stats that the game options mark (indicators used), where
-	// no other part of the scene holds them.
+	// The master volume on the listening camera (a root, or the player's), where no other part of the scene holds it.
+	// (The stats that the game options mark are on the persistent P_Persist.)
 	static void MenuManagers()
 	{
 		if (!SceneHolds<C_PlayerVolume>())
 		{
 			GameObject camera = s_SceneRoots.Find(go => go.name == "MainCamera");
+			Transform playerCamera = s_PlayerSystem != null ? s_PlayerSystem.transform.Find("FPSCamera/MainCamera") : null;
+			if (camera == null && playerCamera != null && s_SceneRoots.Contains(s_PlayerSystem)) camera = playerCamera.gameObject;
 			(camera ?? Obj("P_PlayerVolume", null)).AddComponent<C_PlayerVolume>();
 		}
-		if (!SceneHolds<C_GameStatsManager>() && C_GameStatsManager.m_Instance == null) Obj("P_GameStatsManager", null, typeof(C_GameStatsManager));
 	}
 
 	// Scenes/World.cs may fill this: the main menu's world objects (C_MenuGeneration under the UI camera, C_ChangeIslands...).
@@ -363,9 +364,6 @@ public static partial class SceneSetup
 		menu.m_pStatsText = MenuLabel("Stats", holder);
 		MenuButton("MainMenu", holder, menu, "MainMenu", 1);
 		PlayerClassLoadOuts();
-		// The stats it shows, and the voice-over it stops on leaving.
-		Obj("P_GameStats", null, typeof(C_GameStatsManager)).GetComponent<C_GameStatsManager>().m_GameStatsData = new C_GameStatsData();
-		GameObject vo = Obj("P_VoiceOverManager", null, typeof(AudioSource), typeof(C_VoiceOverManager));
-		vo.GetComponent<C_VoiceOverManager>().m_pAudioSource = vo.GetComponent<AudioSource>();
+		// (the stats it shows and the voice-over it stops on leaving are on the persistent P_Persist)
 	}
 }

@@ -1,6 +1,8 @@
 // The game scene's player: "P_PlayerSystem" (the UFPS motor and camera, health, vitality, the survival monitors,
 // the equipment controller with its "NoWeapon" hands) and the HUD beside the UI camera, with the objects the
-// player's scripts find by name ("crosshair", "Indicator-*", "PlayerHud", "FPSCamera", "WeaponCamera").
+// player's scripts find by name ("crosshair", "Indicator-*", "PlayerHud", "FPSCamera", "MainCamera", "WeaponCamera").
+// The view: "FPSCamera" (the UFPS look) holds the scene's main camera "MainCamera" (the image effects, the under-water
+// view), which holds "WeaponCamera" (the screen effects, the binoculars' vignette).
 using UnityEngine;
 using TrackIRUnity;
 
@@ -32,7 +34,7 @@ public static partial class SceneSetup
 		// The camera is made first: its UFPS look runs before the player's LateUpdate, which rolls it for the lean
 		// (the order Unity's script execution order gives them in the game).
 		GameObject fpsCamera = Obj("FPSCamera", null, typeof(Camera), typeof(vp_FPSCamera), typeof(AudioSource),
-			typeof(AudioChorusFilter), typeof(Vignetting), typeof(C_UnderWaterFX));
+			typeof(AudioChorusFilter));
 		GameObject player = s_PlayerSystem = Obj("P_PlayerSystem", null,
 			typeof(CharacterController), typeof(vp_FPSController), typeof(C_FPSPlayer), typeof(AudioSource),
 			typeof(C_CharacterHealth), typeof(C_CharacterVitality), typeof(C_BleedMonitor), typeof(C_StarvingMonitor),
@@ -42,17 +44,24 @@ public static partial class SceneSetup
 		player.tag = "Player";
 		player.transform.position = new Vector3(0.0f, 50.0f, 0.0f);
 
-		// The view: UFPS camera with the underwater fog and vignette; the weapon camera carries the screen effects.
+		// The view: the UFPS camera; in it the main camera with the underwater fog and vignette; in that the weapon
+		// camera with the screen effects.
 		fpsCamera.transform.parent = player.transform;
 		fpsCamera.transform.localPosition = new Vector3(0.0f, 0.6f, 0.0f);
 		fpsCamera.GetComponent<AudioChorusFilter>().enabled = false;
-		fpsCamera.GetComponent<Vignetting>().enabled = false;
-		fpsCamera.GetComponent<C_UnderWaterFX>().m_UnderWaterFogColor = new Color(0.1f, 0.25f, 0.3f, 1.0f);
+		GameObject mainCamera = Obj("MainCamera", fpsCamera, typeof(Camera), typeof(SSAOEffectDepthCutoff), typeof(Vignetting), typeof(C_UnderWaterFX));
+		mainCamera.tag = "MainCamera";
+		mainCamera.transform.localPosition = Vector3.zero;
+		mainCamera.GetComponent<Vignetting>().enabled = false;
+		mainCamera.GetComponent<C_UnderWaterFX>().m_UnderWaterFogColor = new Color(0.1f, 0.25f, 0.3f, 1.0f);
 		// The TrackIR head look turns a head inside the UFPS camera's look.
 		GameObject head = Obj("TrackIRHead", fpsCamera, typeof(FreeLookHandler), typeof(C_TrackIRCamera));
-		GameObject weaponCamera = Obj("WeaponCamera", fpsCamera, typeof(Camera), typeof(C_Dream), typeof(C_Wiggle), typeof(GrayscaleEffect), typeof(C_InjuryToCamFX));
+		GameObject weaponCamera = Obj("WeaponCamera", mainCamera, typeof(Camera), typeof(C_Dream), typeof(C_Wiggle), typeof(GrayscaleEffect),
+			typeof(C_InjuryToCamFX), typeof(Vignetting));
+		weaponCamera.transform.localPosition = Vector3.zero;
 		weaponCamera.GetComponent<C_Dream>().enabled = false;
 		weaponCamera.GetComponent<C_Wiggle>().enabled = false;
+		weaponCamera.GetComponent<Vignetting>().enabled = false;
 		foreach (string weaponName in s_PlayerFPSWeaponNames)
 		{
 			GameObject weapon = Obj(weaponName, fpsCamera, typeof(vp_FPSWeapon), typeof(vp_FPSShooter));
@@ -152,15 +161,13 @@ public static partial class SceneSetup
 
 		GameObject indicators = Obj("P_BotIndicators", hud, typeof(C_BotIndicators));
 		C_BotIndicators bots = indicators.GetComponent<C_BotIndicators>();
-		bots.m_pFPSCam = fpsCamera.GetComponent<Camera>();
+		bots.m_pFPSCam = fpsCamera.transform.Find("MainCamera").GetComponent<Camera>();
 		bots.m_pUICam = s_UiCamera.GetComponent<Camera>();
 		bots.m_pIndicatorSpritePrefab = Prefab("P_BotIndicatorSprite", HudStateSprite);
 
 		GameObject compass = Obj("P_Compass", hud, typeof(C_CompassPoints));
 		Quad("CompassPoints", compass);
 		compass.GetComponent<C_CompassPoints>().m_pPointerPrefab = Prefab("P_CompassPointer", HudStateSprite);
-
-		Obj("P_GameStats", null, typeof(C_GameStatsManager)).GetComponent<C_GameStatsManager>().m_GameStatsData = new C_GameStatsData();
 	}
 
 	// An EZ GUI state sprite (NPC state icons, compass pointers): a toggle with its renderer and a collider.

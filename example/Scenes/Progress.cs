@@ -1,22 +1,25 @@
-// The game scene's progress parts: the progress manager with the fragment caches it drops, the stone that takes the
-// fragments back (with its pie display), the fragment counts, the voice-over manager and the text reader that shows
-// tips, letters, books and plaques; and the _EndCredits level that the last fragment leads to.
+// The game scene's progress parts: the stone that takes the fragments back (with its pie display), the fragment counts
+// and the text reader that shows tips, letters, books and plaques; the progress manager (with the fragment caches it
+// drops) and the voice-over manager, which live on the persistent "P_Persist" (SceneSetup.PersistPrefab); and the
+// _EndCredits level that the last fragment leads to.
 using UnityEngine;
 
 public static partial class SceneSetup
 {
 	internal static readonly string[] s_FragmentNames = { "TeleportPeice4x4", "TeleportPeice2x2", "TeleportPeice1x2", "TeleportPeice1x1" };
 
-	static partial void BuildProgressParts()
+	// The persistent managers, children of the P_Persist prefab: progress and voice-over.
+	static void ProgressManagers(GameObject persist)
 	{
-		// The progress manager and what it instantiates.
-		C_ProgressManager progress = Obj("P_ProgressManager", null, typeof(C_ProgressManager)).GetComponent<C_ProgressManager>();
+		// The progress manager and what it instantiates; a full cache is guarded (the NPC manager sends squads to it).
+		C_ProgressManager progress = Obj("P_ProgressManager", persist, typeof(C_ProgressManager)).GetComponent<C_ProgressManager>();
 		progress.m_pTeleportCacheFull = Prefab("P_TelePeiceHolderFull", go =>
 		{
 			C_InventoryFillerTeleBit filler = go.AddComponent<C_InventoryFillerTeleBit>();
 			filler.m_PeiceArray = new C_PickupItem[s_FragmentNames.Length];
 			for (int i = 0; i < s_FragmentNames.Length; i++) filler.m_PeiceArray[i] = ItemPrefab(s_FragmentNames[i]);   // Scenes/Inventory.cs
 			go.AddComponent<BoxCollider>();
+			go.AddComponent<C_GuardableItem>();
 		});
 		progress.m_pTeleportCacheEmpty = Prefab("P_TelePeiceHolderEmpty", go =>
 		{
@@ -28,6 +31,23 @@ public static partial class SceneSetup
 		progress.m_pEndGameBurst1 = ProgressBurstPrefab("P_EndGameBurst1");
 		progress.m_ToolTipPrefab = Prefab("P_ToolTip", ProgressToolTip);
 		progress.m_BannedFragRegions = new string[0];
+
+		// The voice-over: one clip per event for each voice, the four "returned a fragment" clips last.
+		GameObject vo = Obj("P_VoiceOverManager", persist, typeof(AudioSource), typeof(C_VoiceOverManager));
+		C_VoiceOverManager voice = vo.GetComponent<C_VoiceOverManager>();
+		voice.m_pAudioSource = vo.GetComponent<AudioSource>();
+		int numClips = (int)VoEvents.m_ReturnToFrag1 + 4;
+		voice.m_MaleClips = new AudioClip[numClips];
+		voice.m_FemaleClips = new AudioClip[numClips];
+		for (int i = 0; i < numClips; i++)
+		{
+			voice.m_MaleClips[i] = ProgressClip("VoMale" + i);
+			voice.m_FemaleClips[i] = ProgressClip("VoFemale" + i);
+		}
+	}
+
+	static partial void BuildProgressParts()
+	{
 		// God hides the game's UI for the ending (and holds the cheats); the scene has one.
 		bool hasGod = false;
 		foreach (GameObject root in s_SceneRoots) if (root.GetComponent<God>() != null) hasGod = true;
@@ -68,19 +88,6 @@ public static partial class SceneSetup
 		counts.m_CounterTextures = new Texture[10];
 		for (int i = 0; i < 10; i++) counts.m_CounterTextures[i] = new Texture2D(4, 4) { name = "Counter" + i };
 		if (s_PlayerSystem != null) counts.m_pPlayerInv = s_PlayerSystem.GetComponent<C_Inventory>();
-
-		// The voice-over: one clip per event for each voice, the four "returned a fragment" clips last.
-		GameObject vo = Obj("P_VoiceOverManager", null, typeof(AudioSource), typeof(C_VoiceOverManager));
-		C_VoiceOverManager voice = vo.GetComponent<C_VoiceOverManager>();
-		voice.m_pAudioSource = vo.GetComponent<AudioSource>();
-		int numClips = (int)VoEvents.m_ReturnToFrag1 + 4;
-		voice.m_MaleClips = new AudioClip[numClips];
-		voice.m_FemaleClips = new AudioClip[numClips];
-		for (int i = 0; i < numClips; i++)
-		{
-			voice.m_MaleClips[i] = ProgressClip("VoMale" + i);
-			voice.m_FemaleClips[i] = ProgressClip("VoFemale" + i);
-		}
 
 		// The text reader: a framed window with a text field, over the game.
 		GameObject readerObj = Obj("P_MenuTextReader", s_UiCamera, typeof(C_MenuTextReader));

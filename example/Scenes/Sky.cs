@@ -1,14 +1,14 @@
 // The game scene's sky: the sun manager on "P_SkyLighting" (its light follows the time of day) with the sun light
 // "P_Light" that the day-light presets set, the sun/moon "P_SkyMoonSun", the sky dome "P_SkySphere2" that follows the camera with
-// its scrolling clouds, the dawn and dusk rays (sun shafts on "MainCamera"); and the debug log and version
-// watermark over the game.
+// its scrolling clouds, the dawn and dusk rays (sun shafts on "MainCamera", the player's camera); and the debug log and
+// version watermark over the game.
 using UnityEngine;
 
 public static partial class SceneSetup
 {
 	static partial void BuildSkyParts()
 	{
-		GameObject mainCamera = SkySceneRoot("MainCamera");
+		GameObject mainCamera = s_PlayerSystem.transform.Find("FPSCamera/MainCamera").gameObject;   // Scenes/Player.cs
 		mainCamera.AddComponent<SunShafts>();
 
 		GameObject sky = Obj("P_SkyLighting", null, typeof(Light), typeof(C_SunManager), typeof(C_DawnDuskRays));
@@ -48,18 +48,14 @@ public static partial class SceneSetup
 		presets.Set3SunCol = new Color(0.4f, 0.45f, 0.7f, 1f);
 		presets.Set3SunInt = 0.15f;
 		presets.Set3SkyTex = new Texture2D(4, 4) { name = "HorizonNight" };
+		// The scene's own render settings (a scene holds them), as the day preset sets them: what the scripts that start
+		// before the presets (the under-water view on the player's camera) take for the air's fog.
+		RenderSettings.fogColor = presets.Set1FogCol;
 
 		// The debug log (toggled with k) and the version watermark.
 		GameObject log = Obj("P_DebugLog", s_UiCamera, typeof(C_DebugLog));
 		Quad("Debug_Text1", log).AddComponent<SpriteText>();
 		Quad("Debug_BG", log);
 		Obj("Watermark", s_UiCamera, typeof(SpriteText), typeof(WatermarkUpdater));
-	}
-
-	// A root of the scene being built, by name.
-	static GameObject SkySceneRoot(string name)
-	{
-		foreach (GameObject go in s_SceneRoots) if (go.name == name) return go;
-		return null;
 	}
 }

@@ -51,15 +51,13 @@ public static partial class SceneSetup
 
 	// ---- the main menu ----
 
-	// The island changer (kept through the loads) with its loading curtain, the region manager and the progress and
-	// stats managers a new world starts from, the world generation menu, and the checker that makes the map objects.
+	// The island changer (kept through the loads) with its loading curtain, the region manager, the world generation
+	// menu, and the checker that makes the map objects. (The progress and stats managers that a new world resets are on
+	// the persistent P_Persist.)
 	static partial void BuildMainMenuWorldParts(GameObject uiCamera)
 	{
 		if (C_ChangeIslands.m_Instance == null) ChangeIslandsObject();
 		RegionManager();   // the generation menu's default rarities index its prefabs
-		// A new world resets the progress and the stats (C_ChangeIslands.RegenerateAll).
-		Obj("P_ProgressManager", null, typeof(C_ProgressManager));
-		Obj("P_GameStats", null, typeof(C_GameStatsManager)).GetComponent<C_GameStatsManager>().m_GameStatsData = new C_GameStatsData();
 
 		GameObject gen = Obj("P_MenuGeneration", uiCamera, typeof(C_MenuGeneration));
 		GameObject holder = Obj("Holder", gen);
@@ -121,13 +119,13 @@ public static partial class SceneSetup
 		C_IntroMovie intro = movie.AddComponent<C_IntroMovie>();
 		intro.m_pSlides = new Texture2D[] { new Texture2D(4, 4) { name = "Intro1" }, new Texture2D(4, 4) { name = "Intro2" } };
 		movie.renderer.enabled = false;
-		// The managers the last stages save from: progress (with the fragment caches it drops), voice-over, stats.
+		// The stone circle that the centre island's first fragment is dropped beside, and the text reader of the first
+		// speech's tip (the progress, voice-over and stats managers are on the persistent P_Persist).
 		BuildProgressParts();
 		// (not the map screen's fragment counter: it counts the player's, and no player is made here)
 		foreach (GameObject root in s_SceneRoots.ToArray())
 			if (root.name == "P_TelePeicesDisplay") { s_SceneRoots.Remove(root); UnityEngine.Object.DestroyImmediate(root); }
 			else if (root.name == "P_StoneCircle") root.transform.position = new Vector3(s_WorldSize / 2, 0f, s_WorldSize / 2);   // the island's middle
-		Obj("P_GameStats", null, typeof(C_GameStatsManager)).GetComponent<C_GameStatsManager>().m_GameStatsData = new C_GameStatsData();
 	}
 
 	// ---- the game scene ----

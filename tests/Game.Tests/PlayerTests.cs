@@ -234,7 +234,7 @@ public class PlayerTests
 		sea.name = "P_SeaWater";
 		float seaLevel = islands.m_SeaLevel;
 		Color airFog = RenderSettings.fogColor;
-		GameObject cam = player.transform.Find("FPSCamera").gameObject;
+		GameObject cam = player.transform.Find("FPSCamera/MainCamera").gameObject;
 		C_UnderWaterFX fx = cam.GetComponent<C_UnderWaterFX>();
 		Play(0.2f);
 		Assert.False(fx.m_UnderWater);

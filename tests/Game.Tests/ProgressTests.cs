@@ -88,7 +88,7 @@ public class ProgressTests
 
 	}
 
-	[Fact(Skip = "Needs the player's camera as the first commit finds it: P_PlayerSystem/FPSCamera/MainCamera (Vignetting) with WeaponCamera (GrayscaleEffect) below it (Scenes/Player.cs)")]
+	[Fact]
 	public void TheLastFragmentPlaysTheEndingThenTheCreditsThenTheEndScreen()
 	{
 		StartGameScene();
@@ -136,13 +136,17 @@ public class ProgressTests
 		C_SaveManager.m_Instance.GameProgressSaveData();
 		Assert.Contains("<m_VOFlags>", ProgressXml());
 
-		// The next island load reads the flags back.
+		// The manager persists through the next island load; the load reads the saved flags back (a later, unsaved one is gone).
+		vo.TriggerEvent(VoEvents.m_FoundFire);
+		vo.StopVO();
+		Time.timeScale = 1f;
 		Application.LoadLevel("_GameScene");
 		UnityHost.Run(2, kStep);
-		Assert.False(C_VoiceOverManager.m_Instance.HasEventPlayed(VoEvents.m_FoundBoat));
+		Assert.Same(vo, C_VoiceOverManager.m_Instance);
+		Assert.True(vo.HasEventPlayed(VoEvents.m_FoundFire));
 		C_SaveManager.m_Instance.GameProgressLoadData();
-		Assert.True(C_VoiceOverManager.m_Instance.HasEventPlayed(VoEvents.m_FoundBoat));
-		Assert.False(C_VoiceOverManager.m_Instance.HasEventPlayed(VoEvents.m_FoundFire));
+		Assert.True(vo.HasEventPlayed(VoEvents.m_FoundBoat));
+		Assert.False(vo.HasEventPlayed(VoEvents.m_FoundFire));
 		Assert.Empty(UnityHost.Exceptions);
 	}
 

@@ -69,9 +69,9 @@ public class SavesTests : IDisposable
 
 		C_MenuBoat.m_Instance.SaveQuickSave();
 		foreach (string f in files) Assert.True(File.Exists(Path.Combine(w.Dynamic, f)), f);
-		Assert.Equal(2, WorldFixture.Xml<C_GameProgressData>(Path.Combine(w.Dynamic, "Progress.xml")).m_NumReturned);
 
 		player.GetComponent<C_CharacterHealth>()._currentHealth = 100f;
+		C_ProgressManager.m_Instance.m_Data.m_NumReturned = 0;
 		C_SunManager.m_Instance.TIME = 6f;
 		C_SaveManager.m_Instance.m_PlayerData.m_MapMarkers[2] = Vector3.zero;
 		w.LoadSaved();
@@ -82,6 +82,7 @@ public class SavesTests : IDisposable
 		Assert.Equal(18.5f, C_SaveManager.m_Instance.m_PlayerData.m_TimeOfDay, 1);
 		Assert.Equal("Torch", C_PlayerEquipmentController.m_Instance.m_SlotItems[0]);
 		Assert.Equal(new Vector3(10f, 4f, 20f), C_SaveManager.m_Instance.m_PlayerData.m_MapMarkers[2]);
+		Assert.Equal(2, C_ProgressManager.m_Instance.m_Data.m_NumReturned);
 	}
 
 	[Fact]

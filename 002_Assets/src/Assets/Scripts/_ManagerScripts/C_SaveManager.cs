@@ -359,6 +359,7 @@ public class C_SaveManager : MonoBehaviour
 		if(!File.Exists(path))
 		{
 			Debug.Log("硬盘上无法找到玩家物品栏");
+			InventoryPlayerLoad(true, false);
 			return;
 		}
 
