@@ -16,6 +16,7 @@ public class WorldFixture
 	public readonly Dictionary<string, Island> Islands = new Dictionary<string, Island>();
 	public readonly List<Exception> GenerationExceptions = new List<Exception>();
 	public readonly List<Exception> LoadExceptions = new List<Exception>();
+	public readonly List<string> NewPlayerItems = new List<string>();
 
 	public class Island
 	{
@@ -62,6 +63,7 @@ public class WorldFixture
 			if (!change.m_IsRegenerating && change.m_Done && change.m_Stage == -1 && Application.loadedLevelName == "_GameScene") break;
 		}
 		LoadExceptions.AddRange(UnityHost.Exceptions);
+		foreach (C_PickupItem item in GameObject.Find("P_PlayerSystem").GetComponent<C_Inventory>().Items) NewPlayerItems.Add(item.ItemName);
 	}
 
 	static Island Snapshot()
@@ -160,6 +162,8 @@ public class WorldTests : IDisposable
 		Assert.Equal("Centre", C_ChangeIslands.m_Instance.m_CurrentIsland);
 		Assert.True(File.Exists(Path.Combine(w.Dynamic, "PlayerData.xml")));
 		Assert.True(File.Exists(Path.Combine(w.Dynamic, "Progress.xml")));
+		// the new player starts with the default equipment
+		Assert.Equal(C_PlayerEquipmentController.m_Instance.m_DefaultEquipment.Select(i => i.ItemName).OrderBy(n => n), w.NewPlayerItems.OrderBy(n => n));
 	}
 
 	[Fact]
