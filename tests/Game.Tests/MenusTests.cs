@@ -251,6 +251,8 @@ public class MenusTests
 		Press(C_MenuHomeScreen.m_Instance, "ControlOptions");
 		UnityHost.Step(Frame);
 
+		// the list offers the keys to bind, not the zoom wheel, which is bound for both keyboard and controller
+		Assert.DoesNotContain(controls.m_pKeyBindButtons, item => item.transform.Find("Desc").GetComponent<SpriteText>().Text == "放大/装备下一步");
 		Rebind("Jump", KeyCode.J);
 		Assert.Equal("J", cInput.GetText("Jump"));
 		Assert.Equal("J", KeyBind("Jump").transform.parent.Find("Label").GetComponent<SpriteText>().Text);

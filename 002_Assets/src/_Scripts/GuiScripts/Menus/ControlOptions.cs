@@ -52,8 +52,8 @@ public class C_MenuControlOptions : MonoBehaviour
         "Look Up",
         "Look Down",
         "Toggle Menu",
-        "ZoomIn",
-        "ZoomOut"
+        "放大/装备下一步",
+        "缩小/装备上一页"
     };
     private List<String> m_pKeyboardOnlyButtons = new List<string>
         {
@@ -64,8 +64,8 @@ public class C_MenuControlOptions : MonoBehaviour
             "装备槽5",
             "装备槽6",
             "装备槽7",          
-            "ZoomIn",
-            "ZoomOut"
+            "放大/装备下一步",
+            "缩小/装备上一页"
         };
     #endregion
 
