@@ -64,18 +64,23 @@ namespace UnityEngine
             if (vertices == null || triangles == null || triangles.Length < 3)
                 return base.RaycastShape(origin, direction, maxDistance, out hitInfo);
 
-            Vector3[] world = new Vector3[vertices.Length];
-            for (int i = 0; i < vertices.Length; i++)
-                world[i] = transform.TransformPoint(vertices[i]);
+            // The ray in the mesh's own space, so the vertices need no transforming.
+            Vector3 localOrigin = transform.InverseTransformPoint(origin);
+            Vector3 localDirection = transform.InverseTransformPoint(origin + direction) - localOrigin;
+            float localScale = localDirection.magnitude;
+            if (localScale <= 0f)
+                return false;
+            localDirection /= localScale;
+            float localMax = maxDistance * localScale;
 
             bool found = false;
-            float best = maxDistance;
+            float best = localMax;
             Vector3 bestNormal = Vector3.zero;
             for (int i = 0; i + 2 < triangles.Length; i += 3)
             {
                 float distance;
                 Vector3 normal;
-                if (PhysicsGeometry.RayTriangle(origin, direction, world[triangles[i]], world[triangles[i + 1]], world[triangles[i + 2]], best, out distance, out normal))
+                if (PhysicsGeometry.RayTriangle(localOrigin, localDirection, vertices[triangles[i]], vertices[triangles[i + 1]], vertices[triangles[i + 2]], best, out distance, out normal))
                 {
                     found = true;
                     best = distance;
@@ -84,7 +89,10 @@ namespace UnityEngine
             }
             if (!found)
                 return false;
-            hitInfo = MakeHit(origin + direction * best, bestNormal, best);
+            Vector3 point = transform.TransformPoint(localOrigin + localDirection * best);
+            best = Vector3.Distance(origin, point);
+            bestNormal = transform.TransformDirection(bestNormal).normalized;
+            hitInfo = MakeHit(point, bestNormal, best);
             return true;
         }
     }
