@@ -100,6 +100,7 @@ namespace UnityEngine
 		internal bool m_Done;
 		internal object m_Waiting;     // what the routine yielded last
 		internal float m_ResumeTime;
+		internal int m_YieldFrame;      // the frame it yielded on: null and WaitForSeconds go on in a later frame
 		readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
 
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
@@ -119,8 +120,8 @@ namespace UnityEngine
 		{
 			if (m_Done) return false;
 			object w = m_Waiting;
-			if (w == null) return phase == null;
-			if (w is WaitForSeconds) return phase == null && Time.time >= m_ResumeTime;
+			if (w == null) return phase == null && Time.frameCount > m_YieldFrame;
+			if (w is WaitForSeconds) return phase == null && Time.frameCount > m_YieldFrame && Time.time >= m_ResumeTime;
 			if (w is WaitForEndOfFrame) return phase == typeof(WaitForEndOfFrame);
 			if (w is WaitForFixedUpdate) return phase == typeof(WaitForFixedUpdate);
 			if (w is Coroutine) return phase == null && ((Coroutine)w).m_Done;
@@ -145,6 +146,7 @@ namespace UnityEngine
 				object y = top.Current;
 				if (y is IEnumerator) { m_Stack.Push((IEnumerator)y); continue; }
 				m_Waiting = y;
+				m_YieldFrame = Time.frameCount;
 				if (y is WaitForSeconds) m_ResumeTime = Time.time + ((WaitForSeconds)y).m_Seconds;
 				return;
 			}
