@@ -72,14 +72,35 @@ namespace UnityEngine
         // Slab test. `direction` is unit length. A ray that starts inside the box does not hit it (as in Unity).
         internal static bool RayBox(Vector3 origin, Vector3 direction, Bounds bounds, float maxDistance, out float distance, out Vector3 normal)
         {
-            distance = 0f;
+            float leave;
+            int enterAxis;
+            float enterSign;
             normal = Vector3.zero;
+            if (!Slabs(origin, direction, bounds, out distance, out leave, out enterAxis, out enterSign))
+                return false;
+            if (distance <= 0f || distance > maxDistance)
+                return false;
+            normal = AxisVector(enterAxis, enterSign);
+            return true;
+        }
+
+        // Where the whole line through the ray enters and leaves the box (enter < 0 when the origin is inside).
+        internal static bool RayBoxInterval(Vector3 origin, Vector3 direction, Bounds bounds, out float enter, out float leave)
+        {
+            int enterAxis;
+            float enterSign;
+            return Slabs(origin, direction, bounds, out enter, out leave, out enterAxis, out enterSign) && leave >= 0f;
+        }
+
+        // The line's interval inside the box's three slabs, and the axis (and side) by which it enters.
+        static bool Slabs(Vector3 origin, Vector3 direction, Bounds bounds, out float enter, out float leave, out int enterAxis, out float enterSign)
+        {
+            enter = float.NegativeInfinity;
+            leave = float.PositiveInfinity;
+            enterAxis = -1;
+            enterSign = 0f;
             Vector3 min = bounds.min;
             Vector3 max = bounds.max;
-            float enter = 0f;
-            float leave = maxDistance;
-            int enterAxis = -1;
-            float enterSign = 0f;
             for (int axis = 0; axis < 3; axis++)
             {
                 float o = Axis(origin, axis);
@@ -106,49 +127,11 @@ namespace UnityEngine
                     enterAxis = axis;
                     enterSign = sign;
                 }
-                if (t2 < leave)
-                    leave = t2;
-                if (enter > leave)
-                    return false;
-            }
-            if (enterAxis < 0)
-                return false;
-            distance = enter;
-            normal = AxisVector(enterAxis, enterSign);
-            return true;
-        }
-
-        // Where the whole line through the ray enters and leaves the box (enter < 0 when the origin is inside).
-        internal static bool RayBoxInterval(Vector3 origin, Vector3 direction, Bounds bounds, out float enter, out float leave)
-        {
-            enter = float.NegativeInfinity;
-            leave = float.PositiveInfinity;
-            Vector3 min = bounds.min;
-            Vector3 max = bounds.max;
-            for (int axis = 0; axis < 3; axis++)
-            {
-                float o = Axis(origin, axis);
-                float d = Axis(direction, axis);
-                float lo = Axis(min, axis);
-                float hi = Axis(max, axis);
-                if (Mathf.Abs(d) < 1e-9f)
-                {
-                    if (o < lo || o > hi)
-                        return false;
-                    continue;
-                }
-                float t1 = (lo - o) / d;
-                float t2 = (hi - o) / d;
-                if (t1 > t2)
-                {
-                    float swap = t1; t1 = t2; t2 = swap;
-                }
-                enter = Mathf.Max(enter, t1);
                 leave = Mathf.Min(leave, t2);
                 if (enter > leave)
                     return false;
             }
-            return leave >= 0f;
+            return true;
         }
 
         // Whether the line through the ray meets the box within [0, maxDistance], also from inside (used to cull before exact tests).
