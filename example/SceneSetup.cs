@@ -63,6 +63,17 @@ public static partial class SceneSetup
 		return go;
 	}
 
+	// Blank art: a named material, and a silent clip of the given length.
+	internal static Material BlankMaterial(string name)
+	{
+		return new Material(Shader.Find("Diffuse")) { name = name };
+	}
+
+	internal static AudioClip BlankClip(string name, float seconds)
+	{
+		return AudioClip.Create(name, (int)(44100 * seconds), 1, 44100, false, false);
+	}
+
 	internal static T Text<T>(string name, GameObject parent) where T : Component
 	{
 		return Obj(name, parent, typeof(T)).GetComponent<T>();

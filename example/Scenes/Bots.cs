@@ -105,7 +105,7 @@ public static partial class SceneSetup
 			gear.m_Hats = new Mesh[] { new Mesh { name = "Hat_Flat" }, new Mesh { name = "Hat_Deer" } };
 			gear.m_HatMats = new Material[] { new Material(Shader.Find("Diffuse")), new Material(Shader.Find("Diffuse")) };
 			gear.m_Taches = new Mesh[] { new Mesh { name = "Tache" } };
-			gear.m_DieSounds = new List<AudioClip> { BotClip("PoacherDie") };
+			gear.m_DieSounds = new List<AudioClip> { BlankClip("PoacherDie", 0.1f) };
 			gear.m_RagDollPrefab = ShooterRagdoll("P_PoacherRagdoll");
 		});
 	}
@@ -148,7 +148,7 @@ public static partial class SceneSetup
 
 			C_SquireGear gear = root.AddComponent<C_SquireGear>();
 			gear.m_pModel = model;
-			gear.m_DieSounds = new List<AudioClip> { BotClip("SquireDie") };
+			gear.m_DieSounds = new List<AudioClip> { BlankClip("SquireDie", 0.1f) };
 			gear.m_RagDollPrefab = ShooterRagdoll("P_SquireRagdoll");
 		});
 	}
@@ -177,7 +177,7 @@ public static partial class SceneSetup
 		model.AddComponent<Animator>().runtimeAnimatorController = BotAnimatorController();
 		model.AddComponent<AudioSource>();
 		C_BotFootsteps footsteps = model.AddComponent<C_BotFootsteps>();
-		footsteps.m_BotAudioArrays = new C_BotAudioArray[] { new C_BotAudioArray { m_BotClips = new AudioClip[] { BotClip("BotStep") } } };
+		footsteps.m_BotAudioArrays = new C_BotAudioArray[] { new C_BotAudioArray { m_BotClips = new AudioClip[] { BlankClip("BotStep", 0.1f) } } };
 		Transform head = model.transform.Find("Armature/Hips/Spine/Head");
 		gunAnchor = model.transform.Find("Armature/Hips/Spine/RightHand/GunAnchor");
 
@@ -240,13 +240,6 @@ public static partial class SceneSetup
 		};
 	}
 
-	static AudioClip BotClip(string name)
-	{
-		AudioClip clip = AudioClip.Create(name, 4410, 1, 44100, false, false);
-		clip.name = name;
-		return clip;
-	}
-
 	static GameObject ShooterRagdoll(string name)
 	{
 		return Prefab(name, root => ShooterModel(root, "Model"));
@@ -266,7 +259,7 @@ public static partial class SceneSetup
 			gun.OptimumRangeForAi = 20;
 			gun.SecondsBetweenShots = 1;
 			gun.ShotAIVolume = 100;
-			gun.ShotSound = BotClip("RifleShot");
+			gun.ShotSound = BlankClip("RifleShot", 0.1f);
 			gun.ProjectilePrefab = Prefab("P_BotBullet", bullet =>
 			{
 				bullet.AddComponent<AudioSource>();

@@ -75,18 +75,6 @@ public static partial class SceneSetup
 
 	// ---- parts ----
 
-	static AudioClip CreatureClip(string name)
-	{
-		return AudioClip.Create(name, 4410, 1, 44100, false, false);
-	}
-
-	static Material CreatureMaterial(string name)
-	{
-		Material m = new Material(Shader.Find("Diffuse"));
-		m.name = name;
-		return m;
-	}
-
 	static Mesh CreatureMesh(string name)
 	{
 		Mesh mesh = new Mesh();
@@ -186,7 +174,7 @@ public static partial class SceneSetup
 		{
 			C_Gun g = go.AddComponent<C_Gun>();
 			g.ProjectilePrefab = projectile;
-			g.ShotSound = CreatureClip("RifleShot");
+			g.ShotSound = BlankClip("RifleShot", 0.1f);
 			g.MaximumRangeForAi = 40.0f;
 			g.OptimumRangeForAi = 20.0f;
 			g.SecondsBetweenShots = 1.0f;
@@ -220,16 +208,16 @@ public static partial class SceneSetup
 			gear.m_GunAnchor = hand;
 			gear.m_RagDollPrefab = ragdoll;
 			gear.m_Hats = new[] { CreatureMesh("Bowler"), CreatureMesh("Deerstalker") };
-			gear.m_HatMats = new[] { CreatureMaterial("Hat0"), CreatureMaterial("Hat1"), CreatureMaterial("Hat2"), CreatureMaterial("Hat3") };
+			gear.m_HatMats = new[] { BlankMaterial("Hat0"), BlankMaterial("Hat1"), BlankMaterial("Hat2"), BlankMaterial("Hat3") };
 			gear.m_Bags = new[] { CreatureMesh("Satchel"), CreatureMesh("Rucksack") };
-			gear.m_BagMats = new[] { CreatureMaterial("Bag0"), CreatureMaterial("Bag1") };
-			gear.m_CoatMats = new[] { CreatureMaterial("Tweed"), CreatureMaterial("Wax"), CreatureMaterial("Khaki") };
+			gear.m_BagMats = new[] { BlankMaterial("Bag0"), BlankMaterial("Bag1") };
+			gear.m_CoatMats = new[] { BlankMaterial("Tweed"), BlankMaterial("Wax"), BlankMaterial("Khaki") };
 			gear.m_Taches = new[] { CreatureMesh("Handlebar"), CreatureMesh("Walrus") };
-			gear.m_TacheMats = new[] { CreatureMaterial("Ginger"), CreatureMaterial("Grey") };
+			gear.m_TacheMats = new[] { BlankMaterial("Ginger"), BlankMaterial("Grey") };
 			gear.m_Pipes = new[] { CreatureMesh("Briar"), CreatureMesh("Churchwarden") };
-			gear.m_PipeMats = new[] { CreatureMaterial("Briar"), CreatureMaterial("Clay") };
-			gear.m_VisorMats = new[] { CreatureMaterial("VisorGreen"), CreatureMaterial("VisorRed") };
-			gear.m_DieSounds.Add(CreatureClip("HunterDies"));
+			gear.m_PipeMats = new[] { BlankMaterial("Briar"), BlankMaterial("Clay") };
+			gear.m_VisorMats = new[] { BlankMaterial("VisorGreen"), BlankMaterial("VisorRed") };
+			gear.m_DieSounds.Add(BlankClip("HunterDies", 0.1f));
 			C_HunterVisorFade visor = gear.m_VisorAnchor.AddComponent<C_HunterVisorFade>();
 			visor.m_FadeMinRange = 10.0f;
 			visor.m_FadeMaxRange = 60.0f;
@@ -292,14 +280,14 @@ public static partial class SceneSetup
 			attack.m_ViewAndMotion = CreatureMotion("Anim_Run", 25.0f, 80.0f, 6.0f);
 			attack.m_PinDownTime = 3.0f;
 			attack.m_AttackCooldown = 6.0f;
-			attack.PinnedBarks.Add(CreatureClip("DogGrowl"));
+			attack.PinnedBarks.Add(BlankClip("DogGrowl", 0.1f));
 			ChaseStates(go, 6.0f);
 			C_DogGear gear = go.AddComponent<C_DogGear>();
 			gear.m_HunterModel = model;
 			gear.m_Coat = CreaturePiece("Coat", model, new Vector3(0, 0.5f, 0));
-			gear.m_CoatMats = new[] { CreatureMaterial("DogBrown"), CreatureMaterial("DogBlack") };
+			gear.m_CoatMats = new[] { BlankMaterial("DogBrown"), BlankMaterial("DogBlack") };
 			gear.m_RagDollPrefab = ragdoll;
-			gear.m_DieSounds.Add(CreatureClip("DogDies"));
+			gear.m_DieSounds.Add(BlankClip("DogDies", 0.1f));
 		});
 	}
 
@@ -328,7 +316,7 @@ public static partial class SceneSetup
 			attack.m_AttackCooldown = 8.0f;
 			attack.m_KnockDownTime = 3.0f;
 			attack.m_AttackDmg = 20.0f;
-			attack.m_ImpactBark = CreatureClip("HorseImpact");
+			attack.m_ImpactBark = BlankClip("HorseImpact", 0.1f);
 			attack.m_pAI_RiderRetreat = retreat;
 			AI_RiderDeath death = go.AddComponent<AI_RiderDeath>();
 			death.m_pAnimator = model.GetComponent<Animator>();
@@ -346,7 +334,7 @@ public static partial class SceneSetup
 			doll.m_pHorseModel = model;
 			doll.m_HunterRagDollPrefab = hunterDoll;
 			doll.m_HorseRagDollPrefab = horseDoll;
-			doll.m_DieSounds.Add(CreatureClip("RiderDies"));
+			doll.m_DieSounds.Add(BlankClip("RiderDies", 0.1f));
 		});
 	}
 
@@ -364,7 +352,7 @@ public static partial class SceneSetup
 			attack.m_ViewAndMotion = CreatureMotion("Anim_Walk", 40.0f, 70.0f, 3.0f);
 			attack.m_AttackCooldown = 4.0f;
 			attack.m_pImpactPrefab = impact;
-			attack.m_ImpactBark = CreatureClip("Stomp");
+			attack.m_ImpactBark = BlankClip("Stomp", 0.1f);
 			GameObject foot = Obj("StompPoint", model);
 			foot.transform.localPosition = new Vector3(0, 0, 1.5f);
 			attack.m_pImpactPoint = foot.transform;
@@ -392,7 +380,7 @@ public static partial class SceneSetup
 			idle.m_ViewAndMotion = CreatureMotion("Anim_Idle", 5.0f, 35.0f, 0.0f);
 			AI_ScareCrowActive active = go.AddComponent<AI_ScareCrowActive>();
 			active.m_ViewAndMotion = CreatureMotion("Anim_Active", 50.0f, 180.0f, 0.0f);
-			active.m_TeleBarks.Add(CreatureClip("ScareCrowCackle"));
+			active.m_TeleBarks.Add(BlankClip("ScareCrowCackle", 0.1f));
 			active.m_pEyeRenderer = CreaturePiece("GlowingEyes", head.gameObject, new Vector3(0, 0, 0.15f)).renderer;
 			active.m_Extremities = new[]
 			{
@@ -402,7 +390,7 @@ public static partial class SceneSetup
 			active.m_Extremities[1].localPosition = new Vector3(-1.0f, 1.6f, 0);
 			active.m_Extremities[2].localPosition = new Vector3(1.0f, 1.6f, 0);
 			C_ScarecrowScream scream = go.AddComponent<C_ScarecrowScream>();
-			scream.m_ScreamBarks.Add(CreatureClip("ScareCrowScream"));
+			scream.m_ScreamBarks.Add(BlankClip("ScareCrowScream", 0.1f));
 			scream.m_AIVolume = 60.0f;
 			go.AddComponent<C_ScareCrowRagDoll>().m_RagDollPrefab = ragdoll;
 		});
@@ -418,8 +406,8 @@ public static partial class SceneSetup
 			C_Tentacle t = go.AddComponent<C_Tentacle>();
 			t.m_RetreatTime = 6.0f;
 			t.m_ReappearTime = 9.0f;
-			t.m_StrikeSound = CreatureClip("TentacleStrike");
-			t.m_RoarSound = CreatureClip("TentacleRoar");
+			t.m_StrikeSound = BlankClip("TentacleStrike", 0.1f);
+			t.m_RoarSound = BlankClip("TentacleRoar", 0.1f);
 			GameObject claw = Obj("Claw", go);
 			claw.transform.localPosition = new Vector3(0, 1.6f, 0.3f);
 			t.m_pClawTransform = claw.transform;
@@ -429,12 +417,12 @@ public static partial class SceneSetup
 			C_SeaMonster monster = go.AddComponent<C_SeaMonster>();
 			monster.m_pTentaclePrefab = tentacle;
 			monster.m_ChaseSpeed = 0.2f;
-			monster.m_ClipEmerge = CreatureClip("SeaEmerge");
-			monster.m_ClipAttack = CreatureClip("SeaAttack");
-			monster.m_ClipRetreat = CreatureClip("SeaRetreat");
+			monster.m_ClipEmerge = BlankClip("SeaEmerge", 0.1f);
+			monster.m_ClipAttack = BlankClip("SeaAttack", 0.1f);
+			monster.m_ClipRetreat = BlankClip("SeaRetreat", 0.1f);
 			monster.m_pAudio = Obj("Voice", go, typeof(AudioSource)).GetComponent<AudioSource>();
 			monster.m_pAudioLoop = Obj("Churn", go, typeof(AudioSource)).GetComponent<AudioSource>();
-			monster.m_pAudioLoop.clip = CreatureClip("SeaChurn");
+			monster.m_pAudioLoop.clip = BlankClip("SeaChurn", 0.1f);
 			monster.m_pBaseParticles = Obj("BaseFoam", go, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
 			monster.m_pSurfaceParticles = Obj("SurfaceFoam", go, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
 		});
@@ -487,7 +475,7 @@ public static partial class SceneSetup
 			raven.m_TurnSpeed = 3.0f;
 			raven.m_LeashRange = 5.0f;
 			raven.m_SpookedRange = 8.0f;
-			raven.m_FlyOffSound = CreatureClip("RavenCaw");
+			raven.m_FlyOffSound = BlankClip("RavenCaw", 0.1f);
 			raven.m_IgnoreSoundsFrom = new[] { (int)C_AudioBroadcaster.TYPE.Raven };
 		});
 	}

@@ -49,7 +49,7 @@ public static partial class SceneSetup
 		controller.PlayerFacingTransform = facing;
 		controller.InventoryUiManager = ui;
 		controller.DroppedItemContainerPrefab = DroppedItemsPrefab().GetComponent<C_Inventory>();
-		controller.m_OpenInventorySound = InvClip("OpenInventory");
+		controller.m_OpenInventorySound = BlankClip("OpenInventory", 0.5f);
 		if (player.GetComponent<AudioSource>() == null) player.AddComponent<AudioSource>();
 
 		player.AddComponent<C_PlayerInvCheats>().m_CheatItems = new[] { ItemPrefab("Rifle"), ItemPrefab("RifleAmmo"), ItemPrefab("Bandages"), ItemPrefab("Torch"), ItemPrefab("Map") };
@@ -106,7 +106,7 @@ public static partial class SceneSetup
 		manager.ExternalInventoryPanel = lootPanel;
 		manager.m_pEquipSlots = slots;
 		C_InventoryControllerSupport support = root.AddComponent<C_InventoryControllerSupport>();
-		support._pointerPrefab = Prefab("P_InventoryPointer", p => { p.AddComponent<MeshFilter>(); p.AddComponent<MeshRenderer>().material = InvMaterial("M_Pointer"); });
+		support._pointerPrefab = Prefab("P_InventoryPointer", p => { p.AddComponent<MeshFilter>(); p.AddComponent<MeshRenderer>().material = BlankMaterial("M_Pointer"); });
 		return manager;
 	}
 
@@ -125,8 +125,8 @@ public static partial class SceneSetup
 		manager.PlayerFacingTransform = facing;
 		manager.BackgroundButton = background.GetComponent<UIButton>();
 		manager.m_IsPlayerInventory = isPlayer;
-		manager.m_BackgroundGreen = InvMaterial("M_InventoryGreen");
-		manager.m_BackgroundRed = InvMaterial("M_InventoryRed");
+		manager.m_BackgroundGreen = BlankMaterial("M_InventoryGreen");
+		manager.m_BackgroundRed = BlankMaterial("M_InventoryRed");
 		manager.m_pNormalBg = Quad("NormalBg", panel);
 		manager.m_pTeleportBg = Quad("TeleportBg", panel);
 		manager.m_pFrameTop = Quad("FrameTop", panel);
@@ -175,8 +175,8 @@ public static partial class SceneSetup
 				case "Scanner":
 					held.AddComponent<AudioSource>();
 					C_Scanner scanner = held.AddComponent<C_Scanner>();
-					scanner.m_NoSignalClip = InvClip("ScannerNoSignal");
-					scanner.m_HasSignalClip = InvClip("ScannerSignal");
+					scanner.m_NoSignalClip = BlankClip("ScannerNoSignal", 0.5f);
+					scanner.m_HasSignalClip = BlankClip("ScannerSignal", 0.5f);
 					Quad("ScannerScreen", held);
 					break;
 				case "Binoculars":
@@ -193,14 +193,14 @@ public static partial class SceneSetup
 					held.AddComponent<AudioSource>();
 					C_Trombone trombone = held.AddComponent<C_Trombone>();
 					trombone.m_pC_PlayerEquipmentController = equipment;
-					trombone.Notes = new[] { InvClip("TromboneNote1"), InvClip("TromboneNote2") };
+					trombone.Notes = new[] { BlankClip("TromboneNote1", 0.5f), BlankClip("TromboneNote2", 0.5f) };
 					Obj("Handle", held);
 					break;
 				case "Axe":
 					C_AxeSwing axe = held.AddComponent<C_AxeSwing>();
 					axe.m_AxeColliderSize = 1.5f;
 					axe.m_AxeEdgeDist = 1.5f;
-					axe.m_ImpactSounds.Add(InvClip("AxeImpact"));
+					axe.m_ImpactSounds.Add(BlankClip("AxeImpact", 0.5f));
 					break;
 				case "ThrowTraps":
 					C_PlaceObject placer = held.AddComponent<C_PlaceObject>();
@@ -243,7 +243,7 @@ public static partial class SceneSetup
 		int width = 1, height = 1;
 		switch (itemName)
 		{
-			case "Bandages": item.IsUsable = true; go.AddComponent<C_Bandages>().m_AudioClip = InvClip("Bandage"); break;
+			case "Bandages": item.IsUsable = true; go.AddComponent<C_Bandages>().m_AudioClip = BlankClip("Bandage", 0.5f); break;
 			case "Medicine": item.IsUsable = true; go.AddComponent<C_HealthBuff>().HealthAmount = 20.0f; break;
 			case "Bread": item.IsUsable = true; go.AddComponent<C_VitalityBuff>().VitalityAmount = 30.0f; break;
 			case "CookedMeat": item.IsUsable = true; go.AddComponent<C_VitalityBuff>().VitalityAmount = 40.0f; break;
@@ -269,7 +269,7 @@ public static partial class SceneSetup
 			case "Whistle":
 				item.IsUsable = true;
 				C_NoiseMaker noise = go.AddComponent<C_NoiseMaker>();
-				noise.m_AudioClip = InvClip("Whistle");
+				noise.m_AudioClip = BlankClip("Whistle", 0.5f);
 				noise.m_AISoundVol = 100.0f;
 				break;
 			case "Letter": item.IsUsable = true; go.AddComponent<C_Readable>().m_TextType = 0; break;
@@ -277,7 +277,7 @@ public static partial class SceneSetup
 			case "Talisman":
 				item.IsUsable = true;
 				C_Talisman talisman = go.AddComponent<C_Talisman>();
-				talisman.m_AudioClip = InvClip("Talisman");
+				talisman.m_AudioClip = BlankClip("Talisman", 0.5f);
 				break;
 			case "Map": width = 2; item.IsUsable = true; go.AddComponent<C_MapUse>(); break;
 			case "Torch": case "Scanner": case "Binoculars": case "Trombone":
@@ -293,7 +293,7 @@ public static partial class SceneSetup
 				item.IsUnloadable = true;
 				C_Gun gun = go.AddComponent<C_Gun>();
 				gun.ProjectilePrefab = BulletPrefab();
-				gun.ShotSound = InvClip(itemName + "Shot");
+				gun.ShotSound = BlankClip(itemName + "Shot", 0.5f);
 				gun.ProjectilesPerShot = itemName == "Shotgun" || itemName == "Blunderbuss" ? 6 : 1;
 				gun.ProjectileSpread = itemName == "Rifle" ? 0.2f : 3.0f;
 				C_AmmoOnGun clip = go.AddComponent<C_AmmoOnGun>();
@@ -328,7 +328,7 @@ public static partial class SceneSetup
 		{
 			go.layer = kGuiLayer;
 			go.AddComponent<MeshFilter>();
-			go.AddComponent<MeshRenderer>().material = InvMaterial("M_Icon" + itemName);
+			go.AddComponent<MeshRenderer>().material = BlankMaterial("M_Icon" + itemName);
 			go.AddComponent<BoxCollider>().size = new Vector3(width, height, 0.1f);
 			UIButton button = go.AddComponent<UIButton>();
 			button.width = width;
@@ -349,7 +349,7 @@ public static partial class SceneSetup
 
 	static GameObject BulletPrefab()
 	{
-		return Prefab("P_HitscanBullet", go => go.AddComponent<C_HitscanBullet>().m_ImpactSounds.Add(InvClip("BulletImpact")));
+		return Prefab("P_HitscanBullet", go => go.AddComponent<C_HitscanBullet>().m_ImpactSounds.Add(BlankClip("BulletImpact", 0.5f)));
 	}
 
 	// What a throw sends flying: bottles, stones and trains bounce (a sound the bots hear), dynamite explodes,
@@ -360,10 +360,10 @@ public static partial class SceneSetup
 		{
 			go.AddComponent<SphereCollider>().radius = 0.15f;
 			go.AddComponent<MeshFilter>();
-			go.AddComponent<MeshRenderer>().material = InvMaterial("M_" + ammoName);
+			go.AddComponent<MeshRenderer>().material = BlankMaterial("M_" + ammoName);
 			C_ThrowableThing thing = go.AddComponent<C_ThrowableThing>();
 			thing.InitialForce = new Vector3(0.0f, 2.0f, 8.0f);
-			thing.BounceSounds.Add(InvClip(ammoName + "Bounce"));
+			thing.BounceSounds.Add(BlankClip(ammoName + "Bounce", 0.5f));
 			thing.BroadcastBounceVolume = 30.0f;
 			if (ammoName == "Dynamite")
 			{
@@ -371,7 +371,7 @@ public static partial class SceneSetup
 				thing.LifetimeInSeconds = 3.0f;
 				thing.expAIVolume = 200.0f;
 				thing.Explosion = Prefab("P_Explosion", e => e.AddComponent<ParticleSystem>()).GetComponent<ParticleSystem>();
-				thing.ExplosionSFX = InvClip("Explosion");
+				thing.ExplosionSFX = BlankClip("Explosion", 0.5f);
 			}
 			else if (ammoName == "AlarmClock")
 			{
@@ -379,8 +379,8 @@ public static partial class SceneSetup
 				go.AddComponent<Animation>();
 				C_AlarmClock clock = go.AddComponent<C_AlarmClock>();
 				clock.m_pAnimation = go.GetComponent<Animation>();
-				clock.m_AudioAlarmNoiseClip = InvClip("AlarmRing");
-				clock.m_AudioExplodeClip = InvClip("AlarmExplode");
+				clock.m_AudioAlarmNoiseClip = BlankClip("AlarmRing", 0.5f);
+				clock.m_AudioExplodeClip = BlankClip("AlarmExplode", 0.5f);
 				clock.m_AISoundVol = 80.0f;
 				clock.m_pExplodePrefab = Prefab("P_ClockExplosion", e => e.AddComponent<ParticleSystem>());
 			}
@@ -398,11 +398,11 @@ public static partial class SceneSetup
 		{
 			go.AddComponent<BoxCollider>().size = new Vector3(1.0f, 0.3f, 1.0f);
 			go.AddComponent<Rigidbody>().isKinematic = true;
-			go.AddComponent<AudioSource>().clip = InvClip("TrapSnap");
+			go.AddComponent<AudioSource>().clip = BlankClip("TrapSnap", 0.5f);
 			C_ManTrap trap = go.AddComponent<C_ManTrap>();
 			trap.m_pLeftTrap = Obj("LeftTrap", go, typeof(Animation));
 			trap.m_pRightTrap = Obj("RightTrap", go, typeof(Animation));
-			trap.m_pBreakTrap = Prefab("P_BrokenTrap", b => { b.AddComponent<MeshFilter>(); b.AddComponent<MeshRenderer>().material = InvMaterial("M_BrokenTrap"); });
+			trap.m_pBreakTrap = Prefab("P_BrokenTrap", b => { b.AddComponent<MeshFilter>(); b.AddComponent<MeshRenderer>().material = BlankMaterial("M_BrokenTrap"); });
 		});
 	}
 
@@ -447,17 +447,5 @@ public static partial class SceneSetup
 			inventory.m_Height = 4;
 			inventory.m_DestroyOnEmpty = false;
 		});
-	}
-
-	// ---- blank art ----
-
-	static AudioClip InvClip(string name)
-	{
-		return AudioClip.Create(name, 22050, 1, 44100, false, false);
-	}
-
-	static Material InvMaterial(string name)
-	{
-		return new Material(Shader.Find("Diffuse")) { name = name };
 	}
 }

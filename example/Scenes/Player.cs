@@ -11,18 +11,6 @@ public static partial class SceneSetup
 	// The UFPS weapons shown in the hands, named as the equipment controller and C_FPSPlayer look them up.
 	static readonly string[] s_PlayerFPSWeaponNames = { "equip_b_1rifle", "equip_c_2shotgun", "equip_i_8revolver", "equip_p_15blunderbuss" };
 
-	static AudioClip PlayerClip(string name)
-	{
-		return AudioClip.Create(name, 4410, 1, 44100, false, false);
-	}
-
-	static Material PlayerMaterial(string name)
-	{
-		Material m = new Material(Shader.Find("Diffuse"));
-		m.name = name;
-		return m;
-	}
-
 	// A HUD label: an EZ GUI text with the renderer its colour is set on.
 	static SpriteText HudLabel(string name, GameObject parent)
 	{
@@ -88,8 +76,8 @@ public static partial class SceneSetup
 		death.m_pvp_FPSCamera = fpsCamera.GetComponent<vp_FPSCamera>();
 		death.m_pCam = fpsCamera;
 		death.m_pAudioSource = fpsCamera.GetComponent<AudioSource>();
-		death.m_pAudioSource.clip = PlayerClip("HeartBeat");
-		death.m_DeathTrumpet = PlayerClip("DeathTrumpet");
+		death.m_pAudioSource.clip = BlankClip("HeartBeat", 0.1f);
+		death.m_DeathTrumpet = BlankClip("DeathTrumpet", 0.1f);
 
 		C_InjuryToCamFX injury = weaponCamera.GetComponent<C_InjuryToCamFX>();
 		injury.CharacterHealth = health;
@@ -104,7 +92,7 @@ public static partial class SceneSetup
 		for (int i = 0; i < steps.m_AudioArrays.Length; i++)
 		{
 			steps.m_AudioArrays[i] = new C_AudioArray { m_Clips = new AudioClip[10] };
-			for (int j = 0; j < 10; j++) steps.m_AudioArrays[i].m_Clips[j] = PlayerClip("Step" + i + "_" + j);
+			for (int j = 0; j < 10; j++) steps.m_AudioArrays[i].m_Clips[j] = BlankClip("Step" + i + "_" + j, 0.1f);
 		}
 
 		C_PlayerStealthMonitor stealth = player.GetComponent<C_PlayerStealthMonitor>();
@@ -140,10 +128,10 @@ public static partial class SceneSetup
 		manager.m_VisLevelTextures = new Texture2D[5];
 		for (int i = 0; i < 5; i++) manager.m_VisLevelTextures[i] = new Texture2D(4, 4) { name = "VisLevel" + i };
 		manager.m_pEye = Quad("Eye", hud);
-		manager.m_EyeNormal = PlayerMaterial("M_EyeNormal");
-		manager.m_EyeSpike = PlayerMaterial("M_EyeSpike");
+		manager.m_EyeNormal = BlankMaterial("M_EyeNormal");
+		manager.m_EyeSpike = BlankMaterial("M_EyeSpike");
 		manager.m_pHeldItem = Quad("HeldItem", hud).renderer;
-		manager.m_HeldMaterials = new Material[] { PlayerMaterial("M_HeldNoWeapon") };
+		manager.m_HeldMaterials = new Material[] { BlankMaterial("M_HeldNoWeapon") };
 		manager.m_pDamageLeft = Quad("DamageLeft", hud);
 		manager.m_pDamageRight = Quad("DamageRight", hud);
 		manager.m_pDamageUp = Quad("DamageUp", hud);

@@ -41,8 +41,8 @@ public static partial class SceneSetup
 		voice.m_FemaleClips = new AudioClip[numClips];
 		for (int i = 0; i < numClips; i++)
 		{
-			voice.m_MaleClips[i] = ProgressClip("VoMale" + i);
-			voice.m_FemaleClips[i] = ProgressClip("VoFemale" + i);
+			voice.m_MaleClips[i] = BlankClip("VoMale" + i, 1f);
+			voice.m_FemaleClips[i] = BlankClip("VoFemale" + i, 1f);
 		}
 	}
 
@@ -60,7 +60,7 @@ public static partial class SceneSetup
 		stone.transform.localPosition = Vector3.zero;
 		GameObject pie = Quad("P_TeleportInvDisplay", stone);
 		pie.transform.localPosition = new Vector3(0f, 3f, 0f);
-		pie.AddComponent<AudioSource>().clip = ProgressClip("FragmentReturned");
+		pie.AddComponent<AudioSource>().clip = BlankClip("FragmentReturned", 1f);
 		C_TeleportInvDisplay pieDisplay = pie.AddComponent<C_TeleportInvDisplay>();
 		pieDisplay.m_pParticles = Obj("Particles", pie, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
 		pieDisplay.m_pFadePeiceMat = Quad("FadePeice", pie);
@@ -159,13 +159,6 @@ public static partial class SceneSetup
 			C_MenuFrameBuilder frame = go.AddComponent<C_MenuFrameBuilder>();
 			frame.m_pMenuTitle = Obj("Title", go, typeof(SpriteText));
 		});
-	}
-
-	static AudioClip ProgressClip(string name)
-	{
-		AudioClip clip = AudioClip.Create(name, 44100, 1, 44100, false, false);
-		clip.name = name;
-		return clip;
 	}
 
 	static TextAsset[] ProgressTexts(string kind, int count)

@@ -74,7 +74,7 @@ public static partial class SceneSetup
 		checker.m_pIslandMapImage = Prefab("m_pIslandMapImage", go =>
 		{
 			go.AddComponent<MeshFilter>();
-			go.AddComponent<MeshRenderer>().material = WorldMaterial("M_IslandMap");
+			go.AddComponent<MeshRenderer>().material = BlankMaterial("M_IslandMap");
 			go.AddComponent<C_IslandMapImage>();
 		});
 	}
@@ -88,7 +88,7 @@ public static partial class SceneSetup
 		change.m_pSeaPrefab = Prefab("P_SeaWater", sea =>
 		{
 			sea.AddComponent<MeshFilter>();
-			sea.AddComponent<MeshRenderer>().material = WorldMaterial("M_Sea");
+			sea.AddComponent<MeshRenderer>().material = BlankMaterial("M_Sea");
 			sea.AddComponent<Water>();
 		});
 		change.m_ReBuildAstar = true;
@@ -150,7 +150,7 @@ public static partial class SceneSetup
 		map.m_pMapMarkerIcon = Prefab("P_MapMarker", marker =>
 		{
 			marker.AddComponent<MeshFilter>();
-			marker.AddComponent<MeshRenderer>().material = WorldMaterial("M_MapMarker");
+			marker.AddComponent<MeshRenderer>().material = BlankMaterial("M_MapMarker");
 			marker.AddComponent<UIStateToggleBtn>();
 		});
 		map.m_pSelectMarkerHolder = Obj("SelectMarker", holder);
@@ -247,18 +247,11 @@ public static partial class SceneSetup
 		return s_WorldCube = m;
 	}
 
-	static Material WorldMaterial(string name)
-	{
-		Material m = new Material(Shader.Find("Diffuse"));
-		m.name = name;
-		return m;
-	}
-
 	static Material[] CombineMaterials()
 	{
 		if (s_WorldMaterials != null) return s_WorldMaterials;
 		s_WorldMaterials = new Material[s_CombineMaterials.Length];
-		for (int i = 0; i < s_WorldMaterials.Length; i++) s_WorldMaterials[i] = WorldMaterial(s_CombineMaterials[i]);
+		for (int i = 0; i < s_WorldMaterials.Length; i++) s_WorldMaterials[i] = BlankMaterial(s_CombineMaterials[i]);
 		return s_WorldMaterials;
 	}
 
