@@ -51,11 +51,6 @@ public class BotsTests
 		return bot.GetComponent<C_BotAICore>().m_CurrentStateName;
 	}
 
-	static void RunUntil(System.Func<bool> done, float seconds)
-	{
-		for (float t = 0; t < seconds && !done(); t += kStep) UnityHost.Step(kStep);
-	}
-
 	static void NoExceptions()
 	{
 		Assert.True(UnityHost.Exceptions.Count == 0, string.Join("\n", UnityHost.Exceptions.Take(2)));
@@ -77,11 +72,11 @@ public class BotsTests
 		GameObject poacher = Spawn(SceneSetup.PoacherPrefab(), Vector3.zero, Vector3.forward);
 		C_Character character = poacher.GetComponent<C_Character>();
 
-		RunUntil(() => State(poacher) == "Attack", 3);
+		StartTests.RunUntil(() => State(poacher) == "Attack", 3);
 		Assert.Equal("Attack", State(poacher));
 		UnityHost.Step(kStep);
 		Assert.Equal(StateIndicator.glimpse, character.m_StateIndicator);
-		RunUntil(() => character.m_StateIndicator == StateIndicator.combat, 4);
+		StartTests.RunUntil(() => character.m_StateIndicator == StateIndicator.combat, 4);
 		Assert.Equal(StateIndicator.combat, character.m_StateIndicator);
 		Assert.Equal(1, C_GameStatsManager.m_Instance.m_GameStatsData.m_NumTimesSpotted);
 		NoExceptions();
@@ -148,7 +143,7 @@ public class BotsTests
 		UnityHost.Step(kStep);
 		Assert.Equal("Investigate", State(poacher));
 		Assert.Equal(StateIndicator.searching, poacher.GetComponent<C_Character>().m_StateIndicator);
-		RunUntil(() => (poacher.transform.position - where).magnitude < 3, 10);
+		StartTests.RunUntil(() => (poacher.transform.position - where).magnitude < 3, 10);
 		Assert.True((poacher.transform.position - where).magnitude < 3);
 		NoExceptions();
 	}
@@ -174,7 +169,7 @@ public class BotsTests
 		Assert.Equal("Searching", State(poacher));
 
 		poacher.GetComponent<AI_PoacherSearch>().m_HowLongToSearch = 0;
-		RunUntil(() => State(poacher) != "Searching", 10);
+		StartTests.RunUntil(() => State(poacher) != "Searching", 10);
 		Assert.Equal("Patrol", State(poacher));
 		patrol.m_IdlePause = 20;
 		patrol.PausePatrol();
@@ -203,7 +198,7 @@ public class BotsTests
 		C_ManTrap trap = patrol.m_pTraps[1].GetComponent<C_ManTrap>();
 
 		m_Player.transform.position = new Vector3(0, 1, 20.5f);
-		RunUntil(() => trap.m_pVictim != null, 4);
+		StartTests.RunUntil(() => trap.m_pVictim != null, 4);
 		Assert.Same(m_Player, trap.m_pVictim);
 		Assert.True(trap.m_TrapClosed);
 
@@ -211,7 +206,7 @@ public class BotsTests
 		ear.AudioVolumeThreshold = 0;
 		int shots = 0;
 		ear.SoundHeard += (sender, e) => { if (e.Source == poacher) shots++; };
-		RunUntil(() => shots > 0, 12);
+		StartTests.RunUntil(() => shots > 0, 12);
 		Assert.True(shots > 0);
 		NoExceptions();
 	}
@@ -247,15 +242,15 @@ public class BotsTests
 		GameObject poacher = Spawn(SceneSetup.PoacherPrefab(), Vector3.zero, Vector3.forward);
 		poacher.GetComponent<AI_PoacherLeash>().m_LeashPoint = Vector3.zero;
 		C_Character character = poacher.GetComponent<C_Character>();
-		RunUntil(() => character.m_StateIndicator == StateIndicator.combat, 5);
+		StartTests.RunUntil(() => character.m_StateIndicator == StateIndicator.combat, 5);
 
 		m_Player.transform.position = new Vector3(0, 1, 30);
 		Wall(new Vector3(0, 1, 12), new Vector3(20, 6, 0.5f));
-		RunUntil(() => State(poacher) == "Hunting", 3);
+		StartTests.RunUntil(() => State(poacher) == "Hunting", 3);
 		Assert.Equal(StateIndicator.hunting, character.m_StateIndicator);
-		RunUntil(() => State(poacher) == "Searching", 8);
+		StartTests.RunUntil(() => State(poacher) == "Searching", 8);
 		Assert.Equal(StateIndicator.searching, character.m_StateIndicator);
-		RunUntil(() => State(poacher) == "Patrol" || State(poacher) == "Idle", 15);
+		StartTests.RunUntil(() => State(poacher) == "Patrol" || State(poacher) == "Idle", 15);
 		Assert.Contains(State(poacher), new[] { "Patrol", "Idle" });
 		NoExceptions();
 	}
@@ -271,7 +266,7 @@ public class BotsTests
 		leash.m_BeActive = true;
 		UnityHost.Step(kStep);
 		Assert.Equal("Leash", State(poacher));
-		RunUntil(() => !leash.m_BeActive, 15);
+		StartTests.RunUntil(() => !leash.m_BeActive, 15);
 		Assert.False(leash.m_BeActive);
 		Assert.True(poacher.transform.position.magnitude < 11);
 	}
@@ -287,7 +282,7 @@ public class BotsTests
 		Assert.Contains(State(squire), new[] { "Idle", "Patrol" });
 
 		squire.SendMessage("ReceiveDamage", new C_IncomingDamageInformation(5, m_Player.transform.position, m_Player));
-		RunUntil(() => State(squire) == "Attack", 2);
+		StartTests.RunUntil(() => State(squire) == "Attack", 2);
 		Assert.Equal("Attack", State(squire));
 		NoExceptions();
 	}
@@ -327,7 +322,7 @@ public class BotsTests
 		GameObject poacher = Spawn(SceneSetup.PoacherPrefab(), Vector3.zero, Vector3.forward);
 		UnityHost.Step(kStep);
 		Assert.Equal(StateIndicator.none, indicators.m_pSpriteToggles[0].StateNum);
-		RunUntil(() => poacher.GetComponent<C_Character>().m_StateIndicator == StateIndicator.combat, 5);
+		StartTests.RunUntil(() => poacher.GetComponent<C_Character>().m_StateIndicator == StateIndicator.combat, 5);
 		UnityHost.Step(kStep);
 		Assert.Equal(StateIndicator.combat, indicators.m_pSpriteToggles[0].StateNum);
 		Assert.True(indicators.m_pSpriteToggles[0].renderer.enabled);

@@ -82,11 +82,6 @@ public class CreaturesTests
 		return Vector3.Distance(a, b);
 	}
 
-	static void RunUntil(System.Func<bool> done, float seconds)
-	{
-		for (float t = 0; t < seconds && !done(); t += kStep) UnityHost.Step(kStep);
-	}
-
 	// A squad's members are its children.
 	static C_BotAICore[] Members(GameObject squad)
 	{
@@ -108,7 +103,7 @@ public class CreaturesTests
 		regions.m_pC_RegionScripts = new[] { hub };
 
 		GameObject squad = (GameObject)Object.Instantiate(manager.m_pSquadPrefab, new Vector3(30, 6, 40), Quaternion.identity);
-		RunUntil(() => squad.GetComponent<AI_SquadTravelling>().m_HasAnyoneArrived, 40);
+		StartTests.RunUntil(() => squad.GetComponent<AI_SquadTravelling>().m_HasAnyoneArrived, 40);
 
 		AI_HunterSquad ai = squad.GetComponent<AI_HunterSquad>();
 		Assert.InRange(Members(squad).Length, 2, 3);
@@ -144,7 +139,7 @@ public class CreaturesTests
 		Assert.Equal("Investigate", State(hunter));
 		Assert.Equal(3, hunter.GetComponent<C_Character>().m_StateIndicator);
 
-		RunUntil(() => State(hunter) != "Investigate", 20);
+		StartTests.RunUntil(() => State(hunter) != "Investigate", 20);
 		Assert.InRange(Flat(hunter.transform.position, stone.transform.position), 0, 8);
 		Assert.Empty(UnityHost.Exceptions);
 	}
@@ -154,7 +149,7 @@ public class CreaturesTests
 	{
 		Stage(new Vector3(40, 0, 55), Vector3.back);
 		GameObject hunter = Spawn("P_Hunter", new Vector3(40, 0, 40), Vector3.forward);
-		RunUntil(() => PlayerHealth < 100, 30);
+		StartTests.RunUntil(() => PlayerHealth < 100, 30);
 
 		Assert.Equal("Attack", State(hunter));
 		Assert.True(PlayerHealth < 100, "the hunter's shots hit the player");
@@ -164,10 +159,10 @@ public class CreaturesTests
 		// The player slips away out of sight: the hunter hunts; when the hunt is over (it searches where it lost the
 		// player, or forgets the player) a shot from afar sends it searching towards the shooter.
 		s_Player.transform.position = new Vector3(90, 6, 170);
-		RunUntil(() => State(hunter) == "Hunting", 10);
+		StartTests.RunUntil(() => State(hunter) == "Hunting", 10);
 		Assert.Equal("Hunting", State(hunter));
 		Assert.Equal(6, hunter.GetComponent<C_Character>().m_StateIndicator);
-		RunUntil(() => State(hunter) != "Hunting", 10);
+		StartTests.RunUntil(() => State(hunter) != "Hunting", 10);
 		hunter.SendMessage("ReceiveDamage", new C_IncomingDamageInformation(1, s_Player.transform.position, s_Player));
 		UnityHost.Step(kStep);
 		Assert.Equal("Searching", State(hunter));
@@ -235,7 +230,7 @@ public class CreaturesTests
 
 		Assert.Same(owner, dog.GetComponent<AI_DogOrbit>().m_pOwner);
 		Assert.Equal(1, owner.GetComponent<C_DogOwner>().CountDogs());
-		RunUntil(() => Flat(dog.transform.position, owner.transform.position) < 16, 20);
+		StartTests.RunUntil(() => Flat(dog.transform.position, owner.transform.position) < 16, 20);
 		Assert.Equal("FollowOwner", State(dog));
 		Assert.InRange(Flat(dog.transform.position, owner.transform.position), 0, 16);
 		Assert.Empty(UnityHost.Exceptions);
@@ -250,14 +245,14 @@ public class CreaturesTests
 		C_TrappedMonitor trapped = s_Player.GetComponent<C_TrappedMonitor>();
 
 		bool heard = false;
-		RunUntil(() => { heard |= State(hunter) == "Investigate"; return trapped.m_IsTrapped; }, 20);
+		StartTests.RunUntil(() => { heard |= State(hunter) == "Investigate"; return trapped.m_IsTrapped; }, 20);
 		Assert.True(heard, "the dog's barking drew the hunter");
 		Assert.True(trapped.m_IsTrapped && trapped.m_ByDog, "the dog pinned the player");
 		Assert.False(trapped.m_CanShoot);
 
-		RunUntil(() => PlayerHealth < 100, 3);
+		StartTests.RunUntil(() => PlayerHealth < 100, 3);
 		Assert.True(PlayerHealth < 100, "the dog bites");
-		RunUntil(() => !trapped.m_IsTrapped, 10);
+		StartTests.RunUntil(() => !trapped.m_IsTrapped, 10);
 		Assert.False(trapped.m_IsTrapped, "released");
 		Assert.Empty(UnityHost.Exceptions);
 	}
@@ -271,7 +266,7 @@ public class CreaturesTests
 		Stage(new Vector3(43, 0, 56), Vector3.forward);
 		GameObject rider = Spawn("P_Rider", new Vector3(50, 0, 70), Vector3.back);
 		C_TrappedMonitor trapped = s_Player.GetComponent<C_TrappedMonitor>();
-		RunUntil(() => trapped.m_IsTrapped, 20);
+		StartTests.RunUntil(() => trapped.m_IsTrapped, 20);
 
 		Assert.True(trapped.m_IsTrapped, "knocked down: " + State(rider) + " " + rider.transform.position + " " + rider.GetComponent<AI_RiderAttack>().m_GlimpseTime);
 		Assert.Equal(80, PlayerHealth);
@@ -288,14 +283,14 @@ public class CreaturesTests
 		Stage(new Vector3(40, 0, 70), Vector3.forward);
 		GameObject landowner = Spawn("P_Landowner", new Vector3(40, 0, 40), Vector3.forward);
 		AI_LandownerAttack attack = landowner.GetComponent<AI_LandownerAttack>();
-		RunUntil(() => attack.m_LockedOn, 10);
+		StartTests.RunUntil(() => attack.m_LockedOn, 10);
 		Assert.True(attack.m_LockedOn);
 		Assert.Same(s_Player, attack.m_pTargetPlayer);
 
 		// The player walks off: it follows, and stomps within reach.
 		s_Player.transform.position += new Vector3(0, 0, 10);
 		C_TrappedMonitor trapped = s_Player.GetComponent<C_TrappedMonitor>();
-		RunUntil(() => trapped.m_IsTrapped, 30);
+		StartTests.RunUntil(() => trapped.m_IsTrapped, 30);
 		Assert.True(trapped.m_IsTrapped, "stomped");
 		Assert.Equal(90, PlayerHealth);
 		Assert.InRange(Flat(landowner.transform.position, s_Player.transform.position), 0, 6);
@@ -337,12 +332,12 @@ public class CreaturesTests
 		Assert.True(monster.transform.position.y < 0, "in the water");
 		Assert.Equal(4, monster.m_pTentacles.Count(t => t != null));
 
-		RunUntil(() => PlayerHealth < 100, 30);
+		StartTests.RunUntil(() => PlayerHealth < 100, 30);
 		Assert.True(PlayerHealth < 100, "a tentacle struck");
 
 		// The player goes inland: the monster submerges and is gone.
 		s_Player.transform.position = new Vector3(40, 6, 100);
-		RunUntil(() => monster == null, 30);
+		StartTests.RunUntil(() => monster == null, 30);
 		Assert.True(monster == null);
 		Assert.False(manager.m_SeaMonsterAlive);
 		Assert.Empty(UnityHost.Exceptions);
@@ -389,7 +384,7 @@ public class CreaturesTests
 		s_Player.transform.position = ravenObject.transform.position + new Vector3(3, 1, 0);
 		float y = ravenObject.transform.position.y;
 		bool heard = false;
-		RunUntil(() => { heard |= State(hunter) == "Investigate"; return false; }, 3);
+		StartTests.RunUntil(() => { heard |= State(hunter) == "Investigate"; return false; }, 3);
 		Assert.Equal(4, raven.m_State);
 		Assert.True(ravenObject.transform.position.y > y + 1, "flying");
 		Assert.True(heard, "its take-off is heard");

@@ -11,10 +11,7 @@ public class ProgressTests
 	// The game scene on a fresh save, its first frames run.
 	static string StartGameScene()
 	{
-		string folder = StartTests.NewFolder();
-		StartTests.StartToMainMenu(folder);
-		Application.LoadLevel("_GameScene");
-		UnityHost.Run(4, kStep);
+		string folder = StartTests.StartToGameScene();
 		UnityHost.Exceptions.Clear();   // the other parts' start is their tests' business
 		return folder;
 	}

@@ -8,9 +8,7 @@ public class SkyTests
 
 	static void StartGameScene()
 	{
-		StartTests.StartToMainMenu(StartTests.NewFolder());
-		Application.LoadLevel("_GameScene");
-		UnityHost.Run(4, kStep);
+		StartTests.StartToGameScene();
 		UnityHost.Exceptions.Clear();   // the other parts' start is their tests' business
 	}
 

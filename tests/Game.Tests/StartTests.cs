@@ -22,6 +22,21 @@ public class StartTests
 		UnityHost.Run(3, 1f / 30f);
 	}
 
+	// Goes on from the main menu to the game scene (its island not generated) and runs its first frames.
+	internal static string StartToGameScene()
+	{
+		string folder = NewFolder();
+		StartToMainMenu(folder);
+		Application.LoadLevel("_GameScene");
+		UnityHost.Run(4, 1f / 30f);
+		return folder;
+	}
+
+	internal static void RunUntil(System.Func<bool> done, float seconds)
+	{
+		for (float t = 0; t < seconds && !done(); t += 1f / 30f) UnityHost.Step(1f / 30f);
+	}
+
 	[Fact]
 	public void IntroLeadsToHomeMenuWithDefaultsWritten()
 	{
