@@ -63,16 +63,16 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original)
 		{
-			return Instantiate(original, null);
+			return Copy(original);
 		}
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
-			Object copy = Instantiate(original, null);
+			Object copy = Copy(original);
 			Transform t = copy is GameObject ? ((GameObject)copy).transform : copy is Component ? ((Component)copy).transform : null;
 			if (t != null) { t.position = position; t.rotation = rotation; }
 			return copy;
 		}
-		static Object Instantiate(Object original, Transform unused)
+		static Object Copy(Object original)
 		{
 			if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
 			if (original is GameObject)

@@ -137,7 +137,12 @@ namespace UnityEngine
 		internal static void ComponentAdded(Component c)
 		{
 			Behaviour b = c as Behaviour;
-			if (b == null || !c.gameObject.activeInHierarchy) return;
+			if (b != null && c.gameObject.activeInHierarchy) Wake(b);
+		}
+
+		// Awake once, then OnEnable if enabled: a behaviour that came alive.
+		static void Wake(Behaviour b)
+		{
 			MonoBehaviour mb = b as MonoBehaviour;
 			if (mb != null && !mb.m_Awoken) { mb.m_Awoken = true; Messages.Call(mb, "Awake", null); }
 			if (b.enabled && !b.m_IsDestroyed && b.gameObject.activeInHierarchy) CallEnable(b);
@@ -160,19 +165,15 @@ namespace UnityEngine
 		internal static void ActiveChanged(GameObject go, List<Behaviour> wasActive)
 		{
 			List<Behaviour> isActive = go.ActiveBehavioursBelow();
+			HashSet<Behaviour> now = new HashSet<Behaviour>(isActive), before = new HashSet<Behaviour>(wasActive);
 			foreach (Behaviour b in wasActive)
 			{
-				if (isActive.Contains(b)) continue;
+				if (now.Contains(b)) continue;
 				if (b.enabled) CallDisable(b);
 				if (b is MonoBehaviour) ((MonoBehaviour)b).StopAllCoroutines();
 			}
 			foreach (Behaviour b in isActive)
-			{
-				if (wasActive.Contains(b) || b.m_IsDestroyed) continue;
-				MonoBehaviour mb = b as MonoBehaviour;
-				if (mb != null && !mb.m_Awoken) { mb.m_Awoken = true; Messages.Call(mb, "Awake", null); }
-				if (b.enabled && b.gameObject.activeInHierarchy) CallEnable(b);
-			}
+				if (!before.Contains(b) && !b.m_IsDestroyed) Wake(b);
 		}
 
 		internal static void ReportException(Exception e)
