@@ -189,7 +189,12 @@ public static partial class SceneSetup
 
 		Obj("P_VillageNameGen", null, typeof(C_VillageNameGen));
 		Obj("P_IslandThemeManager", null, typeof(C_IslandThemeManager));
-		Obj("P_AStar", null, typeof(AstarPath));
+		// A*'s grid: 2 m nodes, walkable above the sea, blocked by props and houses (Default), the combined
+		// props (10, the terrain's layer: the terrain itself never blocks) and the combined walls (21).
+		AstarPath astar = Obj("P_AStar", null, typeof(AstarPath)).GetComponent<AstarPath>();
+		astar.nodeSize = 2.0f;
+		astar.minWalkableHeight = kSeaLevel;
+		astar.obstacleLayers = (1 << 0) | (1 << 10) | (1 << 21);
 	}
 
 	static void RegionManager()

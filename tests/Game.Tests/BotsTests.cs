@@ -255,6 +255,24 @@ public class BotsTests
 		NoExceptions();
 	}
 
+	// In the game scene, once P_AStar has scanned as an island's load does, a poacher walks round a wall to the
+	// patrol spot behind it.
+	[Fact]
+	public void PoacherWalksRoundAWallToItsPatrolSpot()
+	{
+		SceneSetup.s_WorldSize = 128;
+		try { StartTests.StartToGameScene(); } finally { SceneSetup.s_WorldSize = 1024; }
+		GameObject.Find("P_PlayerSystem").transform.position = new Vector3(10, 6, 10);
+		Wall(new Vector3(64, 6.5f, 64), new Vector3(12, 3, 0.5f));
+		GameObject.Find("P_AStar").GetComponent<AstarPath>().Scan();
+		Vector3 spot = new Vector3(64, 5, 70);
+		GameObject poacher = (GameObject)Object.Instantiate(SceneSetup.PoacherPrefab(), new Vector3(64, 5, 58), Quaternion.identity);
+		poacher.GetComponent<AI_PoacherPatrol>().m_LocalPatrolNodes = new List<Vector3> { spot, spot };
+		poacher.GetComponent<AI_PoacherLeash>().m_LeashPoint = poacher.transform.position;
+		StartTests.RunUntil(() => (poacher.transform.position - spot).magnitude < 2, 25);
+		Assert.InRange((poacher.transform.position - spot).magnitude, 0, 2);
+	}
+
 	// Job 31: a poacher far from its leash point walks back and lets go of the leash near it.
 	[Fact]
 	public void PoacherReturnsToItsLeash()

@@ -59,8 +59,9 @@ namespace Pathfinding
 		}
 
 		/// <summary>
-		/// finds the path: the nodes nearest the start and the goal, joined straight
-		/// (no graph is built, so nothing stands between them).
+		/// finds the path: from the walkable node nearest the start to the one nearest the goal, through
+		/// the grid's nodes by A* (joined straight when no graph is scanned); an error when none joins them.
+		/// vectorPath runs from the start's clamped point through the nodes' positions to the goal's.
 		/// </summary>
 		internal void Calculate()
 		{
@@ -76,12 +77,19 @@ namespace Pathfinding
 			endNode = end.constrainedNode;
 			startPoint = start.clampedPosition;
 			endPoint = end.clampedPosition;
+			List<GraphNode> nodes = AstarPath.active != null ? AstarPath.active.FindPath(startNode, endNode) : new List<GraphNode> { startNode, endNode };
+			if (nodes == null)
+			{
+				Error("No path joins the start and the end point.");
+				return;
+			}
 			path.Clear();
 			vectorPath.Clear();
-			path.Add(startNode);
-			path.Add(endNode);
-			vectorPath.Add(startPoint);
-			vectorPath.Add(endPoint);
+			path.AddRange(nodes);
+			foreach (GraphNode node in nodes)
+				vectorPath.Add((Vector3)node.position);
+			vectorPath[0] = startPoint;
+			vectorPath[vectorPath.Count - 1] = endPoint;
 			CompleteState = PathCompleteState.Complete;
 		}
 
