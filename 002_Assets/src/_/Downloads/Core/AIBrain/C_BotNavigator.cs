@@ -137,7 +137,12 @@ public class C_BotNavigator : MonoBehaviour
 
 	private void OnPathComplete(Path p, int request)
 	{
-		// Only the latest request counts; a failed or empty path keeps the straight line.
+		// Only the latest request counts; a failed path (no ground joins them) stands the bot still, an empty one
+		// keeps the straight line.
+		if (request == m_PathRequestCount && p != null && p.error)
+		{
+			m_Path = null;
+		}
 		if (request != m_PathRequestCount || p == null || p.error || p.vectorPath == null || p.vectorPath.Count == 0)
 		{
 			return;
