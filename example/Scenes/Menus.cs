@@ -167,10 +167,10 @@ public static partial class SceneSetup
 	static void PlayerClassLoadOuts()
 	{
 		C_PlayerClassLoadOuts loadOuts = Obj("P_PlayerClassLoadOuts", null, typeof(C_PlayerClassLoadOuts)).GetComponent<C_PlayerClassLoadOuts>();
-		loadOuts.m_ClassLoadOuts = new C_ClassLoadOut[s_ClassNames.Length];
+		loadOuts.m_ClassLoadOuts = new C_ClassLoadout[s_ClassNames.Length];
 		for (int i = 0; i < s_ClassNames.Length; i++)
 		{
-			loadOuts.m_ClassLoadOuts[i] = new C_ClassLoadOut { m_ClassName = s_ClassNames[i] };
+			loadOuts.m_ClassLoadOuts[i] = new C_ClassLoadout { m_ClassName = s_ClassNames[i] };
 		}
 	}
 

@@ -263,6 +263,19 @@ public class PlayerTests
 		Assert.Empty(UnityHost.Exceptions);
 	}
 
+	// Job 23: the player swims the way the camera looks (facing east, east).
+	[Fact]
+	public void SwimmingGoesTheWayTheCameraLooks()
+	{
+		GameObject player = StartGameScene();
+		player.transform.Find("FPSCamera").GetComponent<vp_FPSCamera>().Angle = new Vector2(90f, 0f);
+		C_ChangeIslands.m_Instance.m_SeaLevel = player.transform.position.y + 5f;
+		Vector3 start = player.transform.position;
+		Play(1f);
+		Vector3 moved = player.transform.position - start;
+		Assert.True(moved.x > 0.5f && Mathf.Abs(moved.z) < 0.1f, moved.ToString());
+	}
+
 	[Fact]
 	public void HudShowsThePlayersStateBotIconsAndFadingNotices()
 	{

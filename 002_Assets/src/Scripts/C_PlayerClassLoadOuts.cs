@@ -1,5 +1,4 @@
 using UnityEngine;
-using System;
 
 /// <summary>
 /// The professions a new player can start as, and the one picked for the world being made
@@ -9,7 +8,7 @@ public class C_PlayerClassLoadOuts : MonoBehaviour
 {
 	public static C_PlayerClassLoadOuts m_Instance { get; private set; }
 
-	public C_ClassLoadOut[] m_ClassLoadOuts = new C_ClassLoadOut[0];
+	public C_ClassLoadout[] m_ClassLoadOuts = new C_ClassLoadout[0];
 	public int m_WhichClassChosen = -1;
 
 	void Awake()
@@ -26,13 +25,4 @@ public class C_PlayerClassLoadOuts : MonoBehaviour
 		}
 		m_WhichClassChosen = which;
 	}
-}
-
-/// <summary>
-/// One starting profession.
-/// </summary>
-[Serializable]
-public class C_ClassLoadOut
-{
-	public string m_ClassName = string.Empty;
 }

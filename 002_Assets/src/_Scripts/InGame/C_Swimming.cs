@@ -57,7 +57,6 @@ public class C_Swimming : MonoBehaviour
                 Vector3 tempMoveDirection = FPSCamera.transform.TransformDirection(Vector3.forward);
                 moveDirection = tempMoveDirection;
 
-                moveDirection = transform.TransformDirection(moveDirection);
                 moveDirection *= SwimSpeed;
                 controller.Move(moveDirection * Time.deltaTime);
             }
