@@ -166,6 +166,12 @@ public class C_MenuHomeScreen : MonoBehaviour
 		
 		m_pHolder.SetActive(true);
 
+		//the last save can only be loaded when the current world has one, else the grey button shows
+		C_SaveManager.m_Instance.EnsureWorldFolder(false);
+		bool hasSave = System.IO.File.Exists(C_SaveManager.m_Instance.m_SavePath.Dynamic + "/PlayerData.xml");
+		m_pLoadLastSaveButton.SetActive(hasSave);
+		m_pLoadLastSaveButtonGrey.SetActive(!hasSave);
+
 		//notify it that another menu is open
 		C_UIMenuToggler.m_Instance.NotifyUiOpened();
 		

@@ -110,6 +110,7 @@ public static partial class SceneSetup
 		MenuButton("Play", holder, menu, "Play", 1);
 		MenuButton("StartNewGame", holder, menu, "StartNewGame", 2);
 		MenuControl<UIButton>("Button", menu.m_pLoadLastSaveButton, menu, "LoadQuickSave", 3);
+		MenuControl<UIButton>("Button", menu.m_pLoadLastSaveButtonGrey, menu, null, -1);		// greyed: does nothing
 		MenuButton("GraphicsOptions", holder, menu, "ShowGraphicsOptions", 4);
 		MenuButton("ControlOptions", holder, menu, "ShowControlOptions", 5);
 		MenuButton("GameOptions", holder, menu, "ShowGameOptions", 6);

@@ -91,6 +91,26 @@ public class MenusTests
 		Assert.Empty(UnityHost.Exceptions);
 	}
 
+	// Job 2: Load Last Save is grey and does nothing until the current world has a save; then it loads that save.
+	[Fact]
+	public void LoadLastSaveIsGreyUntilTheWorldHasASave()
+	{
+		string folder = StartMenus();
+		C_MenuHomeScreen home = C_MenuHomeScreen.m_Instance;
+		Application.levelsRequested.Clear();
+		Assert.False(home.m_pLoadLastSaveButton.activeInHierarchy);
+		Press(home, "LoadLastSaveGrey/Button");
+		Assert.True(Shown(home));
+		Assert.Empty(Application.levelsRequested);
+
+		WriteWorld(folder, "世界1", 3, true);
+		Press(home, "Play");
+		Press(C_MenuSelectWorld.m_Instance, "Back");
+		Assert.False(home.m_pLoadLastSaveButtonGrey.activeInHierarchy);
+		Press(home, "LoadLastSave/Button");
+		Assert.Equal(new[] { "_GameScene" }, Application.levelsRequested);
+	}
+
 	static void WriteWorld(string folder, string world, int saveVersion, bool progress)
 	{
 		string dynamic = Saves(folder, world, "Dynamic_Content");
