@@ -348,6 +348,30 @@ public class PlayerTests
 		Assert.Empty(UnityHost.Exceptions);
 	}
 
+	// Job 27: the player's rifle shot and the poacher it kills are counted and shown on the dead screen.
+	[Fact]
+	public void RifleShotAndAKilledPoacherAreCounted()
+	{
+		GameObject player = StartGameScene();
+		C_PickupItem rifle = C_SaveManager.m_Instance.InventoryFindPickupItem("Rifle", 0);
+		Assert.True(player.GetComponent<C_Inventory>().AddItem(rifle));
+		rifle.GetComponent<C_AmmoOnGun>()._currentAmmo = 1;
+		C_PlayerEquipmentController.m_Instance.AssignItemToSlot(rifle, 0);
+		Input.PressKey(KeyCode.Alpha1);
+		Play(0.2f);
+		Transform cam = player.transform.Find("FPSCamera");
+		GameObject poacher = (GameObject)UnityEngine.Object.Instantiate(SceneSetup.PoacherPrefab(), cam.position + cam.forward * 8f, Quaternion.identity);
+		poacher.GetComponent<C_CharacterHealth>()._currentHealth = 1f;
+		Input.PressKey(KeyCode.Mouse0);
+		Play(0.2f);
+		Assert.True(poacher == null || poacher.GetComponent<C_CharacterHealth>().IsDead());
+
+		Hit(player, 200f, player.transform.position);
+		StartTests.RunUntil(() => C_MenuDead.m_Instance.m_ShowMenu, 10);
+		string text = C_MenuDead.m_Instance.m_pStatsText.Text;
+		Assert.True(text.Contains("被杀机器人:1") && text.Contains("开的枪数:1"), text);
+	}
+
 	// The control options' TrackIR switch, saved and read back as the options menu and the next start do.
 	static void EnableTrackIR()
 	{

@@ -70,6 +70,12 @@ public class C_CharacterHealth : MonoBehaviour
 
 		SendMessage("GotHit", damageInfo, SendMessageOptions.DontRequireReceiver);
 		LoseHealth(damageInfo.DamageAmount);
+
+		// the player's blow that ends a bot counts as a robot killed
+		if (IsDead() && damageInfo.Dealer != null && damageInfo.Dealer.GetComponent<C_FPSPlayer>() != null && GetComponent<C_BotAICore>() != null)
+		{
+			C_GameStatsManager.m_Instance.m_GameStatsData.m_RobotsKilled++;
+		}
 	}
 
 	// Health taken without a blow (bleeding, starving)

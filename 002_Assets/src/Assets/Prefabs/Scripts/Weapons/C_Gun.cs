@@ -72,6 +72,12 @@ public class C_Gun : C_UsableItem
 			_ammo._currentAmmo = _ammo._currentAmmo - AmmoConsumedPerShot;
 		}
 
+		// the player's shots are counted in the stats
+		if (user.GetComponent<C_FPSPlayer>() != null)
+		{
+			C_GameStatsManager.m_Instance.m_GameStatsData.m_ShotsFired++;
+		}
+
 		for (int i = 0; i < ProjectilesPerShot; i++)
 		{
 			FireProjectile(usePosition, user);
