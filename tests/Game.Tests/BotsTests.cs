@@ -148,6 +148,23 @@ public class BotsTests
 		NoExceptions();
 	}
 
+	// A poacher standing at the end of its path hears a sound 12 m away: it investigates and walks to it.
+	[Fact]
+	public void PoacherStandingAtItsPathsEndWalksToASound()
+	{
+		Begin(new Vector3(0, 1, -60));
+		GameObject poacher = Spawn(SceneSetup.PoacherPrefab(), Vector3.zero, Vector3.forward);
+		StartTests.RunUntil(() => poacher.GetComponent<C_BotNavigator>().m_HasReachedPathEnd, 30);
+		UnityHost.RunSeconds(1, kStep);
+		Vector3 where = poacher.transform.position + new Vector3(12, 0, 0);
+
+		C_AudioBroadcaster.MakeSound(new GameObject("Noise"), where, 20);
+		UnityHost.Step(kStep);
+		Assert.Equal("Investigate", State(poacher));
+		StartTests.RunUntil(() => (poacher.transform.position - where).magnitude < 3, 10);
+		Assert.True((poacher.transform.position - where).magnitude < 3);
+	}
+
 	// Priorities: a higher state pre-empts a lower one; a lower request doesn't take it back; when the current state
 	// stops wanting, the highest willing one runs (idle when the patrol pauses).
 	[Fact]

@@ -371,6 +371,28 @@ public class CreaturesTests
 		Assert.Empty(UnityHost.Exceptions);
 	}
 
+	// A hare that reaches its target picks the next one.
+	[Fact]
+	public void HareHopsFromTargetToTarget()
+	{
+		Stage(new Vector3(20, 0, 180), Vector3.forward);
+		C_WildLifeManager wildLife = C_WildLifeManager.m_Instance;
+		wildLife.transform.position = new Vector3(50, 5, 50);
+		wildLife.m_NumHares = 1;
+		wildLife.m_IsActive = true;
+		UnityHost.RunSeconds(1, kStep);
+		C_Hare hare = wildLife.m_Hares[0].GetComponent<C_Hare>();
+		hare.m_IdleTimePeriod = hare.m_IdleTimeOut = 0f;   // no idling between targets
+		Vector3 first = hare.transform.position + new Vector3(4, 0, 0);
+		hare.m_PatrolSpots.Clear();
+		hare.m_PatrolSpots.Add(first);
+		hare.m_PatrolSpots.Add(first + new Vector3(0, 0, 8));
+		hare.m_CurrentDestination = first;
+
+		StartTests.RunUntil(() => hare.m_CurrentDestination != first, 10);
+		Assert.NotEqual(first, hare.m_CurrentDestination);
+	}
+
 	[Fact]
 	public void RavenTakesOffWhenThePlayerComesNear()
 	{

@@ -8,7 +8,13 @@ using Pathfinding;
 [RequireComponent(typeof(Seeker))]
 public class C_BotNavigator : MonoBehaviour
 {
-	public bool m_HasReachedPathEnd;
+	// Reached the end of the path now being followed: one reached in another state of the bot's brain is not
+	// inherited by the state that follows it (a bot without a brain, a hare, keeps it until its next path).
+	public bool m_HasReachedPathEnd
+	{
+		get { return m_ReachedPathEnd && m_ReachedInState == BrainState(); }
+		set { m_ReachedPathEnd = value; m_ReachedInState = BrainState(); }
+	}
 	public bool m_IsWithinSlowDistance;
 	public float m_StuckTime;
 
@@ -26,6 +32,9 @@ public class C_BotNavigator : MonoBehaviour
 	private bool m_HasDestination;
 	private int m_PathRequestCount;
 	private Vector3 m_LastPosition;
+	private bool m_ReachedPathEnd;
+	private string m_ReachedInState;
+	private C_BotAICore m_pBrain;
 
 	public void SetNavigationDirectionDelegate(Action<Vector3> navigationDirectionDelegate)
 	{
@@ -91,6 +100,12 @@ public class C_BotNavigator : MonoBehaviour
 
 	void LateUpdate()
 	{
+		// a state that ended leaves no reached end for a later state of the same name
+		if (m_ReachedInState != BrainState())
+		{
+			m_ReachedPathEnd = false;
+		}
+
 		// Stuck: on a path, not at its end, and hardly moving.
 		Vector3 moved = transform.position - m_LastPosition;
 		moved.y = 0;
@@ -182,6 +197,15 @@ public class C_BotNavigator : MonoBehaviour
 		Vector3 direction = m_Path[m_CurrentNode] - position;
 		direction.y = 0;
 		SendDirection(direction.normalized);
+	}
+
+	private string BrainState()
+	{
+		if (m_pBrain == null)
+		{
+			m_pBrain = GetComponent<C_BotAICore>();
+		}
+		return m_pBrain != null ? m_pBrain.m_CurrentStateName : null;
 	}
 
 	private void SendDirection(Vector3 direction)
