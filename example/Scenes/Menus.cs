@@ -110,6 +110,7 @@ public static partial class SceneSetup
 		MenuButton("Play", holder, menu, "Play", 1);
 		MenuButton("StartNewGame", holder, menu, "StartNewGame", 2);
 		MenuControl<UIButton>("Button", menu.m_pLoadLastSaveButton, menu, "LoadQuickSave", 3);
+		MenuControl<UIButton>("Button", menu.m_pLoadLastSaveButtonGrey, menu, null, -1);		// greyed: does nothing
 		MenuButton("GraphicsOptions", holder, menu, "ShowGraphicsOptions", 4);
 		MenuButton("ControlOptions", holder, menu, "ShowControlOptions", 5);
 		MenuButton("GameOptions", holder, menu, "ShowGameOptions", 6);
@@ -167,10 +168,10 @@ public static partial class SceneSetup
 	static void PlayerClassLoadOuts()
 	{
 		C_PlayerClassLoadOuts loadOuts = Obj("P_PlayerClassLoadOuts", null, typeof(C_PlayerClassLoadOuts)).GetComponent<C_PlayerClassLoadOuts>();
-		loadOuts.m_ClassLoadOuts = new C_ClassLoadOut[s_ClassNames.Length];
+		loadOuts.m_ClassLoadOuts = new C_ClassLoadout[s_ClassNames.Length];
 		for (int i = 0; i < s_ClassNames.Length; i++)
 		{
-			loadOuts.m_ClassLoadOuts[i] = new C_ClassLoadOut { m_ClassName = s_ClassNames[i] };
+			loadOuts.m_ClassLoadOuts[i] = new C_ClassLoadout { m_ClassName = s_ClassNames[i] };
 		}
 	}
 
