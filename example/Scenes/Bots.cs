@@ -28,6 +28,8 @@ public static partial class SceneSetup
 	public static C_NPCManager NPCManager()
 	{
 		C_NPCManager manager = Obj("P_NPCManager", null, typeof(C_NPCManager)).GetComponent<C_NPCManager>();
+		// the island's middle, over the ground: what finds no region to spawn in is dropped here
+		manager.transform.position = new Vector3(s_WorldSize / 2, kWorldHeight, s_WorldSize / 2);
 		manager.m_DefaultReleaseStages = new S_NPCStage[]
 		{
 			Stage(0, 0, 2, 0, 2, 1, 2, 0, false),

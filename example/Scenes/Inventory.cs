@@ -46,6 +46,9 @@ public static partial class SceneSetup
 		inventory.m_RegisterLootToSave = false;   // saved on its own, as PlayerInv.xml
 
 		C_PlayerInventoryController controller = player.AddComponent<C_PlayerInventoryController>();
+		// The project's script execution order: Interact is read here after the text reader and the boat menu read it, so
+		// a tip or the boat menu that it opens stays open until the next press.
+		UnityHost.ExecutionOrder[typeof(C_PlayerInventoryController)] = 1;
 		controller.PlayerFacingTransform = facing;
 		controller.InventoryUiManager = ui;
 		controller.DroppedItemContainerPrefab = DroppedItemsPrefab().GetComponent<C_Inventory>();
@@ -292,6 +295,7 @@ public static partial class SceneSetup
 				item.IsEquippable = true;
 				item.IsUnloadable = true;
 				C_Gun gun = go.AddComponent<C_Gun>();
+				go.GetComponent<C_EquippableItem>().m_CanZoom = true;   // Aim looks down its sights
 				gun.ProjectilePrefab = BulletPrefab();
 				gun.ShotSound = BlankClip(itemName + "Shot", 0.5f);
 				gun.ProjectilesPerShot = itemName == "Shotgun" || itemName == "Blunderbuss" ? 6 : 1;

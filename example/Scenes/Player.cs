@@ -1,8 +1,8 @@
 // The game scene's player: "P_PlayerSystem" (the UFPS motor and camera, health, vitality, the survival monitors,
-// the equipment controller with its "NoWeapon" hands) and the HUD beside the UI camera, with the objects the
+// the equipment controller with its "NoWeapon" hands, its character) and the HUD beside the UI camera, with the objects the
 // player's scripts find by name ("crosshair", "Indicator-*", "PlayerHud", "FPSCamera", "MainCamera", "WeaponCamera").
 // The view: "FPSCamera" (the UFPS look) holds the scene's main camera "MainCamera" (the image effects, the under-water
-// view), which holds "WeaponCamera" (the screen effects, the binoculars' vignette).
+// view, the TrackIR head look), which holds "WeaponCamera" (the screen effects, the binoculars' vignette).
 using UnityEngine;
 using TrackIRUnity;
 
@@ -28,8 +28,9 @@ public static partial class SceneSetup
 			typeof(C_CharacterHealth), typeof(C_CharacterVitality), typeof(C_BleedMonitor), typeof(C_StarvingMonitor),
 			typeof(C_TrappedMonitor), typeof(C_WastedMonitor), typeof(C_UnderWaterMonitor), typeof(C_Swimming),
 			typeof(C_DamageEffects), typeof(C_DeathMonitor), typeof(C_PlayerFootSteps), typeof(C_PlayerStealthMonitor),
-			typeof(C_PlayerEquipmentController));
+			typeof(C_PlayerEquipmentController), typeof(C_Character));
 		player.tag = "Player";
+		player.GetComponent<C_Character>().m_Faction = C_Character.EnumFaction.Player;   // what the bots see and the traps catch
 		player.transform.position = new Vector3(0.0f, 50.0f, 0.0f);
 
 		// The view: the UFPS camera; in it the main camera with the underwater fog and vignette; in that the weapon
@@ -37,13 +38,13 @@ public static partial class SceneSetup
 		fpsCamera.transform.parent = player.transform;
 		fpsCamera.transform.localPosition = new Vector3(0.0f, 0.6f, 0.0f);
 		fpsCamera.GetComponent<AudioChorusFilter>().enabled = false;
-		GameObject mainCamera = Obj("MainCamera", fpsCamera, typeof(Camera), typeof(SSAOEffectDepthCutoff), typeof(Vignetting), typeof(C_UnderWaterFX));
+		// The TrackIR head look turns the main camera inside the UFPS camera's look.
+		GameObject mainCamera = Obj("MainCamera", fpsCamera, typeof(Camera), typeof(SSAOEffectDepthCutoff), typeof(Vignetting), typeof(C_UnderWaterFX),
+			typeof(FreeLookHandler), typeof(C_TrackIRCamera));
 		mainCamera.tag = "MainCamera";
 		mainCamera.transform.localPosition = Vector3.zero;
 		mainCamera.GetComponent<Vignetting>().enabled = false;
 		mainCamera.GetComponent<C_UnderWaterFX>().m_UnderWaterFogColor = new Color(0.1f, 0.25f, 0.3f, 1.0f);
-		// The TrackIR head look turns a head inside the UFPS camera's look.
-		GameObject head = Obj("TrackIRHead", fpsCamera, typeof(FreeLookHandler), typeof(C_TrackIRCamera));
 		GameObject weaponCamera = Obj("WeaponCamera", mainCamera, typeof(Camera), typeof(C_Dream), typeof(C_Wiggle), typeof(GrayscaleEffect),
 			typeof(C_InjuryToCamFX), typeof(Vignetting));
 		weaponCamera.transform.localPosition = Vector3.zero;
@@ -84,7 +85,7 @@ public static partial class SceneSetup
 		injury.m_pGrayscaleEffect = weaponCamera.GetComponent<GrayscaleEffect>();
 		injury.m_pC_FPSPlayer = fpsPlayer;
 
-		head.GetComponent<C_TrackIRCamera>().leanablePlayer = fpsPlayer;
+		mainCamera.GetComponent<C_TrackIRCamera>().leanablePlayer = fpsPlayer;
 
 		// Footsteps: grass, rock, sand, mud ... and under water (8); walking plays 0-4, running 5-9.
 		C_PlayerFootSteps steps = player.GetComponent<C_PlayerFootSteps>();

@@ -82,6 +82,25 @@ public class BotsTests
 		NoExceptions();
 	}
 
+	// Jobs 29, 31 through the game scene as built: its player is the character a poacher sees and a laid trap catches.
+	[Fact]
+	public void TheScenesPlayerIsSeenAndCaught()
+	{
+		StartTests.StartToGameScene();
+		GameObject player = GameObject.Find("P_PlayerSystem");
+		player.transform.position = new Vector3(500, 6, 500);
+		UnityHost.Run(10, kStep);
+		GameObject poacher = Spawn(SceneSetup.PoacherPrefab(), player.transform.position + new Vector3(0, 0, -8), Vector3.forward);
+		C_BotAICore brain = poacher.GetComponent<C_BotAICore>();
+		StartTests.RunUntil(() => brain.GetVisibleHostiles().Any(), 1);
+		Assert.Contains(player.GetComponent<C_Character>(), brain.GetVisibleHostiles());
+
+		GameObject trapPrefab = SceneSetup.PoacherPrefab().GetComponent<AI_PoacherPatrol>().m_pMantrapPrefab;
+		C_ManTrap trap = ((GameObject)Object.Instantiate(trapPrefab, player.transform.position, Quaternion.identity)).GetComponent<C_ManTrap>();
+		StartTests.RunUntil(() => trap.m_pVictim != null, 4);
+		Assert.Same(player, trap.m_pVictim);
+	}
+
 	// Sight: inside the cone and the stealth-adjusted range, with a clear ray; not behind, beyond, or behind a wall.
 	[Fact]
 	public void SightNeedsConeRangeAndClearRay()

@@ -117,8 +117,9 @@ public class PlayerTests
 		Assert.Equal(0f, Mathf.DeltaAngle(0f, cam.eulerAngles.z), 1);
 
 		// a rifle in the first slot: aiming zooms, slows the look and tightens the spread until released
-		C_Gun rifle = Pickup(player, "Rifle", typeof(C_EquippableItem), typeof(C_Gun), typeof(C_AmmoOnGun)).GetComponent<C_Gun>();
-		rifle.GetComponent<C_EquippableItem>().m_CanZoom = true;
+		C_Gun rifle = C_SaveManager.m_Instance.InventoryFindPickupItem("Rifle", 0).GetComponent<C_Gun>();   // the scene's rifle
+		Assert.True(player.GetComponent<C_Inventory>().AddItem(rifle.GetComponent<C_PickupItem>()));
+		float spread = rifle.ProjectileSpread;
 		C_PlayerEquipmentController.m_Instance.AssignItemToSlot(rifle.GetComponent<C_PickupItem>(), 0);
 		Input.PressKey(KeyCode.Alpha1);
 		Play(0.2f);
@@ -128,12 +129,12 @@ public class PlayerTests
 		Play(0.2f);
 		Assert.True(fps.m_pvp_FPSCamera.StateEnabled("Zoom"));
 		Assert.Equal(sensitivity / 2.5f, fps.m_pvp_FPSCamera.MouseSensitivity);
-		Assert.Equal(0.5f, rifle.ProjectileSpread);
+		Assert.Equal(spread * fps.RifleZoomAccMod, rifle.ProjectileSpread);
 		Assert.Null(GameObject.Find("crosshair"));
 		Input.SetKey(KeyCode.Mouse1, false);
 		Play(0.2f);
 		Assert.False(fps.m_pvp_FPSCamera.StateEnabled("Zoom"));
-		Assert.Equal(1f, rifle.ProjectileSpread);
+		Assert.Equal(spread, rifle.ProjectileSpread);
 		Assert.Empty(UnityHost.Exceptions);
 	}
 
@@ -352,7 +353,7 @@ public class PlayerTests
 			TrackIRClient.SetHeadPose(1000f, 5000f, 3000f, 30f, 0f, 0f);
 			GameObject player = StartGameScene(EnableTrackIR);
 			C_TrackIRCamera trackIR = player.GetComponentInChildren<C_TrackIRCamera>();
-			Transform head = trackIR.transform;
+			Transform head = player.transform.Find("FPSCamera/MainCamera");   // the view the game renders
 			float pitch = 1000f * trackIR.rotationReductionFactor;
 			Assert.InRange(pitch, 1f, 59f);
 			Assert.Equal(new Vector3(pitch, -60f, 20f), head.GetComponent<FreeLookHandler>().Rotation);
@@ -367,7 +368,7 @@ public class PlayerTests
 
 			TrackIRClient.ClearHeadPose();
 			player = StartGameScene(EnableTrackIR);
-			head = player.GetComponentInChildren<C_TrackIRCamera>().transform;
+			head = player.transform.Find("FPSCamera/MainCamera");
 			Assert.Equal(Quaternion.identity, head.localRotation);
 			Assert.False(C_FPSPlayer.m_Instance.m_IsLeaning);
 			Assert.Empty(UnityHost.Exceptions);

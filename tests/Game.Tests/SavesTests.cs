@@ -91,8 +91,20 @@ public class SavesTests : IDisposable
 		w.LoadSaved();
 		UnityHost.Run(2, 1f / 30f);
 		C_BoatTravel boat = UnityEngine.Object.FindObjectsOfType<C_BoatTravel>().First(b => b.m_DirectionToTravel == "North");
-		boat.Perform();   // the first time the boat speaks of itself
-		boat.Perform();
+		// on the deck, out of the water, facing the boarding point: the first Interact shows the boat's tip until the next
+		// press, which opens the boat menu
+		Vector3 outwards = boat.transform.parent.parent.forward;
+		Player.transform.position = boat.transform.position - outwards * 2.5f;
+		Player.GetComponentInChildren<vp_FPSCamera>().Angle = new Vector2(Quaternion.LookRotation(outwards).eulerAngles.y, 0f);
+		C_VoiceOverManager.m_Instance.m_EventFlags[(int)VoEvents.m_FoundBoat] = false;
+		UnityHost.Run(5, 1f / 30f);
+		Assert.False(C_UnderWaterMonitor.m_Instance.m_IsInWater);
+		Input.PressKey(KeyCode.F);
+		UnityHost.Run(5, 1f / 30f);
+		Assert.True(C_MenuTextReader.m_Instance.m_ShowMenu);
+		Input.PressKey(KeyCode.F);
+		UnityHost.Step(1f / 30f);
+		Assert.False(C_MenuTextReader.m_Instance.m_ShowMenu);
 		Assert.True(C_MenuBoat.m_Instance.m_ShowMenu);
 
 		// refused while bleeding, with a notification

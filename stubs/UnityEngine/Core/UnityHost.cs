@@ -19,6 +19,9 @@ namespace UnityEngine
 		/// <summary>Exceptions thrown by scripts: Unity logs them and goes on.</summary>
 		public static readonly List<Exception> Exceptions = new List<Exception>();
 		public static readonly List<string> Errors = new List<string>();
+		/// <summary>The project's script execution order (a setting the host makes): a script type's number, 0 if it has
+		/// none; lower numbers run first in each message of a frame, equal ones in the scene's order.</summary>
+		public static readonly Dictionary<Type, int> ExecutionOrder = new Dictionary<Type, int>();
 
 		/// <summary>Ends every object and starts a new play session with its data folder (Application.dataPath is folder/Assets).</summary>
 		public static void Reset(string dataFolder)
@@ -85,6 +88,8 @@ namespace UnityEngine
 				foreach (Component c in go.m_Components.ToArray())
 					if (c is MonoBehaviour && !c.m_IsDestroyed) list.Add((MonoBehaviour)c);
 			}
+			if (ExecutionOrder.Count > 0)
+				list = list.OrderBy(b => { int order; ExecutionOrder.TryGetValue(b.GetType(), out order); return order; }).ToList();
 			return list;
 		}
 
