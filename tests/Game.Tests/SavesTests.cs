@@ -131,6 +131,28 @@ public class SavesTests : IDisposable
 		Assert.Equal("North", C_ChangeIslands.m_Instance.m_ArrivalPoint);
 	}
 
+	// Job 30 on the loaded island: a squad that finds no region to spawn in is dropped at the NPC manager, onto the island.
+	[Fact]
+	public void SquadsWithNoRegionDropOntoTheIsland()
+	{
+		w.LoadSaved();
+		C_NPCManager npc = C_NPCManager.m_Instance;
+		npc.m_RegionTypesToSpawnSquadIn.Clear();
+		npc.m_ValidSquadSpawnRegions.Clear();
+		npc.m_IsActive = true;
+		UnityHost.RunSeconds(npc.m_RespawnInterval + 3f, 1f / 30f);
+		Vector3 at = npc.transform.position;
+		C_BotAICore[] hunters = npc.GetComponentsInChildren<AI_HunterSquad>().Where(s => new Vector2(s.transform.position.x - at.x, s.transform.position.z - at.z).magnitude < 15f)
+			.SelectMany(s => s.GetComponentsInChildren<C_BotAICore>()).ToArray();   // (not the guards, dropped at what they guard)
+		Assert.NotEmpty(hunters);
+		foreach (C_BotAICore hunter in hunters)
+		{
+			float ground = Terrain.activeTerrain.SampleHeight(hunter.transform.position);
+			Assert.True(ground > C_ChangeIslands.m_Instance.m_SeaLevel && hunter.transform.position.y > ground - 1f, hunter.transform.position.ToString());
+		}
+		w.LoadSaved();
+	}
+
 	// ---- rules ----
 
 	[Fact]
