@@ -4,8 +4,8 @@ using UnityEngine;
 using Xunit;
 
 // Jobs 29-32: the bot brain with its sight, hearing and aggro; the NPC manager; the poacher; the squire.
-// Each test starts a session (the intro's save manager), lays a floor, stands a player in "P_PlayerSystem"
-// (its character, stealth monitor and health; the FPS controller kept off) and drops the game's bot prefabs.
+// Each test starts the game scene as built, lays a floor in place of its placeholder island, stands its player there
+// (the FPS controller kept off) and drops the game's bot prefabs.
 public class BotsTests
 {
 	const float kStep = 1f / 30f;
@@ -14,23 +14,22 @@ public class BotsTests
 	void Begin(Vector3 playerPosition)
 	{
 		SceneSetup.Start(StartTests.NewFolder());
-		Object.Destroy(GameObject.Find("P_Intro"));							// stay in this scene: no main menu
-		UnityHost.Step(kStep);
+		Application.LoadLevel("_GameScene");								// straight from the intro
+		UnityHost.Run(2, kStep);
+		Object.Destroy(GameObject.Find("P_Terrain"));						// a floor instead of the placeholder island
+		C_ChangeIslands.m_Instance.m_SeaLevel = -10;						// with no sea over it
 		God.Settings.Invisible = false;
 		God.Settings.IgnoreAudio = false;
-		new GameObject("P_God").AddComponent<God>();
-		new GameObject("P_GameStats").AddComponent<C_GameStatsManager>().Reset();
+		C_GameStatsManager.m_Instance.Reset();
 		GameObject floor = new GameObject("Floor");
 		floor.AddComponent<BoxCollider>().size = new Vector3(600, 1, 600);
 		floor.transform.position = new Vector3(0, -0.5f, 0);
 
-		m_Player = new GameObject("P_PlayerSystem");
+		m_Player = GameObject.Find("P_PlayerSystem");
+		m_Player.GetComponent<vp_FPSController>().enabled = false;
+		m_Player.GetComponent<C_FPSPlayer>().enabled = false;
 		m_Player.transform.position = playerPosition;
-		m_Player.AddComponent<CharacterController>();
-		m_Player.AddComponent<C_FPSPlayer>().enabled = false;
-		m_Player.AddComponent<C_PlayerStealthMonitor>();
-		m_Player.AddComponent<C_CharacterHealth>();
-		m_Player.AddComponent<C_Character>().m_Faction = C_Character.EnumFaction.Player;
+		UnityHost.Step(kStep);
 	}
 
 	// A bot placed as the NPC manager places it: its patrol spots (behind it, and ahead where it heads first) and leash point set.
@@ -80,25 +79,6 @@ public class BotsTests
 		Assert.Equal(StateIndicator.combat, character.m_StateIndicator);
 		Assert.Equal(1, C_GameStatsManager.m_Instance.m_GameStatsData.m_NumTimesSpotted);
 		NoExceptions();
-	}
-
-	// Jobs 29, 31 through the game scene as built: its player is the character a poacher sees and a laid trap catches.
-	[Fact]
-	public void TheScenesPlayerIsSeenAndCaught()
-	{
-		StartTests.StartToGameScene();
-		GameObject player = GameObject.Find("P_PlayerSystem");
-		player.transform.position = new Vector3(500, 6, 500);
-		UnityHost.Run(10, kStep);
-		GameObject poacher = Spawn(SceneSetup.PoacherPrefab(), player.transform.position + new Vector3(0, 0, -8), Vector3.forward);
-		C_BotAICore brain = poacher.GetComponent<C_BotAICore>();
-		StartTests.RunUntil(() => brain.GetVisibleHostiles().Any(), 1);
-		Assert.Contains(player.GetComponent<C_Character>(), brain.GetVisibleHostiles());
-
-		GameObject trapPrefab = SceneSetup.PoacherPrefab().GetComponent<AI_PoacherPatrol>().m_pMantrapPrefab;
-		C_ManTrap trap = ((GameObject)Object.Instantiate(trapPrefab, player.transform.position, Quaternion.identity)).GetComponent<C_ManTrap>();
-		StartTests.RunUntil(() => trap.m_pVictim != null, 4);
-		Assert.Same(player, trap.m_pVictim);
 	}
 
 	// Sight: inside the cone and the stealth-adjusted range, with a clear ray; not behind, beyond, or behind a wall.

@@ -3,16 +3,21 @@ using UnityEngine;
 using Xunit;
 
 // Jobs 33-39: hunter squads, dogs, riders, the landowner, scarecrows, the sea monster and the wildlife, each from its
-// prefab as the scene setup builds it, on a small island (land west of x=100, sea east of x=110) with a stand-in player.
+// prefab as the scene setup builds it, on a small island (land west of x=100, sea east of x=110) in the game scene as
+// built, with its player.
 public class CreaturesTests
 {
 	const float kStep = 1f / 30f;
 	static GameObject s_Player;
 
-	// The island, the pathfinder, God, the stats, the player stand-in (what the bots look at and hurt) and the creatures.
+	// The game scene with this island, its player (what the bots look at and hurt; its FPS controller and stealth kept off)
+	// and its NPC manager, with the creatures' prefabs.
 	static C_NPCManager Stage(Vector3 playerPos, Vector3 playerForward)
 	{
-		UnityHost.Reset(StartTests.NewFolder());
+		SceneSetup.Start(StartTests.NewFolder());
+		Application.LoadLevel("_GameScene");								// straight from the intro
+		UnityHost.Run(2, kStep);
+		Object.Destroy(GameObject.Find("P_Terrain"));						// this island in place of the placeholder
 		TerrainData data = new TerrainData();
 		data.heightmapResolution = 33;
 		data.size = new Vector3(200, 10, 200);
@@ -22,38 +27,22 @@ public class CreaturesTests
 				heights[z, x] = x * 200f / 32f < 100f ? 0.5f : 0.0f;
 		data.SetHeights(0, 0, heights);
 		Terrain.CreateTerrainGameObject(data);
-		new GameObject("A*", typeof(AstarPath));
-		new GameObject("P_God", typeof(God));
 		God.Settings.Invisible = false;
 		God.Settings.NoDamage = false;
 		God.Settings.NoPlayerDamage = false;
 		God.Settings.IgnoreAudio = false;
-		new GameObject("P_GameStats", typeof(C_GameStatsManager)).GetComponent<C_GameStatsManager>().Reset();
+		C_GameStatsManager.m_Instance.Reset();
 		new GameObject("P_AudioBroadcaster", typeof(C_AudioBroadcaster));
 
-		GameObject player = s_Player = new GameObject("P_PlayerSystem");
-		player.AddComponent<CharacterController>();
-		player.AddComponent<C_FPSPlayer>().enabled = false;
-		player.AddComponent<C_PlayerStealthMonitor>().enabled = false;
-		player.AddComponent<C_CharacterHealth>();
-		player.AddComponent<C_Character>().m_Faction = C_Character.EnumFaction.Player;
-		GameObject pinCamera = new GameObject("PinCamera", typeof(vp_FPSCamera));
-		pinCamera.GetComponent<vp_FPSCamera>().enabled = false;
-		C_TrappedMonitor trapped = player.AddComponent<C_TrappedMonitor>();
-		trapped.m_pvp_FPSCamera = pinCamera.GetComponent<vp_FPSCamera>();
-		trapped.m_pTrappedIndicator = new GameObject("Indicator-trapped", typeof(MeshRenderer));
-		trapped.m_pTrappedIndicator.renderer.material = new Material(Shader.Find("Diffuse"));
-		GameObject camera = new GameObject("FPSCamera", typeof(Camera));
-		camera.tag = "MainCamera";
-		camera.transform.parent = player.transform;
-		camera.transform.localPosition = new Vector3(0, 0.6f, 0);
+		GameObject player = s_Player = GameObject.Find("P_PlayerSystem");
+		player.GetComponent<vp_FPSController>().enabled = false;
+		player.GetComponent<C_FPSPlayer>().enabled = false;
+		player.GetComponent<C_PlayerStealthMonitor>().enabled = false;
 		Place(player, playerPos, playerForward);
 		God.Settings.PlayerGameObject = player;
 
-		GameObject managerObject = new GameObject("P_NPCManager");
-		C_NPCManager manager = managerObject.AddComponent<C_NPCManager>();
+		C_NPCManager manager = C_NPCManager.m_Instance;
 		manager.enabled = false;		// spawning is job 30's; here each creature is placed by hand
-		SceneSetup.BuildCreatures(manager);
 		return manager;
 	}
 
