@@ -343,19 +343,19 @@ public static partial class SceneSetup
 		}
 	}
 
-	// The boat a boat region lays (the hull 2 m into the sea floor, facing out to sea): its deck, a gangway over the sea
-	// from the shore, has at its end the "Boarding" point with C_BoatTravel (three levels below the region), which a player
-	// on the deck, out of the water, reaches with Interact.
+	// The boat a boat region lays (the hull 2 m into the sea floor, facing out to sea): its deck, a gangway 40 m in to the
+	// shore with its top half a metre over the sea, has at its end the "Boarding" point with C_BoatTravel (three levels
+	// below the region), which a player who walked out on the deck reaches with Interact, out of the water.
 	static GameObject BoatPrefab()
 	{
 		return Prefab("P_Boat", go =>
 		{
 			Model(go, CombineMaterials()[0]);
 			GameObject deck = Obj("Deck", go, typeof(BoxCollider));
-			deck.transform.localPosition = new Vector3(0f, 5f, -12f);
-			deck.GetComponent<BoxCollider>().size = new Vector3(2f, 1f, 24f);
+			deck.transform.localPosition = new Vector3(0f, 4f, -20f);
+			deck.GetComponent<BoxCollider>().size = new Vector3(2f, 1f, 40f);
 			GameObject boarding = Obj("Boarding", deck, typeof(BoxCollider), typeof(C_BoatTravel));
-			boarding.transform.localPosition = new Vector3(0f, 2f, 11f);
+			boarding.transform.localPosition = new Vector3(0f, 2f, 19f);
 			boarding.GetComponent<BoxCollider>().size = new Vector3(3f, 3f, 2f);
 		});
 	}
