@@ -4,8 +4,8 @@ using UnityEngine;
 using Xunit;
 
 // Jobs 29-32: the bot brain with its sight, hearing and aggro; the NPC manager; the poacher; the squire.
-// Each test starts a session (the intro's save manager), lays a floor, stands a player in "P_PlayerSystem"
-// (its character, stealth monitor and health; the FPS controller kept off) and drops the game's bot prefabs.
+// Each test starts the game scene as built, lays a floor in place of its placeholder island, stands its player there
+// (the FPS controller kept off) and drops the game's bot prefabs.
 public class BotsTests
 {
 	const float kStep = 1f / 30f;
@@ -14,23 +14,22 @@ public class BotsTests
 	void Begin(Vector3 playerPosition)
 	{
 		SceneSetup.Start(StartTests.NewFolder());
-		Object.Destroy(GameObject.Find("P_Intro"));							// stay in this scene: no main menu
-		UnityHost.Step(kStep);
+		Application.LoadLevel("_GameScene");								// straight from the intro
+		UnityHost.Run(2, kStep);
+		Object.Destroy(GameObject.Find("P_Terrain"));						// a floor instead of the placeholder island
+		C_ChangeIslands.m_Instance.m_SeaLevel = -10;						// with no sea over it
 		God.Settings.Invisible = false;
 		God.Settings.IgnoreAudio = false;
-		new GameObject("P_God").AddComponent<God>();
-		new GameObject("P_GameStats").AddComponent<C_GameStatsManager>().Reset();
+		C_GameStatsManager.m_Instance.Reset();
 		GameObject floor = new GameObject("Floor");
 		floor.AddComponent<BoxCollider>().size = new Vector3(600, 1, 600);
 		floor.transform.position = new Vector3(0, -0.5f, 0);
 
-		m_Player = new GameObject("P_PlayerSystem");
+		m_Player = GameObject.Find("P_PlayerSystem");
+		m_Player.GetComponent<vp_FPSController>().enabled = false;
+		m_Player.GetComponent<C_FPSPlayer>().enabled = false;
 		m_Player.transform.position = playerPosition;
-		m_Player.AddComponent<CharacterController>();
-		m_Player.AddComponent<C_FPSPlayer>().enabled = false;
-		m_Player.AddComponent<C_PlayerStealthMonitor>();
-		m_Player.AddComponent<C_CharacterHealth>();
-		m_Player.AddComponent<C_Character>().m_Faction = C_Character.EnumFaction.Player;
+		UnityHost.Step(kStep);
 	}
 
 	// A bot placed as the NPC manager places it: its patrol spots (behind it, and ahead where it heads first) and leash point set.

@@ -91,8 +91,20 @@ public class SavesTests : IDisposable
 		w.LoadSaved();
 		UnityHost.Run(2, 1f / 30f);
 		C_BoatTravel boat = UnityEngine.Object.FindObjectsOfType<C_BoatTravel>().First(b => b.m_DirectionToTravel == "North");
-		boat.Perform();   // the first time the boat speaks of itself
-		boat.Perform();
+		// on the deck, out of the water, facing the boarding point: the first Interact shows the boat's tip until the next
+		// press, which opens the boat menu
+		Vector3 outwards = boat.transform.parent.parent.forward;
+		Player.transform.position = boat.transform.position - outwards * 2.5f;
+		Player.GetComponentInChildren<vp_FPSCamera>().Angle = new Vector2(Quaternion.LookRotation(outwards).eulerAngles.y, 0f);
+		C_VoiceOverManager.m_Instance.m_EventFlags[(int)VoEvents.m_FoundBoat] = false;
+		UnityHost.Run(5, 1f / 30f);
+		Assert.False(C_UnderWaterMonitor.m_Instance.m_IsInWater);
+		Input.PressKey(KeyCode.F);
+		UnityHost.Run(5, 1f / 30f);
+		Assert.True(C_MenuTextReader.m_Instance.m_ShowMenu);
+		Input.PressKey(KeyCode.F);
+		UnityHost.Step(1f / 30f);
+		Assert.False(C_MenuTextReader.m_Instance.m_ShowMenu);
 		Assert.True(C_MenuBoat.m_Instance.m_ShowMenu);
 
 		// refused while bleeding, with a notification
@@ -117,6 +129,28 @@ public class SavesTests : IDisposable
 		w.RunLoad();
 		Assert.Equal("Centre", C_ChangeIslands.m_Instance.m_CurrentIsland);
 		Assert.Equal("North", C_ChangeIslands.m_Instance.m_ArrivalPoint);
+	}
+
+	// Job 30 on the loaded island: a squad that finds no region to spawn in is dropped at the NPC manager, onto the island.
+	[Fact]
+	public void SquadsWithNoRegionDropOntoTheIsland()
+	{
+		w.LoadSaved();
+		C_NPCManager npc = C_NPCManager.m_Instance;
+		npc.m_RegionTypesToSpawnSquadIn.Clear();
+		npc.m_ValidSquadSpawnRegions.Clear();
+		npc.m_IsActive = true;
+		UnityHost.RunSeconds(npc.m_RespawnInterval + 3f, 1f / 30f);
+		Vector3 at = npc.transform.position;
+		C_BotAICore[] hunters = npc.GetComponentsInChildren<AI_HunterSquad>().Where(s => new Vector2(s.transform.position.x - at.x, s.transform.position.z - at.z).magnitude < 15f)
+			.SelectMany(s => s.GetComponentsInChildren<C_BotAICore>()).ToArray();   // (not the guards, dropped at what they guard)
+		Assert.NotEmpty(hunters);
+		foreach (C_BotAICore hunter in hunters)
+		{
+			float ground = Terrain.activeTerrain.SampleHeight(hunter.transform.position);
+			Assert.True(ground > C_ChangeIslands.m_Instance.m_SeaLevel && hunter.transform.position.y > ground - 1f, hunter.transform.position.ToString());
+		}
+		w.LoadSaved();
 	}
 
 	// ---- rules ----
