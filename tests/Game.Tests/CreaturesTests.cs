@@ -391,3 +391,55 @@ public class CreaturesTests
 		Assert.Empty(UnityHost.Exceptions);
 	}
 }
+
+// Jobs 34 and 39 on an island of the made world: the NPC and wildlife managers drop their creatures at region centres,
+// where the regions' combined props stand. A hare and a dog dropped onto a prop get off it: the hare flees a sound,
+// the dog heels its owner.
+[Collection("World")]
+public class CreaturesOnIslandTests : System.IDisposable
+{
+	readonly WorldFixture w;
+
+	public CreaturesOnIslandTests(WorldFixture fixture) { w = fixture; }
+
+	public void Dispose() { SceneSetup.s_WorldSize = 1024; }
+
+	[Fact]
+	public void DogAndHareDroppedOntoARegionsPropGetOff()
+	{
+		w.LoadSaved();
+		// a box of a region's combined props standing out of the ground on land
+		Bounds prop = new Bounds();
+		foreach (MeshCollider props in Object.FindObjectsOfType<MeshCollider>().Where(c => c.name.StartsWith("Combined_Mat") && !c.isTrigger))
+			for (int i = 0; i + 8 <= props.sharedMesh.vertices.Length && prop.size == Vector3.zero; i += 8)
+			{
+				Bounds box = new Bounds(props.transform.TransformPoint(props.sharedMesh.vertices[i]), Vector3.zero);
+				for (int v = i; v < i + 8; v++) box.Encapsulate(props.transform.TransformPoint(props.sharedMesh.vertices[v]));
+				System.Func<float, float, float> ground = (x, z) => Terrain.activeTerrain.SampleHeight(box.center + new Vector3(x, 0, z));
+				if (ground(0, 0) > 5 && box.min.y < ground(0, 0) && box.max.y > ground(0, 0) + 1 && box.size.x > 1.5f && box.size.z > 1.5f)
+					prop = box;
+			}
+		Vector3 drop = new Vector3(prop.center.x, prop.max.y + 5, prop.center.z);		// as C_NPCManager.DropSolo drops a dog
+
+		GameObject hare = (GameObject)Object.Instantiate(C_WildLifeManager.m_Instance.m_pHarePrefab, drop, Quaternion.identity);
+		UnityHost.RunSeconds(1, 1f / 30f);
+		Vector3 at = hare.transform.position;
+		GameObject stone = new GameObject("Stone");
+		stone.transform.position = at + new Vector3(4, 0, 0);
+		C_AudioBroadcaster.MakeSound(stone, stone.transform.position, 50);
+		UnityHost.RunSeconds(3, 1f / 30f);
+		Assert.InRange(Vector3.Distance(hare.transform.position, at), 3, 100);
+
+		Vector3 far = drop + new Vector3(15, 0, 0);
+		far.y = Terrain.activeTerrain.SampleHeight(far) + 3;
+		GameObject hunter = (GameObject)Object.Instantiate(SceneSetup.CreaturePrefab("P_Hunter"), far, Quaternion.identity);
+		hunter.GetComponent<C_DogOwner>().m_Priority = 1;
+		GameObject dog = (GameObject)Object.Instantiate(C_NPCManager.m_Instance.m_pDogPrefab, drop, Quaternion.identity);
+		UnityHost.RunSeconds(1, 1f / 30f);
+		Assert.Same(hunter, dog.GetComponent<AI_DogOrbit>().m_pOwner);
+		float start = Vector3.Distance(dog.transform.position, hunter.transform.position);
+		StartTests.RunUntil(() => Vector3.Distance(dog.transform.position, hunter.transform.position) < 4, 15);
+		Assert.InRange(Vector3.Distance(dog.transform.position, hunter.transform.position), 0, start - 5);
+		Assert.Empty(UnityHost.Exceptions);
+	}
+}
