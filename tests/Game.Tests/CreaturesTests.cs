@@ -394,7 +394,7 @@ public class CreaturesTests
 
 // Jobs 34 and 39 on an island of the made world: the NPC and wildlife managers drop their creatures at region centres,
 // where the regions' combined props stand. A hare and a dog dropped onto a prop get off it: the hare flees a sound,
-// the dog heels its owner.
+// the dog heels its owner and sees the player in front of it.
 [Collection("World")]
 public class CreaturesOnIslandTests : System.IDisposable
 {
@@ -440,6 +440,15 @@ public class CreaturesOnIslandTests : System.IDisposable
 		float start = Vector3.Distance(dog.transform.position, hunter.transform.position);
 		StartTests.RunUntil(() => Vector3.Distance(dog.transform.position, hunter.transform.position) < 4, 15);
 		Assert.InRange(Vector3.Distance(dog.transform.position, hunter.transform.position), 0, start - 5);
+
+		// the player just in front of the dog (sight reaches 4 m in the dark)
+		GameObject player = C_FPSPlayer.m_Instance.gameObject;
+		Vector3 front = dog.transform.position + dog.transform.forward * 3;
+		front.y = Terrain.activeTerrain.SampleHeight(front) + 1;
+		player.transform.position = front;
+		bool seen = false;
+		StartTests.RunUntil(() => seen = dog.GetComponent<C_BotAICore>().CanSee(player), 2);
+		Assert.True(seen, "the dog sees the player in front of it");
 		Assert.Empty(UnityHost.Exceptions);
 	}
 }
