@@ -40,7 +40,8 @@ public static partial class SceneSetup
 			ai.MaximumInitialMemberCount = 3;
 			ai.m_TalkingStickInterval = 6.0f;
 			AI_SquadTravelling travel = go.GetComponent<AI_SquadTravelling>();
-			travel.HubTypesToVisit.AddRange(new[] { "Village", "VillageIndustrial", "Farm" });
+			travel.HubTypesToVisit.AddRange(new[] { "Village", "VillageIndustrial" });
+			travel.HubTypesToVisit.AddRange(s_FieldRegions);   // the farms
 			travel.m_HowLongToLocalSearch = 20.0f;
 			travel.m_HowLongToWaitForRegroup = 10.0f;
 		});
@@ -50,7 +51,6 @@ public static partial class SceneSetup
 		GameObject scareCrow = ScareCrowPrefab();
 		GameObject seaMonster = SeaMonsterPrefab();
 		GameObject hare = HarePrefab();
-		RavenPrefab();
 
 		if (manager != null)
 		{
@@ -60,16 +60,20 @@ public static partial class SceneSetup
 			manager.m_pLandownerPrefab = landowner;
 			manager.m_pScareCrowPrefab = scareCrow;
 			manager.m_pSeaMonster = seaMonster;
-			manager.m_RegionTypesToSpawnSquadIn.AddRange(new[] { "Village", "Farm", "Field" });
-			manager.m_RegionTypesToSpawnScareCrowIn.AddRange(new[] { "Field", "Farm" });
-			manager.m_RegionTypesToSpawnRiderIn.AddRange(new[] { "Field", "Moor" });
-			manager.m_RegionTypesToSpawnLandownerIn.AddRange(new[] { "Village", "Farm" });
+			// (the region types the game's regions have: the fields for "field" and "farm", the hills for "moor")
+			manager.m_RegionTypesToSpawnSquadIn.AddRange(new[] { "Village", "PostField" });
+			manager.m_RegionTypesToSpawnScareCrowIn.AddRange(new[] { "FencedField", "PostField" });
+			manager.m_RegionTypesToSpawnRiderIn.AddRange(s_FieldRegions);
+			manager.m_RegionTypesToSpawnRiderIn.Add("Hill");
+			manager.m_RegionTypesToSpawnLandownerIn.Add("Village");
+			manager.m_RegionTypesToSpawnLandownerIn.AddRange(s_FieldRegions);
 		}
 
 		// The scene's wildlife keeper (C_ChangeIslands wakes it with the NPCs) and the beast that calls the sea monster.
 		C_WildLifeManager wildLife = Obj("P_WildLifeManager", null, typeof(C_WildLifeManager)).GetComponent<C_WildLifeManager>();
 		wildLife.m_pHarePrefab = hare;
-		wildLife.m_RegionTypesToSpawnHaresIn.AddRange(new[] { "Field", "Moor", "DecidForest" });
+		wildLife.m_RegionTypesToSpawnHaresIn.AddRange(s_FieldRegions);
+		wildLife.m_RegionTypesToSpawnHaresIn.AddRange(new[] { "Hill", "DecidForest" });
 		Obj("P_DistantSeaBeast", null, typeof(C_DistantSeaBeast)).GetComponent<C_DistantSeaBeast>().m_pSeaMonster = seaMonster;
 	}
 
@@ -308,7 +312,8 @@ public static partial class SceneSetup
 			go.AddComponent<AI_RiderIdle>().m_ViewAndMotion = CreatureMotion("Anim_Idle", 25.0f, 60.0f, 0.0f);
 			AI_RiderIslandRoam roam = go.AddComponent<AI_RiderIslandRoam>();
 			roam.m_ViewAndMotion = CreatureMotion("Anim_Walk", 25.0f, 60.0f, 3.0f);
-			roam.m_PatrolRegionTypes.AddRange(new[] { "Field", "Moor", "Village" });
+			roam.m_PatrolRegionTypes.AddRange(s_FieldRegions);
+			roam.m_PatrolRegionTypes.AddRange(new[] { "Hill", "Village" });
 			AI_RiderRetreat retreat = go.AddComponent<AI_RiderRetreat>();
 			retreat.m_ViewAndMotion = CreatureMotion("Anim_Run", 25.0f, 60.0f, 8.0f);
 			AI_RiderAttack attack = go.AddComponent<AI_RiderAttack>();
@@ -448,35 +453,45 @@ public static partial class SceneSetup
 			hare.m_NormalWalkSpeed = 1.0f;
 			hare.m_NormalRunSpeed = 2.5f;
 			hare.m_PanicSpeed = 6.0f;
-			hare.m_RegionTypesToPatrol.AddRange(new[] { "Field", "Moor" });
+			hare.m_RegionTypesToPatrol.AddRange(s_FieldRegions);
+			hare.m_RegionTypesToPatrol.Add("Hill");
 			hare.m_IgnoreSoundsFrom = new[] { (int)C_AudioBroadcaster.TYPE.Raven };
 		});
 	}
 
-	// Walks and pecks on the ground; spooked by the player coming near or by a sound, it takes off and flies away.
-	static GameObject RavenPrefab()
+	// The fields' ambient sound, which each field's region places at its centre when the island loads (C_RegionBase.PlaceSound),
+	// with the raven that pecks about the field.
+	static GameObject FieldAmbientPrefab()
 	{
-		return Prefab("P_Raven", go =>
+		return Prefab("P_AmbientField", go =>
 		{
-			CharacterController controller = go.AddComponent<CharacterController>();
-			controller.radius = 0.15f;
-			controller.height = 0.3f;
-			go.AddComponent<AudioSource>();
-			Animation animation = go.AddComponent<Animation>();
-			foreach (string clip in new[] { "Walk", "Idle_Eat_Ground", "Idle_Ground", "Idle_Branch", "Eat", "Flight", "Take_Off" })
-			{
-				AnimationClip c = new AnimationClip();
-				c.name = clip;
-				c.length = 1.0f;
-				animation.AddClip(c, clip);
-			}
-			C_Raven raven = go.AddComponent<C_Raven>();
-			raven.m_WalkSpeed = 0.5f;
-			raven.m_TurnSpeed = 3.0f;
-			raven.m_LeashRange = 5.0f;
-			raven.m_SpookedRange = 8.0f;
-			raven.m_FlyOffSound = BlankClip("RavenCaw", 0.1f);
-			raven.m_IgnoreSoundsFrom = new[] { (int)C_AudioBroadcaster.TYPE.Raven };
+			go.AddComponent<AudioSource>().clip = BlankClip("FieldAmbient", 4.0f);
+			Raven(Obj("P_Raven", go)).transform.localPosition = new Vector3(0.0f, 1.0f, 0.0f);
 		});
+	}
+
+	// Walks and pecks on the ground; spooked by the player coming near or by a sound, it takes off and flies away.
+	static GameObject Raven(GameObject go)
+	{
+		CharacterController controller = go.AddComponent<CharacterController>();
+		controller.radius = 0.15f;
+		controller.height = 0.3f;
+		go.AddComponent<AudioSource>();
+		Animation animation = go.AddComponent<Animation>();
+		foreach (string clip in new[] { "Walk", "Idle_Eat_Ground", "Idle_Ground", "Idle_Branch", "Eat", "Flight", "Take_Off" })
+		{
+			AnimationClip c = new AnimationClip();
+			c.name = clip;
+			c.length = 1.0f;
+			animation.AddClip(c, clip);
+		}
+		C_Raven raven = go.AddComponent<C_Raven>();
+		raven.m_WalkSpeed = 0.5f;
+		raven.m_TurnSpeed = 3.0f;
+		raven.m_LeashRange = 5.0f;
+		raven.m_SpookedRange = 8.0f;
+		raven.m_FlyOffSound = BlankClip("RavenCaw", 0.1f);
+		raven.m_IgnoreSoundsFrom = new[] { (int)C_AudioBroadcaster.TYPE.Raven };
+		return go;
 	}
 }

@@ -76,6 +76,17 @@ public static partial class SceneSetup
 		if (!SceneHolds<Terrain>()) Obj("P_Terrain", null, typeof(Terrain));
 		if (!SceneHolds<C_RegionManager>()) Obj("P_RegionManager", null, typeof(C_RegionManager));
 		MenuManagers();
+
+		// The menu's camera takes one of the backdrop's views at random.
+		C_MainMenuCamPositioner positioner = Obj("P_MainMenuCamPositioner", null, typeof(C_MainMenuCamPositioner)).GetComponent<C_MainMenuCamPositioner>();
+		positioner.Cam = s_SceneRoots.Find(go => go.name == "MainCamera");
+		positioner.CamPositions = new GameObject[3];
+		for (int i = 0; i < positioner.CamPositions.Length; i++)
+		{
+			GameObject view = positioner.CamPositions[i] = Obj("CamPosition" + i, positioner.gameObject);
+			view.transform.position = new Vector3(200f + 300f * i, 60f, 150f);
+			view.transform.rotation = Quaternion.Euler(15f, 30f * i - 30f, 0f);
+		}
 	}
 
 	// The master volume on the listening camera (a root, or the player's), where no other part of the scene holds it.

@@ -13,8 +13,10 @@ public static partial class SceneSetup
 	{
 		// The progress manager and what it instantiates; a full cache is guarded (the NPC manager sends squads to it).
 		C_ProgressManager progress = Obj("P_ProgressManager", persist, typeof(C_ProgressManager)).GetComponent<C_ProgressManager>();
+		// A cache's inventory is not the island's loot: the caches are saved with their contents on their own (TeleCaches).
 		progress.m_pTeleportCacheFull = Prefab("P_TelePeiceHolderFull", go =>
 		{
+			go.AddComponent<C_Inventory>().m_RegisterLootToSave = false;
 			C_InventoryFillerTeleBit filler = go.AddComponent<C_InventoryFillerTeleBit>();
 			filler.m_PeiceArray = new C_PickupItem[s_FragmentNames.Length];
 			for (int i = 0; i < s_FragmentNames.Length; i++) filler.m_PeiceArray[i] = ItemPrefab(s_FragmentNames[i]);   // Scenes/Inventory.cs
@@ -23,14 +25,16 @@ public static partial class SceneSetup
 		});
 		progress.m_pTeleportCacheEmpty = Prefab("P_TelePeiceHolderEmpty", go =>
 		{
-			go.AddComponent<C_Inventory>();
+			go.AddComponent<C_Inventory>().m_RegisterLootToSave = false;
 			go.AddComponent<BoxCollider>();
 		});
 		progress.m_pEndGameStone = Prefab("P_EndGameStone", ProgressEndGameStone);
 		progress.m_pEndGameBurst = ProgressBurstPrefab("P_EndGameBurst");
 		progress.m_pEndGameBurst1 = ProgressBurstPrefab("P_EndGameBurst1");
 		progress.m_ToolTipPrefab = Prefab("P_ToolTip", ProgressToolTip);
-		progress.m_BannedFragRegions = new string[0];
+		// No fragment is dropped where the player can't stand: in the water (there Interact is ignored) of the sea, the boats'
+		// cells, the shore's wet edge and the lakes.
+		progress.m_BannedFragRegions = new[] { "Sea", "BoatN", "BoatS", "BoatE", "BoatW", "Shore", "Lake" };
 
 		// The voice-over: one clip per event for each voice, the four "returned a fragment" clips last.
 		GameObject vo = Obj("P_VoiceOverManager", persist, typeof(AudioSource), typeof(C_VoiceOverManager));
@@ -53,14 +57,19 @@ public static partial class SceneSetup
 		foreach (GameObject root in s_SceneRoots) if (root.GetComponent<God>() != null) hasGod = true;
 		if (!hasGod) Obj("God", null, typeof(God));
 
-		// The stone circle at the centre of the centre island, where fragments are returned; its pie shows them.
+		// The stone circle at the centre of the centre island (the island's middle), where fragments are returned; its pie
+		// shows them, turned to the player. The island's height there is known only once it loads: the stone's collider
+		// stands through the terrain's whole height range, so the player meets it at the ground. It stays when emptied.
 		GameObject circle = Obj("P_StoneCircle", null);
-		circle.transform.position = new Vector3(512f, 0f, 512f);
+		circle.transform.position = new Vector3(s_WorldSize / 2, 0f, s_WorldSize / 2);
 		GameObject stone = Obj("P_TelePeiceDeposit(Clone)", circle, typeof(C_Inventory), typeof(C_TeleportPeiceEater), typeof(BoxCollider));
 		stone.transform.localPosition = Vector3.zero;
+		stone.GetComponent<C_Inventory>().m_DestroyOnEmpty = false;
+		stone.GetComponent<BoxCollider>().size = new Vector3(3f, 2f * kWorldHeight, 3f);
 		GameObject pie = Quad("P_TeleportInvDisplay", stone);
 		pie.transform.localPosition = new Vector3(0f, 3f, 0f);
 		pie.AddComponent<AudioSource>().clip = BlankClip("FragmentReturned", 1f);
+		pie.AddComponent<C_FaceCamera>();
 		C_TeleportInvDisplay pieDisplay = pie.AddComponent<C_TeleportInvDisplay>();
 		pieDisplay.m_pParticles = Obj("Particles", pie, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
 		pieDisplay.m_pFadePeiceMat = Quad("FadePeice", pie);
@@ -68,6 +77,28 @@ public static partial class SceneSetup
 		GameObject circleTip = Obj("CircleTooltip", circle);
 		ProgressToolTip(circleTip);
 		circleTip.transform.localPosition = new Vector3(0f, 4f, 0f);
+		// The stone's panel (the inventory's loot panel, Scenes/Inventory.cs) saves the game from its SaveProgress button.
+		foreach (InventoryPanelManager panel in s_UiCamera.GetComponentsInChildren<InventoryPanelManager>(true))
+			if (panel.m_pSaveProgressButton != null)
+			{
+				UIButton save = panel.m_pSaveProgressButton.GetComponentsInChildren<UIButton>(true)[0];
+				save.scriptWithMethodToInvoke = pieDisplay;
+				save.methodToInvoke = "SaveQuickSave";
+			}
+		// In the game scene, the wisp: it tours spots about the stone, then circles the stone a while and rises away.
+		if (s_PlayerSystem != null)
+		{
+			GameObject wispObj = Quad("P_Wisp", null);
+			wispObj.transform.position = circle.transform.position + new Vector3(0f, 10f, 0f);
+			C_Wisp wisp = wispObj.AddComponent<C_Wisp>();
+			wisp.m_WingL = Quad("WingL", wispObj).transform;
+			wisp.m_WingR = Quad("WingR", wispObj).transform;
+			wisp.m_TargetObject = stone;
+			wisp.m_Destination = circle.transform.position;
+			wisp.m_NumVistSpots = 3;
+			wisp.m_Speed = 8f;
+			wisp.m_FlapSpeed = 5f;
+		}
 
 		// The fragment counts (the map screen's counter).
 		C_TelePeicesDisplay counts = Obj("P_TelePeicesDisplay", null, typeof(C_TelePeicesDisplay)).GetComponent<C_TelePeicesDisplay>();
@@ -113,6 +144,11 @@ public static partial class SceneSetup
 		stone.transform.position = new Vector3(0f, 0f, 10f);
 
 		GameObject credits = Obj("P_MenuCredits", null, typeof(C_MenuCredits));
+		// The credits' text rolls up the screen.
+		C_CubemOve roll = Text<SpriteText>("CreditsText", credits).gameObject.AddComponent<C_CubemOve>();
+		roll.transform.localPosition = new Vector3(0f, -6f, 10f);
+		roll.Mover = Vector3.up;
+		roll.speed = 0.5f;
 		UIButton next = Obj("Button-Continue", credits, typeof(UIButton)).GetComponent<UIButton>();
 		next.scriptWithMethodToInvoke = credits.GetComponent<C_MenuCredits>();
 		next.methodToInvoke = "GoToEndGameScreen";

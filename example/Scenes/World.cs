@@ -39,6 +39,8 @@ public static partial class SceneSetup
 	};
 
 	static readonly string[] s_RoadSideRegions = { "HedgedField", "WalledField", "DecidForest", "FencedField", "PostField", "Foundations", "SoloBuilding", "SoloSmall", "Copse", "Orchard", "Rocks" };
+	// The fields (what the creatures' "field" and "farm" mean: their region types, Scenes/Creatures.cs), with ravens about them.
+	internal static readonly string[] s_FieldRegions = { "HedgedField", "WalledField", "FencedField", "PostField" };
 	static readonly string[] s_LevelRegions = { "Village", "VillageIndustrial", "VillageRuined", "Church", "BaseCamp", "Keep", "SoloBuilding", "SoloSmall", "Foundations", "EarthWork", "Pool" };
 
 	// The materials a region combines its props and walls by (slot order), and each wall type's material.
@@ -125,7 +127,6 @@ public static partial class SceneSetup
 		// (not the map screen's fragment counter: it counts the player's, and no player is made here)
 		foreach (GameObject root in s_SceneRoots.ToArray())
 			if (root.name == "P_TelePeicesDisplay") { s_SceneRoots.Remove(root); UnityEngine.Object.DestroyImmediate(root); }
-			else if (root.name == "P_StoneCircle") root.transform.position = new Vector3(s_WorldSize / 2, 0f, s_WorldSize / 2);   // the island's middle
 	}
 
 	// ---- the game scene ----
@@ -354,6 +355,18 @@ public static partial class SceneSetup
 		});
 	}
 
+	// The board the foundations put up beside their middle (their prop 0): it names the lost building and tells its story.
+	static GameObject InfoBoardPrefab()
+	{
+		return Prefab("P_InfoBoard", go =>
+		{
+			Model(go, CombineMaterials()[0]);
+			C_InfoBoard board = go.AddComponent<C_InfoBoard>();
+			board.m_pTitle = Text<SpriteText>("Title", go);
+			board.m_pInfo = Text<SpriteText>("Info", go);
+		});
+	}
+
 	// A house's loot container: an inventory filled from its loot table when the island is made.
 	static void LootDoor(GameObject house)
 	{
@@ -405,6 +418,12 @@ public static partial class SceneSetup
 					region.m_pPropPrefabs = (GameObject[])region.m_pPropPrefabs.Clone();
 					region.m_pPropPrefabs[0] = BoatPrefab();
 				}
+				if (name == "Foundations")
+				{
+					region.m_pPropPrefabs = (GameObject[])region.m_pPropPrefabs.Clone();
+					region.m_pPropPrefabs[0] = InfoBoardPrefab();
+				}
+				if (Array.IndexOf(s_FieldRegions, name) >= 0) region.m_pAmbientSound = FieldAmbientPrefab();   // Scenes/Creatures.cs
 				region.m_MaterialsToCombine = CombineMaterials();
 				C_RegionVillage village = region as C_RegionVillage;
 				if (village != null) village.m_DropSigns = true;

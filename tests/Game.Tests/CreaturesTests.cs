@@ -370,21 +370,43 @@ public class CreaturesTests
 		Assert.True(hare.transform.position.x > at.x + 3, "ran from the sound");
 		Assert.Empty(UnityHost.Exceptions);
 	}
+}
+
+// Job 39's ravens, as the fields of the loaded island hold them.
+[Collection("World")]
+public class IslandWildLifeTests : System.IDisposable
+{
+	readonly WorldFixture w;
+
+	public IslandWildLifeTests(WorldFixture fixture)
+	{
+		w = fixture;
+		SceneSetup.s_WorldSize = WorldFixture.kSize;
+	}
+
+	public void Dispose() { SceneSetup.s_WorldSize = 1024; }
 
 	[Fact]
-	public void RavenTakesOffWhenThePlayerComesNear()
+	public void RavenOnAFieldTakesOffWhenThePlayerComesNear()
 	{
-		Stage(new Vector3(20, 0, 180), Vector3.forward);
-		GameObject ravenObject = Spawn("P_Raven", new Vector3(40, 0, 40), Vector3.forward);
-		C_Raven raven = ravenObject.GetComponent<C_Raven>();
-		GameObject hunter = Spawn("P_Hunter", new Vector3(40, 0, 25), Vector3.back);
-		UnityHost.RunSeconds(6, kStep);
+		w.LoadSaved();
+		GameObject player = GameObject.Find("P_PlayerSystem");
+		C_Raven raven = Object.FindObjectsOfType<C_Raven>().First(r => Vector3.Distance(r.transform.position, player.transform.position) > 30
+			&& Terrain.activeTerrain.SampleHeight(r.transform.position) > C_ChangeIslands.m_Instance.m_SeaLevel);
+		Assert.Equal("P_AmbientField(Clone)", raven.transform.parent.name);
+		GameObject ravenObject = raven.gameObject;
+		Vector3 at = ravenObject.transform.position;
+		Vector3 hunterAt = at + new Vector3(0, 0, -15);
+		hunterAt.y = Terrain.activeTerrain.SampleHeight(hunterAt) + 3;
+		GameObject hunter = (GameObject)Object.Instantiate(SceneSetup.CreaturePrefab("P_Hunter"), hunterAt, Quaternion.LookRotation(Vector3.back));
+		UnityHost.Exceptions.Clear();
+		UnityHost.RunSeconds(6, 1f / 30f);
 		Assert.InRange((int)raven.m_State, 1, 2);
 
-		s_Player.transform.position = ravenObject.transform.position + new Vector3(3, 1, 0);
+		player.transform.position = ravenObject.transform.position + new Vector3(3, 1, 0);
 		float y = ravenObject.transform.position.y;
 		bool heard = false;
-		StartTests.RunUntil(() => { heard |= State(hunter) == "Investigate"; return false; }, 3);
+		StartTests.RunUntil(() => { heard |= hunter.GetComponent<C_BotAICore>().m_CurrentStateName == "Investigate"; return false; }, 3);
 		Assert.Equal(4, raven.m_State);
 		Assert.True(ravenObject.transform.position.y > y + 1, "flying");
 		Assert.True(heard, "its take-off is heard");

@@ -50,6 +50,7 @@ public class ProgressTests
 	public void FragmentsAreDroppedReturnedCountedSavedAndTheLastEndsTheGame()
 	{
 		StartGameScene();
+		UnityEngine.Random.seed = 25;
 		BuildIslandGraph();
 
 		C_ProgressManager.m_Instance.DropTeleportParts();
@@ -67,8 +68,21 @@ public class ProgressTests
 		Assert.Equal(5, C_ProgressManager.m_Instance.m_Data.m_MaxNumTelePeices);
 		Assert.Equal(5, C_ProgressManager.m_Instance.m_Data.m_CentrePeices);
 		Assert.NotNull(caches[0].transform.Find("P_ToolTip(Clone)"));   // the first cache's tip
+		// none in the sea, where the player can't open them
+		int sea = C_RegionManager.m_Instance.FindType("Sea");
+		Vector2[] seaCells = C_WorldGraph.m_Instance.m_Data.m_C_VoronoiCellList.Where(c => c.m_Type == sea).Select(c => new Vector2(c.m_TrueCentre.X, c.m_TrueCentre.Y)).ToArray();
+		Assert.DoesNotContain(caches, c => seaCells.Contains(new Vector2(c.transform.position.x, c.transform.position.z)));
 
-		// One returned: the counts, the pie on the stone, and the save from the stone.
+		// The stone's panel opens beside the player's; the stone's first tip closes it, and the stone stays.
+		C_Inventory stone = C_TeleportPeiceEater.m_Instance.GetComponent<C_Inventory>();
+		InventoryUiManager.m_Instance.ShowInventories(C_FPSPlayer.m_Instance.GetComponent<C_Inventory>(), stone);
+		Assert.True(C_MenuTextReader.m_Instance.m_ShowMenu);
+		Assert.False(InventoryUiManager.m_Instance.m_IsShowingPanels);
+		C_MenuTextReader.m_Instance.CloseWindow();
+		UnityHost.Run(2, kStep);
+		Assert.True(stone != null);
+
+		// One returned: the counts (each cache counted once), the pie on the stone, and the save from the stone.
 		ReturnFragment(caches[0]);
 		UnityHost.Run(2, kStep);
 		C_TelePeicesDisplay counts = C_TelePeicesDisplay.m_Instance;
@@ -79,7 +93,7 @@ public class ProgressTests
 		Assert.Equal(1, pie.m_NumPeices);
 		Assert.Equal(3, pie.GetComponent<MeshFilter>().mesh.vertices.Length);
 		Assert.True(pie.audio.isPlaying);
-		pie.SaveQuickSave();
+		InventoryUiManager.m_Instance.ExternalInventoryPanel.m_pSaveProgressButton.GetComponentsInChildren<UIButton>(true)[0].Press();   // the stone panel's save
 		Assert.Contains("<m_NumReturned>1</m_NumReturned>", ProgressXml());
 		Assert.Empty(UnityHost.Exceptions);
 

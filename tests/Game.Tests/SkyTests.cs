@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -78,28 +79,19 @@ public class SkyTests
 	}
 
 	[Fact]
-	public void WispToursThenCirclesItsCacheAboveTheGround()
+	public void WispToursThenCirclesTheStoneAboveTheGround()
 	{
 		StartGameScene();
-		GameObject cache = new GameObject("Cache");
-		cache.transform.position = new Vector3(500f, 5f, 500f);
-		GameObject wisp = new GameObject("P_Wisp");
-		wisp.transform.position = new Vector3(480f, 20f, 480f);
-		C_Wisp w = wisp.AddComponent<C_Wisp>();
-		w.m_WingL = new GameObject("WingL").transform;
-		w.m_WingR = new GameObject("WingR").transform;
-		w.m_WingL.parent = w.m_WingR.parent = wisp.transform;
-		w.m_TargetObject = cache;
-		w.m_Destination = cache.transform.position;
-		w.m_Speed = 8f;
-		w.m_FlapSpeed = 5f;
+		C_Wisp w = Object.FindObjectOfType<C_Wisp>();
+		GameObject wisp = w.gameObject;
+		Vector3 stone = GameObject.Find("P_StoneCircle").transform.position;
 
-		// It tours its spots, then guards the cache, circling near it at its fly height over the flat ground.
+		// It tours its spots, then guards the stone, circling near it at its fly height over the flat ground.
 		for (int i = 0; i < 60 * 20 && w.m_GuardPoint == Vector3.zero; i++) UnityHost.Step(0.05f);
-		Assert.Equal(cache.transform.position, w.m_GuardPoint);
+		Assert.Equal(stone, w.m_GuardPoint);
 		UnityHost.RunSeconds(3f, 0.05f);
 		Vector3 p = wisp.transform.position;
-		Assert.InRange(new Vector2(p.x - 500f, p.z - 500f).magnitude, 0f, 10f);
+		Assert.InRange(new Vector2(p.x - stone.x, p.z - stone.z).magnitude, 0f, 10f);
 		Assert.InRange(p.y, 5f + 1f, 5f + 3f);
 		Assert.NotEqual(0f, w.m_WingL.eulerAngles.z);
 
@@ -155,7 +147,14 @@ public class SkyTests
 	[Fact]
 	public void SceneHelpersEachDoTheirOneThing()
 	{
-		StartGameScene();
+		// The main menu's camera takes one of its positions.
+		StartTests.StartToMainMenu(StartTests.NewFolder());
+		C_MainMenuCamPositioner positioner = Object.FindObjectOfType<C_MainMenuCamPositioner>();
+		Assert.Contains(positioner.CamPositions, view => view.transform.position == positioner.Cam.transform.position
+			&& view.transform.rotation == positioner.Cam.transform.rotation);
+		Application.LoadLevel("_GameScene");
+		UnityHost.Run(4, kStep);
+		UnityHost.Exceptions.Clear();
 
 		// The debug log shows its lines when k is pressed; the watermark shows the version.
 		C_DebugLog log = C_DebugLog.m_Instance;
@@ -168,32 +167,26 @@ public class SkyTests
 		Assert.True(log.m_pText.renderer.enabled);
 		Assert.Contains(WatermarkUpdater.VersionNumber, GameObject.Find("Watermark").GetComponent<SpriteText>().Text);
 
-		// Info boards name themselves; the self-destroyers go on time; cubes move; sprites face the camera.
-		GameObject board = new GameObject("Board");
-		C_InfoBoard info = board.AddComponent<C_InfoBoard>();
-		info.m_pTitle = new GameObject("Title").AddComponent<SpriteText>();
-		info.m_pInfo = new GameObject("Info").AddComponent<SpriteText>();
+		// A foundations' info board (their prop 0, made as the region makes it on load) names itself; the self-destroyers
+		// go on time; the stone's pie faces the camera.
+		C_RegionBase foundations = C_RegionManager.m_Instance.m_pRegionPrefabs.Select(r => r.GetComponent<C_RegionBase>()).First(r => r.m_Data.m_RegionName == "Foundations");
+		C_InfoBoard info = ((GameObject)Object.Instantiate(foundations.m_pPropPrefabs[0], new Vector3(10f, 5f, 10f), Quaternion.identity)).GetComponent<C_InfoBoard>();
 		GameObject killMe = new GameObject("KillMe");
 		killMe.AddComponent<KillMe>().TimeTilDeath = 1f;
 		GameObject generic = new GameObject("Generic");
 		generic.AddComponent<C_GenericSelfDestroyer>().TimeToLiveInSeconds = 2f;
-		C_CubemOve cube = new GameObject("Cube").AddComponent<C_CubemOve>();
-		cube.Mover = new Vector3(1f, 0f, 0f);
-		cube.speed = 2f;
-		GameObject facer = new GameObject("Facer");
-		facer.AddComponent<C_FaceCamera>();
+		GameObject facer = GameObject.Find("P_TeleportInvDisplay");
 		GameObject.Find("MainCamera").transform.rotation = Quaternion.Euler(0f, 90f, 0f);
 		UnityHost.RunSeconds(1.5f, 0.1f);
 		Assert.NotEmpty(info.m_pTitle.Text);
 		Assert.NotEmpty(info.m_pInfo.Text);
 		Assert.True(killMe == null);
 		Assert.False(generic == null);
-		Assert.InRange(cube.transform.position.x, 2.6f, 3.2f);
 		Assert.True(Vector3.Angle(facer.transform.forward, Vector3.left) < 0.5f);
 		UnityHost.RunSeconds(1f, 0.1f);
 		Assert.True(generic == null);
 
-		// The pipe puffs on and off; the main menu's camera takes one of its positions.
+		// The pipe puffs on and off.
 		GameObject pipe = new GameObject("Pipe");
 		ParticleSystem smoke = pipe.AddComponent<ParticleSystem>();
 		pipe.AddComponent<pipeEmitter>().TimeBetweenPuffs = 2;
@@ -201,14 +194,15 @@ public class SkyTests
 		Assert.True(smoke.enableEmission);
 		UnityHost.RunSeconds(3.1f, 0.1f);
 		Assert.False(smoke.enableEmission);
-		GameObject menuCam = new GameObject("Cam");
-		GameObject spot = new GameObject("Spot");
-		spot.transform.position = new Vector3(1f, 2f, 3f);
-		C_MainMenuCamPositioner positioner = new GameObject("Positioner").AddComponent<C_MainMenuCamPositioner>();
-		positioner.Cam = menuCam;
-		positioner.CamPositions = new[] { spot };
+		Assert.Empty(UnityHost.Exceptions);
+
+		// The credits roll up the screen.
+		Application.LoadLevel("_EndCredits");
 		UnityHost.Step(kStep);
-		Assert.Equal(spot.transform.position, menuCam.transform.position);
+		Transform credits = GameObject.Find("CreditsText").transform;
+		Vector3 start = credits.position;
+		UnityHost.RunSeconds(2f, 0.1f);
+		Assert.Equal(2f * credits.GetComponent<C_CubemOve>().speed, credits.position.y - start.y, 3);
 		Assert.Empty(UnityHost.Exceptions);
 	}
 
