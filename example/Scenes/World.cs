@@ -191,11 +191,13 @@ public static partial class SceneSetup
 		Obj("P_VillageNameGen", null, typeof(C_VillageNameGen));
 		Obj("P_IslandThemeManager", null, typeof(C_IslandThemeManager));
 		// A*'s grid: 2 m nodes, walkable above the sea, blocked by props and houses (Default), the combined
-		// props (10, the terrain's layer: the terrain itself never blocks) and the combined walls (21).
+		// props (10, the terrain's layer: the terrain itself never blocks) and the combined walls (21); no steps
+		// steeper than the bots climb.
 		AstarPath astar = Obj("P_AStar", null, typeof(AstarPath)).GetComponent<AstarPath>();
 		astar.nodeSize = 2.0f;
 		astar.minWalkableHeight = kSeaLevel;
 		astar.obstacleLayers = (1 << 0) | (1 << 10) | (1 << 21);
+		astar.maxClimb = 1.5f;			// over 2 m: gentler than the bots' 45° slope limit
 	}
 
 	static void RegionManager()
