@@ -17,6 +17,7 @@ public class BotsTests
 		Application.LoadLevel("_GameScene");								// straight from the intro
 		UnityHost.Run(2, kStep);
 		Object.Destroy(GameObject.Find("P_Terrain"));						// a floor instead of the placeholder island
+		Object.Destroy(GameObject.Find("P_Wisp"));							// and the wisp that flies over it
 		C_ChangeIslands.m_Instance.m_SeaLevel = -10;						// with no sea over it
 		God.Settings.Invisible = false;
 		God.Settings.IgnoreAudio = false;

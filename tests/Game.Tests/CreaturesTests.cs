@@ -18,6 +18,7 @@ public class CreaturesTests
 		Application.LoadLevel("_GameScene");								// straight from the intro
 		UnityHost.Run(2, kStep);
 		Object.Destroy(GameObject.Find("P_Terrain"));						// this island in place of the placeholder
+		Object.Destroy(GameObject.Find("P_Wisp"));							// and the wisp that flies over it
 		TerrainData data = new TerrainData();
 		data.heightmapResolution = 33;
 		data.size = new Vector3(200, 10, 200);
@@ -359,21 +360,6 @@ public class CreaturesTests
 		Assert.True(hare.transform.position.x > at.x + 3, "ran from the sound");
 		Assert.Empty(UnityHost.Exceptions);
 	}
-}
-
-// Job 39's ravens, as the fields of the loaded island hold them.
-[Collection("World")]
-public class IslandWildLifeTests : System.IDisposable
-{
-	readonly WorldFixture w;
-
-	public IslandWildLifeTests(WorldFixture fixture)
-	{
-		w = fixture;
-		SceneSetup.s_WorldSize = WorldFixture.kSize;
-	}
-
-	public void Dispose() { SceneSetup.s_WorldSize = 1024; }
 
 	// A hare that reaches its target picks the next one.
 	[Fact]
@@ -396,6 +382,21 @@ public class IslandWildLifeTests : System.IDisposable
 		StartTests.RunUntil(() => hare.m_CurrentDestination != first, 10);
 		Assert.NotEqual(first, hare.m_CurrentDestination);
 	}
+}
+
+// Job 39's ravens, as the fields of the loaded island hold them.
+[Collection("World")]
+public class IslandWildLifeTests : System.IDisposable
+{
+	readonly WorldFixture w;
+
+	public IslandWildLifeTests(WorldFixture fixture)
+	{
+		w = fixture;
+		SceneSetup.s_WorldSize = WorldFixture.kSize;
+	}
+
+	public void Dispose() { SceneSetup.s_WorldSize = 1024; }
 
 	[Fact]
 	public void RavenOnAFieldTakesOffWhenThePlayerComesNear()
@@ -437,10 +438,17 @@ public class CreaturesOnIslandTests : System.IDisposable
 
 	public void Dispose() { SceneSetup.s_WorldSize = 1024; }
 
+	// the walkable ground a point's nearest node joins (fields walled all round are islands of their own)
+	static uint Area(Vector3 point) { return AstarPath.active.GetNearest(point, Pathfinding.NNConstraint.Default).node.Area; }
+
 	[Fact]
 	public void DogAndHareDroppedOntoARegionsPropGetOff()
 	{
 		w.LoadSaved();
+		// the hare's patrol spots are the centres of its regions; it is dropped where one of them can be walked to
+		var centres = new System.Collections.Generic.List<Vector3>();
+		foreach (string type in C_WildLifeManager.m_Instance.m_pHarePrefab.GetComponent<C_Hare>().m_RegionTypesToPatrol)
+			centres.AddRange(C_RegionManager.m_Instance.ReturnRegionsOfType(type).Select(r => r.m_Data.m_Centre));
 		// a box of a region's combined props standing out of the ground on land
 		Bounds prop = new Bounds();
 		foreach (MeshCollider props in Object.FindObjectsOfType<MeshCollider>().Where(c => c.name.StartsWith("Combined_Mat") && !c.isTrigger))
@@ -449,7 +457,7 @@ public class CreaturesOnIslandTests : System.IDisposable
 				Bounds box = new Bounds(props.transform.TransformPoint(props.sharedMesh.vertices[i]), Vector3.zero);
 				for (int v = i; v < i + 8; v++) box.Encapsulate(props.transform.TransformPoint(props.sharedMesh.vertices[v]));
 				System.Func<float, float, float> ground = (x, z) => Terrain.activeTerrain.SampleHeight(box.center + new Vector3(x, 0, z));
-				if (ground(0, 0) > 5 && box.min.y < ground(0, 0) && box.max.y > ground(0, 0) + 1 && box.size.x > 1.5f && box.size.z > 1.5f)
+				if (ground(0, 0) > 5 && centres.Any(c => Area(c) == Area(box.center)) && Area(box.center + new Vector3(15, 0, 0)) == Area(box.center) && box.min.y < ground(0, 0) && box.max.y > ground(0, 0) + 1 && box.size.x > 1.5f && box.size.z > 1.5f)
 					prop = box;
 			}
 		Vector3 drop = new Vector3(prop.center.x, prop.max.y + 5, prop.center.z);		// as C_NPCManager.DropSolo drops a dog
@@ -458,7 +466,9 @@ public class CreaturesOnIslandTests : System.IDisposable
 		UnityHost.RunSeconds(1, 1f / 30f);
 		Vector3 at = hare.transform.position;
 		GameObject stone = new GameObject("Stone");
-		stone.transform.position = at + new Vector3(4, 0, 0);
+		// the sound on the far side of a spot it can reach in x, and on its side in z (the hare's flee keeps the sound's side in z)
+		Vector3 spot = centres.First(c => Area(c) == Area(at));
+		stone.transform.position = at + new Vector3(at.x > spot.x ? 4 : -4, 0, spot.z > at.z ? 4 : -4);
 		C_AudioBroadcaster.MakeSound(stone, stone.transform.position, 50);
 		UnityHost.RunSeconds(3, 1f / 30f);
 		Assert.InRange(Vector3.Distance(hare.transform.position, at), 3, 100);
