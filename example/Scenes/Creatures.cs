@@ -459,8 +459,9 @@ public static partial class SceneSetup
 		});
 	}
 
-	// The fields' ambient sound, which each field's region places at its centre when the island loads (C_RegionBase.PlaceSound),
-	// with the raven that pecks about the field.
+	// The post fields' ambient sound, which each such field's region places at its centre when the island loads
+	// (C_RegionBase.PlaceSound), with the raven that pecks among the posts. (One kind of field only: each raven walks with
+	// a character controller, and its casts against the fields' combined meshes cost the engine stand-in ~10 ms a frame.)
 	static GameObject FieldAmbientPrefab()
 	{
 		return Prefab("P_AmbientField", go =>

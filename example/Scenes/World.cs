@@ -39,7 +39,7 @@ public static partial class SceneSetup
 	};
 
 	static readonly string[] s_RoadSideRegions = { "HedgedField", "WalledField", "DecidForest", "FencedField", "PostField", "Foundations", "SoloBuilding", "SoloSmall", "Copse", "Orchard", "Rocks" };
-	// The fields (what the creatures' "field" and "farm" mean: their region types, Scenes/Creatures.cs), with ravens about them.
+	// The fields (what the creatures' "field" and "farm" mean: their region types, Scenes/Creatures.cs).
 	internal static readonly string[] s_FieldRegions = { "HedgedField", "WalledField", "FencedField", "PostField" };
 	static readonly string[] s_LevelRegions = { "Village", "VillageIndustrial", "VillageRuined", "Church", "BaseCamp", "Keep", "SoloBuilding", "SoloSmall", "Foundations", "EarthWork", "Pool" };
 
@@ -423,7 +423,7 @@ public static partial class SceneSetup
 					region.m_pPropPrefabs = (GameObject[])region.m_pPropPrefabs.Clone();
 					region.m_pPropPrefabs[0] = InfoBoardPrefab();
 				}
-				if (Array.IndexOf(s_FieldRegions, name) >= 0) region.m_pAmbientSound = FieldAmbientPrefab();   // Scenes/Creatures.cs
+				if (name == "PostField") region.m_pAmbientSound = FieldAmbientPrefab();   // with a raven (Scenes/Creatures.cs)
 				region.m_MaterialsToCombine = CombineMaterials();
 				C_RegionVillage village = region as C_RegionVillage;
 				if (village != null) village.m_DropSigns = true;
