@@ -148,7 +148,7 @@ public class SavesTests : IDisposable
 		foreach (C_BotAICore hunter in hunters)
 		{
 			float ground = Terrain.activeTerrain.SampleHeight(hunter.transform.position);
-			Assert.True(ground > C_ChangeIslands.m_Instance.m_SeaLevel, hunter.transform.position.ToString());
+			Assert.True(ground > C_ChangeIslands.m_Instance.m_SeaLevel && hunter.transform.position.y > ground - 1f, hunter.transform.position.ToString());
 		}
 		w.LoadSaved();
 	}

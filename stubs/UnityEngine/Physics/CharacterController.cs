@@ -127,6 +127,12 @@ namespace UnityEngine
                     position.y = hit.point.y + halfHeight - centerOffset.y;
                     flags |= CollisionFlags.Below;
                 }
+                else if (TerrainCollider.UnderGround(position + centerOffset, out float ground))
+                {
+                    // Under the terrain (dropped or pushed into it): back up onto it.
+                    position.y = ground + halfHeight - centerOffset.y;
+                    flags |= CollisionFlags.Below;
+                }
                 else
                 {
                     position.y -= drop;

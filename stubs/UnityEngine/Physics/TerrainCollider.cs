@@ -37,6 +37,19 @@ namespace UnityEngine
             return basePosition.y + terrain.SampleHeight(new Vector3(x, basePosition.y, z));
         }
 
+        // The active terrain's ground height under a point that is over its footprint and under its ground: the height
+        // field's underside is solid, and what sinks under it is pushed back up.
+        internal static bool UnderGround(Vector3 point, out float ground)
+        {
+            ground = 0f;
+            Terrain terrain = Terrain.activeTerrain;
+            TerrainCollider collider = terrain != null ? terrain.GetComponent<TerrainCollider>() : null;
+            if (collider == null || !collider.IsLive() || !collider.InsideFootprint(point.x, point.z))
+                return false;
+            ground = collider.GroundHeight(point.x, point.z);
+            return point.y < ground;
+        }
+
         private bool InsideFootprint(float x, float z)
         {
             Vector3 basePosition = transform.position;
