@@ -13,11 +13,7 @@ public class BotsTests
 
 	void Begin(Vector3 playerPosition)
 	{
-		SceneSetup.Start(StartTests.NewFolder());
-		Application.LoadLevel("_GameScene");								// straight from the intro
-		UnityHost.Run(2, kStep);
-		Object.Destroy(GameObject.Find("P_Terrain"));						// a floor instead of the placeholder island
-		Object.Destroy(GameObject.Find("P_Wisp"));							// and the wisp that flies over it
+		StartTests.StartToGameSceneWithoutIsland();							// a floor instead of the placeholder island
 		C_ChangeIslands.m_Instance.m_SeaLevel = -10;						// with no sea over it
 		God.Settings.Invisible = false;
 		God.Settings.IgnoreAudio = false;

@@ -14,11 +14,7 @@ public class CreaturesTests
 	// and its NPC manager, with the creatures' prefabs.
 	static C_NPCManager Stage(Vector3 playerPos, Vector3 playerForward)
 	{
-		SceneSetup.Start(StartTests.NewFolder());
-		Application.LoadLevel("_GameScene");								// straight from the intro
-		UnityHost.Run(2, kStep);
-		Object.Destroy(GameObject.Find("P_Terrain"));						// this island in place of the placeholder
-		Object.Destroy(GameObject.Find("P_Wisp"));							// and the wisp that flies over it
+		StartTests.StartToGameSceneWithoutIsland();							// this island in place of the placeholder
 		TerrainData data = new TerrainData();
 		data.heightmapResolution = 33;
 		data.size = new Vector3(200, 10, 200);
@@ -335,15 +331,22 @@ public class CreaturesTests
 
 	// ---- job 39: wildlife ----
 
-	[Fact]
-	public void HaresAreKeptAndFleeASound()
+	// The wildlife manager on this island, with its hares spawned.
+	static C_WildLifeManager StageHares(int count)
 	{
 		Stage(new Vector3(20, 0, 180), Vector3.forward);
 		C_WildLifeManager wildLife = C_WildLifeManager.m_Instance;
 		wildLife.transform.position = new Vector3(50, 5, 50);
-		wildLife.m_NumHares = 2;
+		wildLife.m_NumHares = count;
 		wildLife.m_IsActive = true;
 		UnityHost.RunSeconds(1, kStep);
+		return wildLife;
+	}
+
+	[Fact]
+	public void HaresAreKeptAndFleeASound()
+	{
+		C_WildLifeManager wildLife = StageHares(2);
 		Assert.All(wildLife.m_Hares, h => Assert.NotNull(h));
 
 		C_Hare hare = wildLife.m_Hares[0].GetComponent<C_Hare>();
@@ -365,12 +368,7 @@ public class CreaturesTests
 	[Fact]
 	public void HareHopsFromTargetToTarget()
 	{
-		Stage(new Vector3(20, 0, 180), Vector3.forward);
-		C_WildLifeManager wildLife = C_WildLifeManager.m_Instance;
-		wildLife.transform.position = new Vector3(50, 5, 50);
-		wildLife.m_NumHares = 1;
-		wildLife.m_IsActive = true;
-		UnityHost.RunSeconds(1, kStep);
+		C_WildLifeManager wildLife = StageHares(1);
 		C_Hare hare = wildLife.m_Hares[0].GetComponent<C_Hare>();
 		hare.m_IdleTimePeriod = hare.m_IdleTimeOut = 0f;   // no idling between targets
 		Vector3 first = hare.transform.position + new Vector3(4, 0, 0);

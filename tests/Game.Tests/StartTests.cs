@@ -32,6 +32,17 @@ public class StartTests
 		return folder;
 	}
 
+	// The game scene straight from the intro, without its placeholder island (and the wisp that flies over it): a test
+	// lays its own ground.
+	internal static void StartToGameSceneWithoutIsland()
+	{
+		SceneSetup.Start(NewFolder());
+		Application.LoadLevel("_GameScene");
+		UnityHost.Run(2, 1f / 30f);
+		Object.Destroy(GameObject.Find("P_Terrain"));
+		Object.Destroy(GameObject.Find("P_Wisp"));
+	}
+
 	internal static void RunUntil(System.Func<bool> done, float seconds)
 	{
 		for (float t = 0; t < seconds && !done(); t += 1f / 30f) UnityHost.Step(1f / 30f);
