@@ -68,6 +68,24 @@ public class ProgressTests
 		Assert.Equal(5, C_ProgressManager.m_Instance.m_Data.m_MaxNumTelePeices);
 		Assert.Equal(5, C_ProgressManager.m_Instance.m_Data.m_CentrePeices);
 		Assert.NotNull(caches[0].transform.Find("P_ToolTip(Clone)"));   // the first cache's tip
+		// F at the first cache shows its tip; the next F closes the tip and opens the cache beside the player's inventory
+		// until the F after that.
+		Transform player = C_FPSPlayer.m_Instance.transform;
+		player.position = caches[0].transform.position + new Vector3(-1.5f, 2f, 0f);   // facing it from 1.5 m
+		UnityHost.Run(5, kStep);
+		float drop = player.Find("FPSCamera").position.y - caches[0].transform.position.y;
+		player.GetComponentInChildren<vp_FPSCamera>().Angle = new Vector2(90f, Mathf.Atan2(drop, 1.5f) * Mathf.Rad2Deg);
+		UnityHost.Run(2, kStep);
+		Input.PressKey(KeyCode.F);
+		UnityHost.Run(5, kStep);
+		Assert.True(C_MenuTextReader.m_Instance.m_ShowMenu);
+		Input.PressKey(KeyCode.F);
+		UnityHost.Run(5, kStep);
+		Assert.False(C_MenuTextReader.m_Instance.m_ShowMenu);
+		Assert.True(InventoryUiManager.m_Instance.ExternalInventoryPanel.gameObject.activeSelf);
+		Input.PressKey(KeyCode.F);
+		UnityHost.Run(5, kStep);
+		Assert.False(InventoryUiManager.m_Instance.ExternalInventoryPanel.gameObject.activeSelf);
 		// none in the sea, where the player can't open them
 		int sea = C_RegionManager.m_Instance.FindType("Sea");
 		Vector2[] seaCells = C_WorldGraph.m_Instance.m_Data.m_C_VoronoiCellList.Where(c => c.m_Type == sea).Select(c => new Vector2(c.m_TrueCentre.X, c.m_TrueCentre.Y)).ToArray();

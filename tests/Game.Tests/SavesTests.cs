@@ -92,7 +92,7 @@ public class SavesTests : IDisposable
 		UnityHost.Run(2, 1f / 30f);
 		C_BoatTravel boat = UnityEngine.Object.FindObjectsOfType<C_BoatTravel>().First(b => b.m_DirectionToTravel == "North");
 		// on the deck, out of the water, facing the boarding point: the first Interact shows the boat's tip until the next
-		// press, which opens the boat menu
+		// press; the press after opens the boat menu, and one more closes it for good
 		Vector3 outwards = boat.transform.parent.parent.forward;
 		Player.transform.position = boat.transform.position - outwards * 2.5f;
 		Player.GetComponentInChildren<vp_FPSCamera>().Angle = new Vector2(Quaternion.LookRotation(outwards).eulerAngles.y, 0f);
@@ -103,9 +103,14 @@ public class SavesTests : IDisposable
 		UnityHost.Run(5, 1f / 30f);
 		Assert.True(C_MenuTextReader.m_Instance.m_ShowMenu);
 		Input.PressKey(KeyCode.F);
-		UnityHost.Step(1f / 30f);
+		UnityHost.Run(2, 1f / 30f);
 		Assert.False(C_MenuTextReader.m_Instance.m_ShowMenu);
+		Input.PressKey(KeyCode.F);
+		UnityHost.Run(2, 1f / 30f);
 		Assert.True(C_MenuBoat.m_Instance.m_ShowMenu);
+		Input.PressKey(KeyCode.F);
+		UnityHost.Run(2, 1f / 30f);
+		Assert.False(C_MenuBoat.m_Instance.m_ShowMenu);
 
 		// refused while bleeding, with a notification
 		Player.GetComponent<C_BleedMonitor>().m_IsBleeding = true;

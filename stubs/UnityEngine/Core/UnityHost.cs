@@ -66,17 +66,23 @@ namespace UnityEngine
 			Input.BeginFrame();
 			foreach (MonoBehaviour b in Live())
 				if (!b.m_Started && b.isActiveAndEnabled) { b.m_Started = true; Messages.Call(b, "Start", null); }
-			foreach (MonoBehaviour b in Live()) if (b.m_Started && b.isActiveAndEnabled) Messages.Call(b, "FixedUpdate", null);
+			foreach (MonoBehaviour b in Running()) if (b.isActiveAndEnabled) Messages.Call(b, "FixedUpdate", null);
 			Physics.SimulateStep(Time.deltaTime);
 			ResumeCoroutines(typeof(WaitForFixedUpdate));
-			foreach (MonoBehaviour b in Live()) if (b.m_Started && b.isActiveAndEnabled) Messages.Call(b, "Update", null);
+			foreach (MonoBehaviour b in Running()) if (b.isActiveAndEnabled) Messages.Call(b, "Update", null);
 			RunInvokes();
 			ResumeCoroutines(null);
-			foreach (MonoBehaviour b in Live()) if (b.m_Started && b.isActiveAndEnabled) Messages.Call(b, "LateUpdate", null);
+			foreach (MonoBehaviour b in Running()) if (b.isActiveAndEnabled) Messages.Call(b, "LateUpdate", null);
 			ResumeCoroutines(typeof(WaitForEndOfFrame));
 			Input.EndFrame();
 			FlushDestroyQueue();
 			Application.LoadPendingLevel();
+		}
+
+		// A pass's behaviours: those running when it begins; one enabled during the pass joins the next one.
+		static List<MonoBehaviour> Running()
+		{
+			return Live().FindAll(b => b.m_Started && b.isActiveAndEnabled);
 		}
 
 		static List<MonoBehaviour> Live()
