@@ -59,14 +59,18 @@ namespace Pathfinding
 		}
 
 		/// <summary>
-		/// finds the path: from the walkable node nearest the start to the one nearest the goal, through
-		/// the grid's nodes by A* (joined straight when no graph is scanned); an error when none joins them.
-		/// vectorPath runs from the start's clamped point through the nodes' positions to the goal's.
+		/// finds the path: from the walkable node nearest the start to the one nearest the goal that the
+		/// start's area holds (as A*'s path constraint: a goal beyond a cliff or water ends the path as near as
+		/// the ground goes), through the grid's nodes by A* (joined straight when no graph is scanned); an
+		/// error when the start has no walkable node. vectorPath runs from the start's clamped point through
+		/// the nodes' positions to the end's.
 		/// </summary>
 		internal void Calculate()
 		{
 			NNConstraint constraint = NNConstraint.Default;
 			NNInfo start = Nearest(originalStartPoint, constraint);
+			constraint.constrainArea = start.constrainedNode != null;
+			constraint.area = constraint.constrainArea ? (int)start.constrainedNode.Area : -1;
 			NNInfo end = Nearest(originalEndPoint, constraint);
 			if (start.constrainedNode == null || end.constrainedNode == null)
 			{
