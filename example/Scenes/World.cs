@@ -197,7 +197,7 @@ public static partial class SceneSetup
 		astar.nodeSize = 2.0f;
 		astar.minWalkableHeight = kSeaLevel;
 		astar.obstacleLayers = (1 << 0) | (1 << 10) | (1 << 21);
-		astar.maxClimb = 1.5f;			// over 2 m: gentler than the bots' 45° slope limit
+		astar.maxClimb = 2.0f;			// the bots' 45° slope limit over a node's 2 m (tan 45° x 2 m)
 	}
 
 	static void RegionManager()
