@@ -439,6 +439,45 @@ public class CreaturesOnIslandTests : System.IDisposable
 	// the walkable ground a point's nearest node joins (fields walled all round are islands of their own)
 	static uint Area(Vector3 point) { return AstarPath.active.GetNearest(point, Pathfinding.NNConstraint.Default).node.Area; }
 
+	// A poacher whose patrol spot lies beyond a cliff walks to the nearest point its ground reaches, then on to its next spot.
+	[Fact]
+	public void PoacherWalksAsNearAsItCanToASpotBeyondACliffThenOn()
+	{
+		w.LoadSaved();
+		C_NPCManager.m_Instance.enabled = false;		// no squads about to draw it off
+		Vector3 player = C_FPSPlayer.m_Instance.transform.position;
+		// a region centre on land far from the player, and 8-18 m from it a spot on ground of its own, well above or
+		// below the nearest point of the centre's ground, which lies 4-15 m from the centre
+		Vector3 centre = Vector3.zero, spot = Vector3.zero, end = Vector3.zero;
+		foreach (C_RegionBase region in C_RegionManager.m_Instance.m_pC_RegionScripts.Where(r => Flat(r.m_Data.m_Centre, player) > 60))
+			for (int i = 0; i < 64 && spot == Vector3.zero; i++)
+			{
+				Vector3 c = region.m_Data.m_Centre, p = c + Quaternion.Euler(0, i * 45, 0) * Vector3.forward * (8 + i / 8 * 1.5f);
+				Vector3 e = AstarPath.active.GetNearest(p, new Pathfinding.NNConstraint { constrainArea = true, area = (int)Area(c) }).clampedPosition;
+				if (Terrain.activeTerrain.SampleHeight(c) > 5 && Area(c) == Area(c + new Vector3(6, 0, 0)) && Area(p) != Area(c)
+					&& Flat((Vector3)AstarPath.active.GetNearest(p, Pathfinding.NNConstraint.Default).node.position, p) < 1.5f
+					&& Flat(e, p) > 4 && Flat(e, c) > 4 && Flat(e, c) < 15 && Mathf.Abs(Terrain.activeTerrain.SampleHeight(p) - e.y) > 4)
+				{
+					centre = c;
+					spot = p;
+					end = e;
+				}
+			}
+		centre.y = Terrain.activeTerrain.SampleHeight(centre) + 3;
+		GameObject poacher = (GameObject)Object.Instantiate(SceneSetup.PoacherPrefab(), centre, Quaternion.identity);
+		AI_PoacherPatrol patrol = poacher.GetComponent<AI_PoacherPatrol>();
+		patrol.m_LocalPatrolNodes = new System.Collections.Generic.List<Vector3> { centre, spot };
+		poacher.GetComponent<AI_PoacherLeash>().m_LeashPoint = centre;
+		C_BotNavigator navigator = poacher.GetComponent<C_BotNavigator>();
+		StartTests.RunUntil(() => navigator.m_HasReachedPathEnd && patrol.m_CurrentNode == 1, 20);
+		Assert.InRange(Flat(poacher.transform.position, end), 0, 2);
+		StartTests.RunUntil(() => patrol.m_CurrentNode == 0, 10);		// its next spot
+		Assert.True(patrol.m_CurrentNode == 0, "DEBUG " + Time.time + " " + poacher.transform.position + " end " + end + " centre " + centre + " spot " + spot + " state " + poacher.GetComponent<C_BotAICore>().m_CurrentStateName + " reached " + navigator.m_HasReachedPathEnd + " stuck " + navigator.m_StuckTime + " trap " + patrol.m_InvestigatingTrap + " active " + patrol.m_IsActive + " path " + string.Join(" ", ((Pathfinding.ABPath)poacher.GetComponent<Seeker>().GetCurrentPath()).vectorPath));
+		Assert.Empty(UnityHost.Exceptions);
+	}
+
+	static float Flat(Vector3 a, Vector3 b) { a.y = 0; b.y = 0; return Vector3.Distance(a, b); }
+
 	[Fact]
 	public void DogAndHareDroppedOntoARegionsPropGetOff()
 	{
@@ -482,9 +521,9 @@ public class CreaturesOnIslandTests : System.IDisposable
 		StartTests.RunUntil(() => Vector3.Distance(dog.transform.position, hunter.transform.position) < 4, 15);
 		Assert.InRange(Vector3.Distance(dog.transform.position, hunter.transform.position), 0, start - 5);
 
-		// the player just in front of the dog (sight reaches 4 m in the dark)
+		// the player just in front of the dog, beside the owner it faces (sight reaches 4 m in the dark)
 		GameObject player = C_FPSPlayer.m_Instance.gameObject;
-		Vector3 front = dog.transform.position + dog.transform.forward * 3;
+		Vector3 front = dog.transform.position + Quaternion.Euler(0, 45, 0) * dog.transform.forward * 3;
 		front.y = Terrain.activeTerrain.SampleHeight(front) + 1;
 		player.transform.position = front;
 		bool seen = false;
