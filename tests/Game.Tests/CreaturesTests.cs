@@ -472,7 +472,7 @@ public class CreaturesOnIslandTests : System.IDisposable
 		StartTests.RunUntil(() => navigator.m_HasReachedPathEnd && patrol.m_CurrentNode == 1, 20);
 		Assert.InRange(Flat(poacher.transform.position, end), 0, 2);
 		StartTests.RunUntil(() => patrol.m_CurrentNode == 0, 10);		// its next spot
-		Assert.True(patrol.m_CurrentNode == 0, "DEBUG " + Time.time + " " + poacher.transform.position + " end " + end + " centre " + centre + " spot " + spot + " state " + poacher.GetComponent<C_BotAICore>().m_CurrentStateName + " reached " + navigator.m_HasReachedPathEnd + " stuck " + navigator.m_StuckTime + " trap " + patrol.m_InvestigatingTrap + " active " + patrol.m_IsActive + " path " + string.Join(" ", ((Pathfinding.ABPath)poacher.GetComponent<Seeker>().GetCurrentPath()).vectorPath));
+		Assert.Equal(0, patrol.m_CurrentNode);
 		Assert.Empty(UnityHost.Exceptions);
 	}
 
