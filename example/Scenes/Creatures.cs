@@ -300,7 +300,7 @@ public static partial class SceneSetup
 	{
 		string[] bones = { "hunterRoot/horsePelvis/riderPelvis" };
 		GameObject hunterDoll = CreatureRagdoll("P_RiderRagdoll", new string[0], bones);
-		GameObject horseDoll = CreatureRagdoll("P_HorseRagdoll", new string[0], bones);
+		GameObject horseDoll = CreatureRagdoll("P_HorseRagdoll", new string[0], new[] { "hunterRoot/horsePelvis" });   // the horse's own bone
 		return Prefab("P_Rider", go =>
 		{
 			Transform gunAnchor;

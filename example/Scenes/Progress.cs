@@ -100,8 +100,10 @@ public static partial class SceneSetup
 			wisp.m_FlapSpeed = 5f;
 		}
 
-		// The fragment counts (the map screen's counter).
-		C_TelePeicesDisplay counts = Obj("P_TelePeicesDisplay", null, typeof(C_TelePeicesDisplay)).GetComponent<C_TelePeicesDisplay>();
+		// The fragment counts, on the map screen (Scenes/World.cs): they refresh as the map opens, and are woken with the scene
+		// (the map hides them at its start) to be refreshed as fragments move.
+		GameObject map = s_PlayerSystem != null ? s_UiCamera.transform.Find("P_MenuMapRead/Holder").gameObject : null;
+		C_TelePeicesDisplay counts = Obj("P_TelePeicesDisplay", map, typeof(C_TelePeicesDisplay)).GetComponent<C_TelePeicesDisplay>();
 		counts.m_pReturned = Text<SpriteText>("Returned", counts.gameObject);
 		counts.m_pRemaining = Text<SpriteText>("Remaining", counts.gameObject);
 		counts.m_pHeld = Text<SpriteText>("Held", counts.gameObject);

@@ -258,6 +258,13 @@ public class CreaturesTests
 		Assert.Equal(80, PlayerHealth);
 		UnityHost.Step(kStep);
 		Assert.Equal("Retreat", State(rider));
+
+		// Shot dead by the player, it leaves the rider's and the horse's ragdolls.
+		rider.SendMessage("ReceiveDamage", new C_IncomingDamageInformation(500, s_Player.transform.position, s_Player));
+		UnityHost.Step(kStep);
+		Assert.True(rider == null);
+		Assert.NotNull(GameObject.Find("HorseHunterRagDoll"));
+		Assert.NotNull(GameObject.Find("HorseRagDoll"));
 		Assert.Empty(UnityHost.Exceptions);
 	}
 

@@ -25,7 +25,7 @@ public class ProgressTests
 		C_WorldGraph.m_Instance.Regenerate();
 	}
 
-	static C_Inventory[] Caches()
+	internal static C_Inventory[] Caches()
 	{
 		Transform holder = C_ProgressManager.m_Instance.m_pTelePeiceHolder;
 		return Enumerable.Range(0, holder.childCount).Select(i => holder.GetChild(i).GetComponent<C_Inventory>()).ToArray();

@@ -303,14 +303,22 @@ public class WorldTests : IDisposable
 			Assert.True(png.LoadImage(File.ReadAllBytes(Path.Combine(w.Static, island + "Map.png"))));
 			Assert.Equal(512, png.width);
 		}
+		w.LoadSaved();
 		UnityHost.Run(2, 1f / 30f);
 		C_MenuMapRead map = C_MenuMapRead.m_Instance;
 		Assert.True(map.m_HasMap);
 		Assert.Equal("Centre Island", map.m_pIslandName.Text);
 		Assert.Same(map.m_MapImage, map.m_pMapRenderer.material.mainTexture);
 
-		new GameObject("MapItem").AddComponent<C_MapUse>().Use(new Ray(), C_FPSPlayer.m_Instance.gameObject);
+		// the map key opens it (the player's map item), with each island's count of full caches
+		Input.PressKey(KeyCode.M);
+		UnityHost.Step(1f / 30f);
 		Assert.True(map.m_pHolder.activeSelf);
+		C_GameProgressData progress = C_ProgressManager.m_Instance.m_Data;
+		C_TelePeicesDisplay counts = C_TelePeicesDisplay.m_Instance;
+		Assert.Equal(ProgressTests.Caches().Count(c => c.Items.Count > 0).ToString(), counts.m_pFragsC.Text);
+		Assert.Equal(new[] { progress.m_NorthPeices, progress.m_SouthPeices, progress.m_EastPeices, progress.m_WestPeices }.Select(n => n.ToString()),
+			new[] { counts.m_pFragsN.Text, counts.m_pFragsS.Text, counts.m_pFragsE.Text, counts.m_pFragsW.Text });
 		map.m_pSelectMarkerHolder.transform.position = new Vector3(1f, 2f, 0f);
 		map.AddBookMark(1);
 		Vector3 marker = C_SaveManager.m_Instance.m_PlayerData.m_MapMarkers[4 * 3 + 1];
