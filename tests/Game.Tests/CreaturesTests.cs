@@ -62,7 +62,7 @@ public class CreaturesTests
 		return bot.GetComponent<C_BotAICore>().m_CurrentStateName;
 	}
 
-	static float Flat(Vector3 a, Vector3 b)
+	internal static float Flat(Vector3 a, Vector3 b)
 	{
 		a.y = 0; b.y = 0;
 		return Vector3.Distance(a, b);
@@ -456,14 +456,14 @@ public class CreaturesOnIslandTests : System.IDisposable
 		// a region centre on land far from the player, and 8-18 m from it a spot on ground of its own, well above or
 		// below the nearest point of the centre's ground, which lies 4-15 m from the centre
 		Vector3 centre = Vector3.zero, spot = Vector3.zero, end = Vector3.zero;
-		foreach (C_RegionBase region in C_RegionManager.m_Instance.m_pC_RegionScripts.Where(r => Flat(r.m_Data.m_Centre, player) > 60))
+		foreach (C_RegionBase region in C_RegionManager.m_Instance.m_pC_RegionScripts.Where(r => CreaturesTests.Flat(r.m_Data.m_Centre, player) > 60))
 			for (int i = 0; i < 64 && spot == Vector3.zero; i++)
 			{
 				Vector3 c = region.m_Data.m_Centre, p = c + Quaternion.Euler(0, i * 45, 0) * Vector3.forward * (8 + i / 8 * 1.5f);
 				Vector3 e = AstarPath.active.GetNearest(p, new Pathfinding.NNConstraint { constrainArea = true, area = (int)Area(c) }).clampedPosition;
 				if (Terrain.activeTerrain.SampleHeight(c) > 5 && Area(c) == Area(c + new Vector3(6, 0, 0)) && Area(p) != Area(c)
-					&& Flat((Vector3)AstarPath.active.GetNearest(p, Pathfinding.NNConstraint.Default).node.position, p) < 1.5f
-					&& Flat(e, p) > 4 && Flat(e, c) > 4 && Flat(e, c) < 15 && Mathf.Abs(Terrain.activeTerrain.SampleHeight(p) - e.y) > 4)
+					&& CreaturesTests.Flat((Vector3)AstarPath.active.GetNearest(p, Pathfinding.NNConstraint.Default).node.position, p) < 1.5f
+					&& CreaturesTests.Flat(e, p) > 4 && CreaturesTests.Flat(e, c) > 4 && CreaturesTests.Flat(e, c) < 15 && Mathf.Abs(Terrain.activeTerrain.SampleHeight(p) - e.y) > 4)
 				{
 					centre = c;
 					spot = p;
@@ -477,13 +477,11 @@ public class CreaturesOnIslandTests : System.IDisposable
 		poacher.GetComponent<AI_PoacherLeash>().m_LeashPoint = centre;
 		C_BotNavigator navigator = poacher.GetComponent<C_BotNavigator>();
 		StartTests.RunUntil(() => navigator.m_HasReachedPathEnd && patrol.m_CurrentNode == 1, 20);
-		Assert.InRange(Flat(poacher.transform.position, end), 0, 2);
+		Assert.InRange(CreaturesTests.Flat(poacher.transform.position, end), 0, 2);
 		StartTests.RunUntil(() => patrol.m_CurrentNode == 0, 10);		// its next spot
 		Assert.Equal(0, patrol.m_CurrentNode);
 		Assert.Empty(UnityHost.Exceptions);
 	}
-
-	static float Flat(Vector3 a, Vector3 b) { a.y = 0; b.y = 0; return Vector3.Distance(a, b); }
 
 	[Fact]
 	public void DogAndHareDroppedOntoARegionsPropGetOff()
