@@ -33,8 +33,8 @@ public static partial class SceneSetup
 		progress.m_pEndGameBurst1 = ProgressBurstPrefab("P_EndGameBurst1");
 		progress.m_ToolTipPrefab = Prefab("P_ToolTip", ProgressToolTip);
 		// No fragment is dropped where the player can't stand: in the water (there Interact is ignored) of the sea, the boats'
-		// cells, the shore's wet edge and the lakes.
-		progress.m_BannedFragRegions = new[] { "Sea", "BoatN", "BoatS", "BoatE", "BoatW", "Shore", "Lake" };
+		// cells, the shore's wet edge, the lakes and the canals (cut under the sea level, C_WorldMaps).
+		progress.m_BannedFragRegions = new[] { "Sea", "BoatN", "BoatS", "BoatE", "BoatW", "Shore", "Lake", "Canal", "IndCanal" };
 
 		// The voice-over: one clip per event for each voice, the four "returned a fragment" clips last.
 		GameObject vo = Obj("P_VoiceOverManager", persist, typeof(AudioSource), typeof(C_VoiceOverManager));
@@ -57,27 +57,9 @@ public static partial class SceneSetup
 		foreach (GameObject root in s_SceneRoots) if (root.GetComponent<God>() != null) hasGod = true;
 		if (!hasGod) Obj("God", null, typeof(God));
 
-		// The stone circle at the centre of the centre island (the island's middle), where fragments are returned; its pie
-		// shows them, turned to the player. The island's height there is known only once it loads: the stone's collider
-		// stands through the terrain's whole height range, so the player meets it at the ground. It stays when emptied.
-		GameObject circle = Obj("P_StoneCircle", null);
-		circle.transform.position = new Vector3(s_WorldSize / 2, 0f, s_WorldSize / 2);
-		GameObject stone = Obj("P_TelePeiceDeposit(Clone)", circle, typeof(C_Inventory), typeof(C_TeleportPeiceEater), typeof(BoxCollider));
-		stone.transform.localPosition = Vector3.zero;
-		stone.GetComponent<C_Inventory>().m_DestroyOnEmpty = false;
-		stone.GetComponent<BoxCollider>().size = new Vector3(3f, 2f * kWorldHeight, 3f);
-		GameObject pie = Quad("P_TeleportInvDisplay", stone);
-		pie.transform.localPosition = new Vector3(0f, 3f, 0f);
-		pie.AddComponent<AudioSource>().clip = BlankClip("FragmentReturned", 1f);
-		pie.AddComponent<C_FaceCamera>();
-		C_TeleportInvDisplay pieDisplay = pie.AddComponent<C_TeleportInvDisplay>();
-		pieDisplay.m_pParticles = Obj("Particles", pie, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
-		pieDisplay.m_pFadePeiceMat = Quad("FadePeice", pie);
-		pieDisplay.m_pBGTiles = Quad("BGTiles", pie).renderer;
-		GameObject circleTip = Obj("CircleTooltip", circle);
-		ProgressToolTip(circleTip);
-		circleTip.transform.localPosition = new Vector3(0f, 4f, 0f);
-		// The stone's panel (the inventory's loot panel, Scenes/Inventory.cs) saves the game from its SaveProgress button.
+		// The stone's panel (the inventory's loot panel, Scenes/Inventory.cs) saves the game from its SaveProgress button, by
+		// the pie of the stone circle (which comes with the centre island's BaseCamp region: ProgressStoneCircle, below).
+		C_TeleportInvDisplay pieDisplay = Prefab("P_StoneCircle", ProgressStoneCircle).GetComponentsInChildren<C_TeleportInvDisplay>(true)[0];
 		foreach (InventoryPanelManager panel in s_UiCamera.GetComponentsInChildren<InventoryPanelManager>(true))
 			if (panel.m_pSaveProgressButton != null)
 			{
@@ -85,16 +67,18 @@ public static partial class SceneSetup
 				save.scriptWithMethodToInvoke = pieDisplay;
 				save.methodToInvoke = "SaveQuickSave";
 			}
-		// In the game scene, the wisp: it tours spots about the stone, then circles the stone a while and rises away.
+		// In the game scene, the wisp: it tours spots about the island's middle (by the centre island's stone circle), then
+		// circles the middle a while and rises away.
 		if (s_PlayerSystem != null)
 		{
+			Vector3 middle = new Vector3(s_WorldSize / 2, 0f, s_WorldSize / 2);
 			GameObject wispObj = Quad("P_Wisp", null);
-			wispObj.transform.position = circle.transform.position + new Vector3(0f, 10f, 0f);
+			wispObj.transform.position = middle + new Vector3(0f, 10f, 0f);
 			C_Wisp wisp = wispObj.AddComponent<C_Wisp>();
 			wisp.m_WingL = Quad("WingL", wispObj).transform;
 			wisp.m_WingR = Quad("WingR", wispObj).transform;
-			wisp.m_TargetObject = stone;
-			wisp.m_Destination = circle.transform.position;
+			wisp.m_TargetObject = wispObj;
+			wisp.m_Destination = middle;
 			wisp.m_NumVistSpots = 3;
 			wisp.m_Speed = 8f;
 			wisp.m_FlapSpeed = 5f;
@@ -157,6 +141,29 @@ public static partial class SceneSetup
 	}
 
 	// ---- placeholders ----
+
+	// The stone circle where fragments are returned: the BaseCamp region's own (its ambient object, Scenes/World.cs), which
+	// the region lays at its centre on the ground as the island loads, so it stands at the centre island's middle. The
+	// stone's pie shows the fragments, turned to the player. It stays when emptied.
+	static void ProgressStoneCircle(GameObject circle)
+	{
+		circle.AddComponent<AudioSource>().clip = BlankClip("StoneCircleAmbient", 4f);
+		GameObject stone = Obj("P_TelePeiceDeposit(Clone)", circle, typeof(C_Inventory), typeof(C_TeleportPeiceEater), typeof(BoxCollider));
+		stone.GetComponent<C_Inventory>().m_DestroyOnEmpty = false;
+		stone.GetComponent<C_Inventory>().m_RegisterLootToSave = false;   // not the island's loot (the generation scene has no stone)
+		stone.GetComponent<BoxCollider>().size = new Vector3(3f, 4f, 3f);   // the stones, set 2 m into the ground
+		GameObject pie = Quad("P_TeleportInvDisplay", stone);
+		pie.transform.localPosition = new Vector3(0f, 3f, 0f);
+		pie.AddComponent<AudioSource>().clip = BlankClip("FragmentReturned", 1f);
+		pie.AddComponent<C_FaceCamera>();
+		C_TeleportInvDisplay pieDisplay = pie.AddComponent<C_TeleportInvDisplay>();
+		pieDisplay.m_pParticles = Obj("Particles", pie, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+		pieDisplay.m_pFadePeiceMat = Quad("FadePeice", pie);
+		pieDisplay.m_pBGTiles = Quad("BGTiles", pie).renderer;
+		GameObject circleTip = Obj("CircleTooltip", circle);
+		ProgressToolTip(circleTip);
+		circleTip.transform.localPosition = new Vector3(0f, 4f, 0f);
+	}
 
 	static void ProgressEndGameStone(GameObject go)
 	{

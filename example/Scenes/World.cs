@@ -121,8 +121,8 @@ public static partial class SceneSetup
 		C_IntroMovie intro = movie.AddComponent<C_IntroMovie>();
 		intro.m_pSlides = new Texture2D[] { new Texture2D(4, 4) { name = "Intro1" }, new Texture2D(4, 4) { name = "Intro2" } };
 		movie.renderer.enabled = false;
-		// The stone circle that the centre island's first fragment is dropped beside, and the text reader of the first
-		// speech's tip (the progress, voice-over and stats managers are on the persistent P_Persist).
+		// The text reader of the first speech's tip (the progress, voice-over and stats managers are on the persistent
+		// P_Persist).
 		BuildProgressParts();
 		// (not the map screen's fragment counter: it counts the player's, and no player is made here)
 		foreach (GameObject root in s_SceneRoots.ToArray())
@@ -437,6 +437,7 @@ public static partial class SceneSetup
 					region.m_pPropPrefabs[0] = InfoBoardPrefab();
 				}
 				if (name == "PostField") region.m_pAmbientSound = FieldAmbientPrefab();   // with a raven (Scenes/Creatures.cs)
+				if (name == "BaseCamp") region.m_pAmbientSound = Prefab("P_StoneCircle", ProgressStoneCircle);   // Scenes/Progress.cs
 				region.m_MaterialsToCombine = CombineMaterials();
 				C_RegionVillage village = region as C_RegionVillage;
 				if (village != null) village.m_DropSigns = true;
