@@ -407,6 +407,8 @@ public class IslandWildLifeTests : System.IDisposable
 	public void RavenOnAFieldTakesOffWhenThePlayerComesNear()
 	{
 		w.LoadSaved();
+		C_NPCManager.m_Instance.enabled = false;		// no squads about to scare it off first
+		foreach (C_BotAICore bot in Object.FindObjectsOfType<C_BotAICore>()) Object.Destroy(bot.gameObject);
 		GameObject player = GameObject.Find("P_PlayerSystem");
 		C_Raven raven = Object.FindObjectsOfType<C_Raven>().First(r => Vector3.Distance(r.transform.position, player.transform.position) > 30
 			&& Terrain.activeTerrain.SampleHeight(r.transform.position) > C_ChangeIslands.m_Instance.m_SeaLevel);
@@ -491,7 +493,7 @@ public class CreaturesOnIslandTests : System.IDisposable
 		var centres = new System.Collections.Generic.List<Vector3>();
 		foreach (string type in C_WildLifeManager.m_Instance.m_pHarePrefab.GetComponent<C_Hare>().m_RegionTypesToPatrol)
 			centres.AddRange(C_RegionManager.m_Instance.ReturnRegionsOfType(type).Select(r => r.m_Data.m_Centre));
-		// a box of a region's combined props standing out of the ground on land
+		// a box of a region's combined props standing 1-2 m out of the ground on land, on gentle ground to 15 m east
 		Bounds prop = new Bounds();
 		foreach (MeshCollider props in Object.FindObjectsOfType<MeshCollider>().Where(c => c.name.StartsWith("Combined_Mat") && !c.isTrigger))
 			for (int i = 0; i + 8 <= props.sharedMesh.vertices.Length && prop.size == Vector3.zero; i += 8)
@@ -499,7 +501,7 @@ public class CreaturesOnIslandTests : System.IDisposable
 				Bounds box = new Bounds(props.transform.TransformPoint(props.sharedMesh.vertices[i]), Vector3.zero);
 				for (int v = i; v < i + 8; v++) box.Encapsulate(props.transform.TransformPoint(props.sharedMesh.vertices[v]));
 				System.Func<float, float, float> ground = (x, z) => Terrain.activeTerrain.SampleHeight(box.center + new Vector3(x, 0, z));
-				if (ground(0, 0) > 5 && centres.Any(c => Area(c) == Area(box.center)) && Area(box.center + new Vector3(15, 0, 0)) == Area(box.center) && box.min.y < ground(0, 0) && box.max.y > ground(0, 0) + 1 && box.size.x > 1.5f && box.size.z > 1.5f)
+				if (ground(0, 0) > 5 && centres.Any(c => Area(c) == Area(box.center)) && Area(box.center + new Vector3(15, 0, 0)) == Area(box.center) && Mathf.Abs(ground(15, 0) - ground(0, 0)) < 4 && box.min.y < ground(0, 0) && box.max.y > ground(0, 0) + 1 && box.max.y < ground(0, 0) + 2 && box.size.x > 1.5f && box.size.z > 1.5f)
 					prop = box;
 			}
 		Vector3 drop = new Vector3(prop.center.x, prop.max.y + 5, prop.center.z);		// as C_NPCManager.DropSolo drops a dog
@@ -508,9 +510,13 @@ public class CreaturesOnIslandTests : System.IDisposable
 		UnityHost.RunSeconds(1, 1f / 30f);
 		Vector3 at = hare.transform.position;
 		GameObject stone = new GameObject("Stone");
-		// the sound on the far side of a spot it can reach in x, and on its side in z (the hare's flee keeps the sound's side in z)
-		Vector3 spot = centres.First(c => Area(c) == Area(at));
-		stone.transform.position = at + new Vector3(at.x > spot.x ? 4 : -4, 0, spot.z > at.z ? 4 : -4);
+		// the sound where the hare's flight takes it to a spot it can reach: its first spot on the far side of the sound in x
+		// and on the sound's side in z
+		foreach (Vector3 side in new[] { new Vector3(4, 0, 4), new Vector3(4, 0, -4), new Vector3(-4, 0, 4), new Vector3(-4, 0, -4) })
+		{
+			Vector3 spot = hare.GetComponent<C_Hare>().m_PatrolSpots.FirstOrDefault(p => (p.x - at.x) * side.x < 0 && (p.z - at.z) * side.z > 0);
+			if (stone.transform.position == Vector3.zero && spot != Vector3.zero && Area(spot) == Area(at) && CreaturesTests.Flat(spot, at) > 5) stone.transform.position = at + side;
+		}
 		C_AudioBroadcaster.MakeSound(stone, stone.transform.position, 50);
 		UnityHost.RunSeconds(3, 1f / 30f);
 		Assert.InRange(Vector3.Distance(hare.transform.position, at), 3, 100);

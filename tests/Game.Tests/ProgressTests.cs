@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -32,7 +33,7 @@ public class ProgressTests
 	}
 
 	// The player takes a fragment out of a cache and drops it on the stone (as the inventory panels move it).
-	static void ReturnFragment(C_Inventory cache)
+	internal static void ReturnFragment(C_Inventory cache)
 	{
 		C_PickupItem item = cache.Items[0];
 		C_Inventory stone = C_TeleportPeiceEater.m_Instance.GetComponent<C_Inventory>();
@@ -41,13 +42,13 @@ public class ProgressTests
 		C_TeleportPeiceEater.m_Instance.AddPeice(item);
 	}
 
-	static string ProgressXml()
+	internal static string ProgressXml()
 	{
 		return File.ReadAllText(C_SaveManager.m_Instance.m_SavePath.Dynamic + "/Progress.xml");
 	}
 
 	[Fact]
-	public void FragmentsAreDroppedReturnedCountedSavedAndTheLastEndsTheGame()
+	public void FragmentsAreDroppedInCachesThatInteractOpens()
 	{
 		StartGameScene();
 		UnityEngine.Random.seed = 25;
@@ -63,8 +64,8 @@ public class ProgressTests
 			Assert.Single(cache.Items);
 			Assert.StartsWith("TeleportPeice", cache.Items[0].ItemName);
 		}
-		Vector3 stonePos = GameObject.Find("P_TelePeiceDeposit(Clone)").transform.position;
-		Assert.Equal(stonePos.x + 13f, caches[0].transform.position.x, 3);
+		// the first beside the island's middle, where the centre island's stone circle stands (none on this placeholder)
+		Assert.Equal(C_WorldGraph.m_Instance.m_BoundarySize / 2f + 13f, caches[0].transform.position.x, 3);
 		Assert.Equal(5, C_ProgressManager.m_Instance.m_Data.m_MaxNumTelePeices);
 		Assert.Equal(5, C_ProgressManager.m_Instance.m_Data.m_CentrePeices);
 		Assert.NotNull(caches[0].transform.Find("P_ToolTip(Clone)"));   // the first cache's tip
@@ -86,57 +87,17 @@ public class ProgressTests
 		Input.PressKey(KeyCode.F);
 		UnityHost.Run(5, kStep);
 		Assert.False(InventoryUiManager.m_Instance.ExternalInventoryPanel.gameObject.activeSelf);
-		// none in the sea, where the player can't open them
-		int sea = C_RegionManager.m_Instance.FindType("Sea");
-		Vector2[] seaCells = C_WorldGraph.m_Instance.m_Data.m_C_VoronoiCellList.Where(c => c.m_Type == sea).Select(c => new Vector2(c.m_TrueCentre.X, c.m_TrueCentre.Y)).ToArray();
-		Assert.DoesNotContain(caches, c => seaCells.Contains(new Vector2(c.transform.position.x, c.transform.position.z)));
-
-		// The stone's panel opens beside the player's; the stone's first tip closes it, and the stone stays.
-		C_Inventory stone = C_TeleportPeiceEater.m_Instance.GetComponent<C_Inventory>();
-		InventoryUiManager.m_Instance.ShowInventories(C_FPSPlayer.m_Instance.GetComponent<C_Inventory>(), stone);
-		Assert.True(C_MenuTextReader.m_Instance.m_ShowMenu);
-		Assert.False(InventoryUiManager.m_Instance.m_IsShowingPanels);
-		C_MenuTextReader.m_Instance.CloseWindow();
-		UnityHost.Run(2, kStep);
-		Assert.True(stone != null);
-
-		// One returned: the counts (each cache counted once), the pie on the stone, and the save from the stone.
-		ReturnFragment(caches[0]);
-		UnityHost.Run(2, kStep);
-		C_TelePeicesDisplay counts = C_TelePeicesDisplay.m_Instance;
-		Assert.Equal("1", counts.m_pReturned.Text);
-		Assert.Equal("4", counts.m_pRemaining.Text);
-		Assert.Equal("4", counts.m_pFragsC.Text);
-		C_TeleportInvDisplay pie = Object.FindObjectOfType<C_TeleportInvDisplay>();
-		Assert.Equal(1, pie.m_NumPeices);
-		Assert.Equal(3, pie.GetComponent<MeshFilter>().mesh.vertices.Length);
-		Assert.True(pie.audio.isPlaying);
-		InventoryUiManager.m_Instance.ExternalInventoryPanel.m_pSaveProgressButton.GetComponentsInChildren<UIButton>(true)[0].Press();   // the stone panel's save
-		Assert.Contains("<m_NumReturned>1</m_NumReturned>", ProgressXml());
-		Assert.Empty(UnityHost.Exceptions);
-
-	}
-
-	[Fact]
-	public void TheLastFragmentPlaysTheEndingThenTheCreditsThenTheEndScreen()
-	{
-		StartGameScene();
-		BuildIslandGraph();
+		// With some land cells made canals, dropped in every cell it may choose, none is in the sea or the canals (cut under
+		// the sea level), where the player is in the water and can't open them.
+		int[] wet = { C_RegionManager.m_Instance.FindType("Sea"), C_RegionManager.m_Instance.FindType("Canal"), C_RegionManager.m_Instance.FindType("IndCanal") };
+		var cells = C_WorldGraph.m_Instance.m_Data.m_C_VoronoiCellList;
+		for (int i = 0; i < cells.Count; i += 3) if (cells[i].m_Type != wet[0]) cells[i].m_Type = wet[1 + i % 2];
+		Vector2[] wetCells = cells.Where(c => wet.Contains(c.m_Type)).Select(c => new Vector2(c.m_TrueCentre.X, c.m_TrueCentre.Y)).ToArray();
+		C_ProgressManager.m_Instance.m_DesiredPeciesOnCentreIsland = C_ProgressManager.m_Instance.m_DesiredPeciesPerIsland = cells.Count;
 		C_ProgressManager.m_Instance.DropTeleportParts();
-		C_Inventory[] caches = Caches();
-		// The last one plays the ending, then asks for the credits; the credits lead to the end screen.
-		foreach (C_Inventory cache in caches) ReturnFragment(cache);
-		Assert.True(C_ProgressManager.m_Instance.m_IsGoingToEndGame);
-		Assert.True(C_VoiceOverManager.m_Instance.HasEventPlayed(VoEvents.m_CompletedGame));
-		Assert.NotNull(C_EndGameStone.m_Instance);
-		for (int i = 0; i < 40 * 30 && Application.loadedLevelName != "_EndCredits"; i++) UnityHost.Step(kStep);
-		Assert.Equal("_EndCredits", Application.loadedLevelName);
-		Assert.Empty(UnityHost.Exceptions);
+		Assert.DoesNotContain(Caches(), c => wetCells.Contains(new Vector2(c.transform.position.x, c.transform.position.z)));
 
-		UnityHost.Run(2, kStep);
-		Object.FindObjectOfType<C_MenuCredits>().GetComponentInChildren<UIButton>().Press();
-		UnityHost.Step(kStep);
-		Assert.Equal("_EndGame", Application.loadedLevelName);
+		Assert.Empty(UnityHost.Exceptions);
 	}
 
 	[Fact]
@@ -198,7 +159,6 @@ public class ProgressTests
 		Assert.True(flags[(int)ToolTipEvents.m_FirstBodysTip]);
 		Assert.True(flags[(int)ToolTipEvents.m_FragmentsTip]);
 		Assert.True(body == null);
-		Assert.Null(GameObject.Find("CircleTooltip"));
 
 		// Saved, and read back on the next load: the caches come back without their tip.
 		C_SaveManager.m_Instance.SaveIslandState();
@@ -254,5 +214,104 @@ public class ProgressTests
 		UnityHost.RunSeconds(2f, 0.5f);
 		Assert.True(vo.HasEventPlayed(VoEvents.m_Hiding));
 		Assert.Empty(UnityHost.Exceptions);
+	}
+}
+
+// Job 25 on the made world: the stone circle that the centre island's BaseCamp region lays at its middle, the fragments
+// the player returns to it, and the ending.
+[Collection("World")]
+public class ProgressOnIslandTests : IDisposable
+{
+	const float kStep = 1f / 30f;
+	readonly WorldFixture w;
+
+	public ProgressOnIslandTests(WorldFixture fixture)
+	{
+		w = fixture;
+		SceneSetup.s_WorldSize = WorldFixture.kSize;
+	}
+
+	public void Dispose()
+	{
+		SceneSetup.s_WorldSize = 1024;
+		God.Settings.Invisible = false;
+		God.Settings.IgnoreAudio = false;
+	}
+
+	[Fact]
+	public void Job25_ThePlayerWalksToTheStoneReturnsFragmentsAndTheLastEndsTheGame()
+	{
+		w.LoadSaved();
+		God.Settings.Invisible = true;   // the squads that roam the middle of this island leave the player be (the game's cheats)
+		God.Settings.IgnoreAudio = true;
+		// The stone circle stands on the ground at the middle of the BaseCamp region, the island's middle.
+		Vector3 stone = C_TeleportPeiceEater.m_Instance.transform.position;
+		Vector3 middle = C_RegionManager.m_Instance.ReturnRegionsOfType("BaseCamp")[0].m_Data.m_Centre;
+		Assert.Equal(middle, stone);
+		Assert.Equal(Terrain.activeTerrain.SampleHeight(stone), stone.y, 1);
+
+		// The player walks to it from 6 m off and opens it with Interact: its first opening closes the circle's tip.
+		GameObject player = C_FPSPlayer.m_Instance.gameObject;
+		vp_FPSCamera view = player.GetComponentInChildren<vp_FPSCamera>();
+		Func<Vector3> toStone = () => Vector3.Scale(stone - player.transform.position, new Vector3(1, 0, 1));
+		Vector3 start = stone - toStone().normalized * 6f;
+		player.transform.position = new Vector3(start.x, Terrain.activeTerrain.SampleHeight(start) + 1.2f, start.z);
+		Input.SetKey(KeyCode.W, true);
+		for (int i = 0; i < 10 * 30 && toStone().magnitude > 2.5f; i++)
+		{
+			view.Angle = new Vector2(Quaternion.LookRotation(toStone()).eulerAngles.y, 0f);
+			UnityHost.Step(kStep);
+		}
+		Input.SetKey(KeyCode.W, false);
+		UnityHost.Run(5, kStep);
+		Vector3 eye = view.transform.position;   // looking at the stone's middle
+		view.Angle = new Vector2(view.Angle.x, Mathf.Atan2(eye.y - stone.y - 1f, toStone().magnitude) * Mathf.Rad2Deg);
+		UnityHost.Step(kStep);
+		Assert.NotNull(GameObject.Find("CircleTooltip"));
+		Input.PressKey(KeyCode.F);
+		UnityHost.Run(5, kStep);
+		Assert.True(C_ProgressManager.m_Instance.m_Data.m_TooltipFlags[(int)ToolTipEvents.m_DoneStoneCircleTip]);
+		Assert.True(C_VoiceOverManager.m_Instance.HasEventPlayed(VoEvents.m_FoundCircle));
+		Input.PressKey(KeyCode.F);   // the next closes the tip and opens the stone beside the player's inventory
+		UnityHost.Run(5, kStep);
+		Assert.False(C_MenuTextReader.m_Instance.m_ShowMenu);
+		Assert.Null(GameObject.Find("CircleTooltip"));
+		Assert.True(InventoryUiManager.m_Instance.ExternalInventoryPanel.m_IsTeleportEater);
+		Assert.True(InventoryUiManager.m_Instance.ExternalInventoryPanel.gameObject.activeSelf);
+
+		// One returned (the map never opened): the counts, the pie on the stone, and the save from the stone's panel.
+		C_ProgressManager progress = C_ProgressManager.m_Instance;
+		int returned = progress.m_Data.m_NumReturned;
+		C_Inventory[] full = ProgressTests.Caches().Where(c => c.Items.Count > 0).ToArray();
+		ProgressTests.ReturnFragment(full[0]);
+		UnityHost.Run(2, kStep);
+		C_TelePeicesDisplay counts = C_TelePeicesDisplay.m_Instance;
+		Assert.Equal((returned + 1).ToString(), counts.m_pReturned.Text);
+		Assert.Equal((full.Length - 1).ToString(), counts.m_pFragsC.Text);
+		Assert.Equal(returned + 1, UnityEngine.Object.FindObjectOfType<C_TeleportInvDisplay>().m_NumPeices);
+		InventoryUiManager.m_Instance.ExternalInventoryPanel.m_pSaveProgressButton.GetComponentsInChildren<UIButton>(true)[0].Press();
+		Assert.Contains("<m_NumReturned>" + (returned + 1) + "</m_NumReturned>", ProgressTests.ProgressXml());
+
+		// The last (the other islands' returned before): the ending camera circles the stone above its ground, then the
+		// credits, then the end screen.
+		progress.m_Data.m_NumReturned = progress.m_Data.m_MaxNumTelePeices - 1;
+		ProgressTests.ReturnFragment(full[1]);
+		Assert.True(progress.m_IsGoingToEndGame);
+		Assert.True(C_VoiceOverManager.m_Instance.HasEventPlayed(VoEvents.m_CompletedGame));
+		Assert.NotNull(C_EndGameStone.m_Instance);
+		Transform cam = progress.m_pPlayerCam.transform;
+		float lowest = float.MaxValue;
+		for (int i = 0; i < 40 * 30 && Application.loadedLevelName != "_EndCredits"; i++)
+		{
+			UnityHost.Step(kStep);
+			if (cam != null) lowest = Mathf.Min(lowest, cam.position.y);
+		}
+		Assert.InRange(lowest, stone.y + 1f, stone.y + 20f);
+		Assert.Equal("_EndCredits", Application.loadedLevelName);
+		Assert.Empty(UnityHost.Exceptions);
+		UnityHost.Run(2, kStep);
+		UnityEngine.Object.FindObjectOfType<C_MenuCredits>().GetComponentInChildren<UIButton>().Press();
+		UnityHost.Step(kStep);
+		Assert.Equal("_EndGame", Application.loadedLevelName);
 	}
 }

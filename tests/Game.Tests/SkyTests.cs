@@ -79,14 +79,15 @@ public class SkyTests
 	}
 
 	[Fact]
-	public void WispToursThenCirclesTheStoneAboveTheGround()
+	public void WispToursThenCirclesTheIslandsMiddleAboveTheGround()
 	{
 		StartGameScene();
 		C_Wisp w = Object.FindObjectOfType<C_Wisp>();
 		GameObject wisp = w.gameObject;
-		Vector3 stone = GameObject.Find("P_StoneCircle").transform.position;
+		float half = C_WorldGraph.m_Instance.m_BoundarySize / 2f;
+		Vector3 stone = new Vector3(half, 0f, half);   // where the centre island's stone circle stands
 
-		// It tours its spots, then guards the stone, circling near it at its fly height over the flat ground.
+		// It tours its spots, then guards the middle, circling near it at its fly height over the flat ground.
 		for (int i = 0; i < 60 * 20 && w.m_GuardPoint == Vector3.zero; i++) UnityHost.Step(0.05f);
 		Assert.Equal(stone, w.m_GuardPoint);
 		UnityHost.RunSeconds(3f, 0.05f);
@@ -168,14 +169,15 @@ public class SkyTests
 		Assert.Contains(WatermarkUpdater.VersionNumber, GameObject.Find("Watermark").GetComponent<SpriteText>().Text);
 
 		// A foundations' info board (their prop 0, made as the region makes it on load) names itself; the self-destroyers
-		// go on time; the stone's pie faces the camera.
+		// go on time; the stone's pie (on the stone circle the BaseCamp region lays on load) faces the camera.
 		C_RegionBase foundations = C_RegionManager.m_Instance.m_pRegionPrefabs.Select(r => r.GetComponent<C_RegionBase>()).First(r => r.m_Data.m_RegionName == "Foundations");
 		C_InfoBoard info = ((GameObject)Object.Instantiate(foundations.m_pPropPrefabs[0], new Vector3(10f, 5f, 10f), Quaternion.identity)).GetComponent<C_InfoBoard>();
 		GameObject killMe = new GameObject("KillMe");
 		killMe.AddComponent<KillMe>().TimeTilDeath = 1f;
 		GameObject generic = new GameObject("Generic");
 		generic.AddComponent<C_GenericSelfDestroyer>().TimeToLiveInSeconds = 2f;
-		GameObject facer = GameObject.Find("P_TeleportInvDisplay");
+		C_RegionBase camp = C_RegionManager.m_Instance.m_pRegionPrefabs.Select(r => r.GetComponent<C_RegionBase>()).First(r => r.m_Data.m_RegionName == "BaseCamp");
+		GameObject facer = ((GameObject)Object.Instantiate(camp.m_pAmbientSound)).transform.Find("P_TelePeiceDeposit(Clone)/P_TeleportInvDisplay").gameObject;
 		GameObject.Find("MainCamera").transform.rotation = Quaternion.Euler(0f, 90f, 0f);
 		UnityHost.RunSeconds(1.5f, 0.1f);
 		Assert.NotEmpty(info.m_pTitle.Text);

@@ -10,7 +10,7 @@ using Xunit;
 public class WorldFixture
 {
 	public const int kSize = 384;
-	public const int kSeed = 28;
+	public const int kSeed = 141;
 	public const string kWorld = "世界1";
 	public readonly string Folder;
 	public readonly Dictionary<string, Island> Islands = new Dictionary<string, Island>();
