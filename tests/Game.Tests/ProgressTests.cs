@@ -231,19 +231,14 @@ public class ProgressOnIslandTests : IDisposable
 		SceneSetup.s_WorldSize = WorldFixture.kSize;
 	}
 
-	public void Dispose()
-	{
-		SceneSetup.s_WorldSize = 1024;
-		God.Settings.Invisible = false;
-		God.Settings.IgnoreAudio = false;
-	}
+	public void Dispose() { SceneSetup.s_WorldSize = 1024; }
 
 	[Fact]
 	public void Job25_ThePlayerWalksToTheStoneReturnsFragmentsAndTheLastEndsTheGame()
 	{
 		w.LoadSaved();
-		God.Settings.Invisible = true;   // the squads that roam the middle of this island leave the player be (the game's cheats)
-		God.Settings.IgnoreAudio = true;
+		C_NPCManager.m_Instance.enabled = false;   // no squads about the middle to shoot the player during the ending
+		foreach (C_BotAICore bot in UnityEngine.Object.FindObjectsOfType<C_BotAICore>()) UnityEngine.Object.Destroy(bot.gameObject);
 		// The stone circle stands on the ground at the middle of the BaseCamp region, the island's middle.
 		Vector3 stone = C_TeleportPeiceEater.m_Instance.transform.position;
 		Vector3 middle = C_RegionManager.m_Instance.ReturnRegionsOfType("BaseCamp")[0].m_Data.m_Centre;
