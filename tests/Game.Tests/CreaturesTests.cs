@@ -356,18 +356,21 @@ public class CreaturesTests
 		C_WildLifeManager wildLife = StageHares(2);
 		Assert.All(wildLife.m_Hares, h => Assert.NotNull(h));
 
+		// a hare by the foot of the island's bank (5 m over 6.25 m, about 39°), the sound on the sea side
 		C_Hare hare = wildLife.m_Hares[0].GetComponent<C_Hare>();
-		Vector3 at = hare.transform.position;
+		Vector3 at = new Vector3(104, 0, 50);
+		at.y = Terrain.activeTerrain.SampleHeight(at) + 0.2f;
+		hare.transform.position = at;
 		hare.m_PatrolSpots.Clear();
 		hare.m_PatrolSpots.Add(at + new Vector3(-20, 0, 10));
 		hare.m_PatrolSpots.Add(at + new Vector3(20, 0, 10));
 		GameObject stone = new GameObject("Stone");
-		stone.transform.position = at + new Vector3(-5, 0, 0);
+		stone.transform.position = at + new Vector3(5, 0, 0);
 		C_AudioBroadcaster.MakeSound(stone, stone.transform.position, 50);
 		Assert.True(hare.m_ScaredTimer > Time.time);
-		Assert.Equal(at + new Vector3(20, 0, 10), hare.m_CurrentDestination);
-		UnityHost.RunSeconds(2, kStep);
-		Assert.True(hare.transform.position.x > at.x + 3, "ran from the sound");
+		Assert.Equal(at + new Vector3(-20, 0, 10), hare.m_CurrentDestination);
+		UnityHost.RunSeconds(3, kStep);
+		Assert.True(hare.transform.position.x < 93 && hare.transform.position.y > 5, "ran from the sound, up the bank " + hare.transform.position);
 		Assert.Empty(UnityHost.Exceptions);
 	}
 
@@ -406,9 +409,7 @@ public class IslandWildLifeTests : System.IDisposable
 	[Fact]
 	public void RavenOnAFieldTakesOffWhenThePlayerComesNear()
 	{
-		w.LoadSaved();
-		C_NPCManager.m_Instance.enabled = false;		// no squads about to scare it off first
-		foreach (C_BotAICore bot in Object.FindObjectsOfType<C_BotAICore>()) Object.Destroy(bot.gameObject);
+		w.LoadSavedWithoutBots();		// no squads about to scare it off first
 		GameObject player = GameObject.Find("P_PlayerSystem");
 		C_Raven raven = Object.FindObjectsOfType<C_Raven>().First(r => Vector3.Distance(r.transform.position, player.transform.position) > 30
 			&& Terrain.activeTerrain.SampleHeight(r.transform.position) > C_ChangeIslands.m_Instance.m_SeaLevel);
@@ -488,7 +489,7 @@ public class CreaturesOnIslandTests : System.IDisposable
 	[Fact]
 	public void DogAndHareDroppedOntoARegionsPropGetOff()
 	{
-		w.LoadSaved();
+		w.LoadSavedWithoutBots();		// no squads' shots for the dog and its owner to go and look at
 		// the hare's patrol spots are the centres of its regions; it is dropped where one of them can be walked to
 		var centres = new System.Collections.Generic.List<Vector3>();
 		foreach (string type in C_WildLifeManager.m_Instance.m_pHarePrefab.GetComponent<C_Hare>().m_RegionTypesToPatrol)

@@ -236,9 +236,7 @@ public class ProgressOnIslandTests : IDisposable
 	[Fact]
 	public void Job25_ThePlayerWalksToTheStoneReturnsFragmentsAndTheLastEndsTheGame()
 	{
-		w.LoadSaved();
-		C_NPCManager.m_Instance.enabled = false;   // no squads about the middle to shoot the player during the ending
-		foreach (C_BotAICore bot in UnityEngine.Object.FindObjectsOfType<C_BotAICore>()) UnityEngine.Object.Destroy(bot.gameObject);
+		w.LoadSavedWithoutBots();   // no squads about the middle to shoot the player during the ending
 		// The stone circle stands on the ground at the middle of the BaseCamp region, the island's middle.
 		Vector3 stone = C_TeleportPeiceEater.m_Instance.transform.position;
 		Vector3 middle = C_RegionManager.m_Instance.ReturnRegionsOfType("BaseCamp")[0].m_Data.m_Centre;

@@ -105,6 +105,15 @@ public class WorldFixture
 		RunLoad();
 	}
 
+	// The saved island without its bots, and none spawned: roaming squads shoot what they meet, and the creatures that
+	// hear it go to look.
+	public void LoadSavedWithoutBots()
+	{
+		LoadSaved();
+		C_NPCManager.m_Instance.enabled = false;
+		foreach (C_BotAICore bot in UnityEngine.Object.FindObjectsOfType<C_BotAICore>()) UnityEngine.Object.Destroy(bot.gameObject);
+	}
+
 	public void RunLoad()
 	{
 		C_ChangeIslands change = C_ChangeIslands.m_Instance;

@@ -58,11 +58,11 @@ namespace UnityEngine
             {
                 float length = sideways.magnitude;
                 Vector3 direction = sideways / length;
-                // Cast at the middle and just above the step height, so low steps don't stop us.
+                // Cast at the middle and just above the step height, so low steps don't stop us; ground within the slope limit is walked up.
                 Vector3 middle = position + centerOffset;
                 Vector3 knee = position + centerOffset + Vector3.up * (m_StepOffset - halfHeight + radiusWorld * 0.5f);
                 RaycastHit hit;
-                bool blocked = CastSolid(middle, direction, length + radiusWorld + m_SkinWidth, out hit);
+                bool blocked = CastSolid(middle, direction, length + radiusWorld + m_SkinWidth, out hit) && hit.normal.y < Mathf.Cos(m_SlopeLimit * Mathf.Deg2Rad);
                 RaycastHit kneeHit;
                 if (knee.y < middle.y && CastSolid(knee, direction, length + radiusWorld + m_SkinWidth, out kneeHit) && kneeHit.normal.y < Mathf.Cos(m_SlopeLimit * Mathf.Deg2Rad) && (!blocked || kneeHit.distance < hit.distance))
                 {
