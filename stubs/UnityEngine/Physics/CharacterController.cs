@@ -61,10 +61,11 @@ namespace UnityEngine
                 // Cast at the middle and just above the step height, so low steps don't stop us; ground within the slope limit is walked up.
                 Vector3 middle = position + centerOffset;
                 Vector3 knee = position + centerOffset + Vector3.up * (m_StepOffset - halfHeight + radiusWorld * 0.5f);
+                float walkable = Mathf.Cos(m_SlopeLimit * Mathf.Deg2Rad);   // the least normal.y of ground that is walked up
                 RaycastHit hit;
-                bool blocked = CastSolid(middle, direction, length + radiusWorld + m_SkinWidth, out hit) && hit.normal.y < Mathf.Cos(m_SlopeLimit * Mathf.Deg2Rad);
+                bool blocked = CastSolid(middle, direction, length + radiusWorld + m_SkinWidth, out hit) && hit.normal.y < walkable;
                 RaycastHit kneeHit;
-                if (knee.y < middle.y && CastSolid(knee, direction, length + radiusWorld + m_SkinWidth, out kneeHit) && kneeHit.normal.y < Mathf.Cos(m_SlopeLimit * Mathf.Deg2Rad) && (!blocked || kneeHit.distance < hit.distance))
+                if (knee.y < middle.y && CastSolid(knee, direction, length + radiusWorld + m_SkinWidth, out kneeHit) && kneeHit.normal.y < walkable && (!blocked || kneeHit.distance < hit.distance))
                 {
                     hit = kneeHit;
                     blocked = true;
