@@ -137,9 +137,12 @@ public class AI_RiderIslandRoam : C_BasePriorityStateMachineState<C_BotAICore>
 		}
 		bool step1 = false;
 		int tempStartPoint = m_WhichDestination;
-		while(!step1)
+		int tempOffset = Random.Range( 0, m_GlobalPatrolNodes.Count );
+		int tempTries = 0;
+		while(!step1 && tempTries < m_GlobalPatrolNodes.Count)
 		{
-			m_WhichDestination = Random.Range( 0, m_GlobalPatrolNodes.Count );
+			m_WhichDestination = ( tempOffset + tempTries ) % m_GlobalPatrolNodes.Count;
+			tempTries++;
 			m_CurrentDestination = m_GlobalPatrolNodes[m_WhichDestination].m_Data.m_Centre;
 			if(m_CurrentDestination.y > 1 && m_WhichDestination != tempStartPoint)
 				step1 = true;
