@@ -264,8 +264,11 @@ public class C_SeaMonster : MonoBehaviour {
 			m_pSurfaceParticles.enableEmission = false;
 			m_pBaseParticles.enableEmission = false;
 			
-			m_pAudio.clip = m_ClipRetreat;
-			m_pAudio.Play();	
+			if(m_pAudio.clip != m_ClipRetreat || !m_pAudio.isPlaying)
+			{
+				m_pAudio.clip = m_ClipRetreat;
+				m_pAudio.Play();	
+			}
 			
 			m_LoopLevelMod = -0.5f;
 		}
