@@ -195,6 +195,7 @@ public class AI_LandownerAttack : C_BasePriorityStateMachineState< C_BotAICore >
                 _bot.BarkFrom( m_EntryBarks, BarkVolume, true );
                 m_NextDuringBark = Time.time + 3f;
                 m_pTargetPlayer     =   targetInfo.Target.gameObject;
+                _targetChasePosition =  m_pTargetPlayer.transform.position;
                 m_LockedOn          =   true;
                 
             }
