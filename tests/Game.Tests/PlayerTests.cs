@@ -135,6 +135,19 @@ public class PlayerTests
 		Play(0.2f);
 		Assert.False(fps.m_pvp_FPSCamera.StateEnabled("Zoom"));
 		Assert.Equal(spread, rifle.ProjectileSpread);
+
+		// aiming, then running: letting go of the aim while running gives the spread back too
+		Input.SetKey(KeyCode.Mouse1, true);
+		Play(0.2f);
+		Input.SetKey(KeyCode.W, true);
+		Input.SetKey(KeyCode.LeftShift, true);
+		Play(0.3f);
+		Assert.True(fps.m_IsRunning);
+		Input.SetKey(KeyCode.Mouse1, false);
+		Play(0.2f);
+		Input.SetKey(KeyCode.W, false);
+		Input.SetKey(KeyCode.LeftShift, false);
+		Assert.Equal(spread, rifle.ProjectileSpread);
 		Assert.Empty(UnityHost.Exceptions);
 	}
 

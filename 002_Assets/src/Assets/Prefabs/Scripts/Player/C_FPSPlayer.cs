@@ -39,6 +39,7 @@ public class C_FPSPlayer : MonoBehaviour {
 	public float RevolverZoomAccMod = 0.75f; // Revolver Accuracy - Factor by which the revolver becomes more accurate when the player zooms
 	public float BlunderbussZoomAccMod = 0.75f; // Blunderbuss Accuracy - Factor by which the blunderbuss becomes more accurate when the player zooms
 	private float ZoomSpreadInfo;
+	private C_Gun m_ZoomSpreadGun;
 
 	protected List<GameObject> m_AvailableWeapons = new List<GameObject>(); // List of weapons available to the player
 
@@ -499,7 +500,7 @@ public class C_FPSPlayer : MonoBehaviour {
 		}
 		
 		// Player cannot zoom while running
-		if( m_IsRunning )
+		if( m_IsRunning && !cInput.GetKeyUp( "Aim / Menu" ) )
 		{
 			return;
 		}
@@ -512,6 +513,9 @@ public class C_FPSPlayer : MonoBehaviour {
 			Vector2 TempSensitivity = m_pvp_FPSCamera.MouseSensitivity;
 			TempSensitivity = TempSensitivity / 2.5f;
 			m_pvp_FPSCamera.MouseSensitivity = TempSensitivity;
+
+			m_ZoomSpreadGun = tWeapon.gameObject.GetComponent<C_Gun>();
+			if( m_ZoomSpreadGun != null ) ZoomSpreadInfo = m_ZoomSpreadGun.ProjectileSpread;
 
 			if( CurrentWeapon.name == "equip_c_2shotgun" )
 			{
@@ -544,9 +548,10 @@ public class C_FPSPlayer : MonoBehaviour {
 			// Return accuracy upon releasing the zoom key
 			if( m_pvp_FPSCamera.CurrentWeapon != null )
 			{
-				if( tWeapon.gameObject.GetComponent<C_Gun>() != null )
+				if( m_ZoomSpreadGun != null )
 				{
-					tWeapon.gameObject.GetComponent<C_Gun>().ProjectileSpread = ZoomSpreadInfo;
+					m_ZoomSpreadGun.ProjectileSpread = ZoomSpreadInfo;
+					m_ZoomSpreadGun = null;
 				}
 			}
 
