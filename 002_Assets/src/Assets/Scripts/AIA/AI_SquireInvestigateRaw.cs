@@ -72,7 +72,7 @@ public class AI_SquireInvestigate : C_BasePriorityStateMachineState<C_BotAICore>
 
 	private void SoundHeard(object sender, C_AudioReceiver.SoundHeardEventArgs e)
 	{
-		if (e.Source == C_FPSPlayer.m_Instance.gameObject && Time.time < this.m_InvestigateCooldown)
+		if (C_FPSPlayer.m_Instance != null && e.Source == C_FPSPlayer.m_Instance.gameObject && Time.time < this.m_InvestigateCooldown)
 		{
 			return;
 		}
@@ -97,7 +97,7 @@ public class AI_SquireInvestigate : C_BasePriorityStateMachineState<C_BotAICore>
 			this._hasCurrentFocus = true;
 			this._bot.RequestStateChange(this);
 			this.m_AttentionUntilTime = Time.time + 10f;
-			if (e.Source == C_FPSPlayer.m_Instance.gameObject)
+			if (C_FPSPlayer.m_Instance != null && e.Source == C_FPSPlayer.m_Instance.gameObject)
 			{
 				this.m_InvestigateCooldown = Time.time + this.m_InvestigateCooldownPeriod;
 			}

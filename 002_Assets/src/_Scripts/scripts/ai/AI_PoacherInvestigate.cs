@@ -191,7 +191,7 @@ public class AI_PoacherInvestigate : C_BasePriorityStateMachineState<C_BotAICore
         // So stepping is a bit safer, however moving slowly can be interrupted
         // 无法被打断当我们冷却下来，除非分心的声音会大得多. 踏步有点比较安全点，但是缓慢的移动可以被打断
         // 分心打断后，说话可以能打断人的注意力，播放宣读声音
-        if (e.Source == C_FPSPlayer.m_Instance.gameObject)
+        if (C_FPSPlayer.m_Instance != null && e.Source == C_FPSPlayer.m_Instance.gameObject)
         {
             // 如果分心的时间还小于时间间隔，返回，让事件打断
             if (Time.time < m_InvestigateCooldown)
@@ -246,7 +246,7 @@ public class AI_PoacherInvestigate : C_BasePriorityStateMachineState<C_BotAICore
 
             // The player has distracted me, block for a while
             // 玩家把我吓了一大跳，暂避一会吧
-            if (e.Source == C_FPSPlayer.m_Instance.gameObject)
+            if (C_FPSPlayer.m_Instance != null && e.Source == C_FPSPlayer.m_Instance.gameObject)
             {
                 //冷却期的时间
                 m_InvestigateCooldown = Time.time + m_InvestigateCooldownPeriod;
