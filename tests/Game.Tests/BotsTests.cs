@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -319,6 +320,21 @@ public class BotsTests
 	}
 
 	// A bot killed drops its gear and leaves a ragdoll; the others stop counting it.
+	// Job 32: a squire whose region has a single patrol spot walks to it and picks it again, and the game runs on.
+	[Fact]
+	public void SquireWithOnePatrolSpotKeepsTheGameRunning()
+	{
+		Begin(new Vector3(0, 1, -60));
+		GameObject squire = (GameObject)Object.Instantiate(SceneSetup.SquirePrefab(), Vector3.zero, Quaternion.identity);
+		Vector3 spot = new Vector3(0, 0, 12);
+		squire.GetComponent<AI_SquirePatrol>().m_LocalPatrolNodes = new List<Vector3> { spot };
+		squire.GetComponent<AI_SquireLeash>().m_LeashPoint = Vector3.zero;
+		Task play = Task.Run(() => UnityHost.RunSeconds(10, kStep));
+		Assert.True(play.Wait(System.TimeSpan.FromSeconds(120)), "the game froze");
+		Assert.True((squire.transform.position - spot).magnitude < 3, "reached its spot " + squire.transform.position);
+		NoExceptions();
+	}
+
 	[Fact]
 	public void DeadPoacherDropsItsGear()
 	{

@@ -140,7 +140,9 @@ public class AI_SquirePatrol : C_BasePriorityStateMachineState<C_BotAICore>
 			num4++;
 			if (num4 > 20)
 			{
-				num = UnityEngine.Random.Range(0, this.m_LocalPatrolNodes.Count);
+				num2 = UnityEngine.Random.Range(0, this.m_LocalPatrolNodes.Count);
+				this._currentDestination = this.m_LocalPatrolNodes[num2];
+				break;
 			}
 		}
 		this.m_CurrentNodeDest = num2;
