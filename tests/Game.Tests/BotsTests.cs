@@ -203,9 +203,12 @@ public class BotsTests
 		AI_PoacherPatrol patrol = poacher.GetComponent<AI_PoacherPatrol>();
 		patrol.m_LocalPatrolNodes = new List<Vector3> { new Vector3(20, 0, 0), new Vector3(0, 0, 20), new Vector3(-20, 0, 0) };
 		poacher.GetComponent<AI_PoacherLeash>().m_LeashPoint = Vector3.zero;
+		GameObject holder = GameObject.Find("__Projectiles");
+		GameObject left = (GameObject)Object.Instantiate(prefabPatrol.m_pMantrapPrefab, new Vector3(0, 0, 20), Quaternion.identity);
+		left.name = "P_ManTrap";												// one left on a node, as by an earlier poacher: kept and watched
+		left.transform.parent = holder.transform;
 		UnityHost.Run(3, kStep);
 
-		GameObject holder = GameObject.Find("__Projectiles");
 		List<C_ManTrap> traps = holder.GetComponentsInChildren<C_ManTrap>().ToList();
 		Assert.Equal(3, traps.Count);
 		Assert.True(patrol.m_NodeHasTrap.All(b => b));

@@ -91,7 +91,9 @@ public class AI_PoacherPatrol : C_BasePriorityStateMachineState<C_BotAICore>
         GameObject go;
         for (int t = 0; t < m_NumNodes; t++)
         {
-            if (!DoesNodeHaveTrap(t))
+            if (DoesNodeHaveTrap(t))
+                m_NodeHasTrap[t] = true;
+            else
             {
                 //reroll the %... make sure it looks a bit different...
                 if (UnityEngine.Random.Range(0, 100) <= m_PercentageOfInitialTraps)
