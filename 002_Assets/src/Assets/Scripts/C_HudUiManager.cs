@@ -184,6 +184,10 @@ public class C_HudUiManager : MonoBehaviour {
 
     void OnEquippedItemChanged(object sender, System.EventArgs e)
     {
+        if (AmmoClip != null)
+            AmmoClip.AmmoChanged -= OnAmmoChanged;
+        AmmoClip = null;
+
         if (PlayerEquipmentController._equippedItem != null)
         {
  
