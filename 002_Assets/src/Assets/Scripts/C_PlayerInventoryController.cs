@@ -91,8 +91,9 @@ public class C_PlayerInventoryController : MonoBehaviour
                 (cInput.GetKeyDown("Interact")) ||
                 (cInput.GetButton("Toggle Menu")))
             {
+                bool wasDropMode = _activeModeButtonName == "Drop";
                 HidePlayerInventory();
-                if (_activeModeButtonName == "Drop")
+                if (wasDropMode)
                 {
                     CompleteDrop();
                 }
