@@ -72,7 +72,7 @@ public class C_RegionRoad:C_RegionBase
 							            dir.z = mMidPoint.z-m_Data.m_Centre.z ;
 							            float angle = Mathf.Atan2(dir.x,dir.z);
 							            float degAngle= angle * Mathf.Rad2Deg; 
-							            angle+=90f;
+							            angle+=90f * Mathf.Deg2Rad;
 					   
 							            Vector3 pos = m_Data.m_Centre;
 							            pos = (m_Data.m_Centre+mMidPoint)/2;

@@ -62,7 +62,7 @@ public class C_RegionLookOutTower:C_RegionBase
 					       mTravelVecAngle.y=mExitPoint.z-m_Data.m_Centre.z ;
 					       float angle = Mathf.Atan2(mTravelVecAngle.x,mTravelVecAngle.y);
 					        float degAngle= angle * Mathf.Rad2Deg; 
-							angle+=90f;
+							angle+=90f * Mathf.Deg2Rad;
 					       Vector3 spawnloc=(m_Data.m_Centre+mExitPoint)/2.0f;
 					
 					        spawnloc.x+=(7.5f* Mathf.Sin(angle));// offset 

@@ -91,7 +91,7 @@ using System;
 			    
 							            float angle = Mathf.Atan2(mTravelVecAngle.x,mTravelVecAngle.y);
 							            float degAngle= angle * Mathf.Rad2Deg; 
-							            angle+=90f;
+							            angle+=90f * Mathf.Deg2Rad;
 					   
 							            Vector3 mayspawnpos = (m_Data.m_Centre+mMidPoint)/2;
 					
