@@ -356,7 +356,7 @@ public class C_ProgressManager : MonoBehaviour
 			return 0;
 		}
 		
-		for (int numLoops=0, i=0; i<numLoops; i++)
+		for (int numLoops=1, i=0; i<numLoops; i++)
 		{
 			for (int j=0; j<inv.Items.Count; j++)
 			{
