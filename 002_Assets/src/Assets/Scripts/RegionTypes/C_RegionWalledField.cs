@@ -49,7 +49,7 @@ public class C_RegionWalledField : C_RegionBase
 
                 if (pickedregion == m_Data.m_RegionID)
                 {
-                    a = Random.Range(0,m_pPropPrefabs.Length - 1);
+                    a = Random.Range(0,m_pPropPrefabs.Length);
                     //spawn item!
                     scale = new Vector3(1.0f, Random.Range(0.75f, 1.25f), 1.0f);
                     rot = new Vector3(0.0f, Random.Range(0.0f, 360.0f), 0.0f);
