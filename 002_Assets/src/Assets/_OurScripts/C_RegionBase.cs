@@ -132,7 +132,7 @@ public abstract class C_RegionBase : MonoBehaviour {
                     newgob.layer = 18; // nopath layer            
                 }
 
-                if (m_MaterialsToCombine[i].name == "M_Fence" || m_MaterialsToCombine[i].name == "M_Hedge1" || m_MaterialsToCombine[i].name == "M_Posts" || m_MaterialsToCombine[i].name == "M_IndustrialWall" || m_MaterialsToCombine[i].name == "M_WallShader" || m_MaterialsToCombine[i].name == "M_RockTriplanar") {
+                else if (m_MaterialsToCombine[i].name == "M_Fence" || m_MaterialsToCombine[i].name == "M_Hedge1" || m_MaterialsToCombine[i].name == "M_Posts" || m_MaterialsToCombine[i].name == "M_IndustrialWall" || m_MaterialsToCombine[i].name == "M_WallShader" || m_MaterialsToCombine[i].name == "M_RockTriplanar") {
                     newgob.layer = 21; // detailsObstacle so you cannot walk into it.
                 }
                 else {
