@@ -356,19 +356,20 @@ public class CreaturesTests
 		C_WildLifeManager wildLife = StageHares(2);
 		Assert.All(wildLife.m_Hares, h => Assert.NotNull(h));
 
-		// a hare by the foot of the island's bank (5 m over 6.25 m, about 39°), the sound on the sea side
+		// a hare by the foot of the island's bank (5 m over 6.25 m, about 39°), the sound on the sea side and to its +z:
+		// of the spots up the bank it takes the one away from the sound on both axes
 		C_Hare hare = wildLife.m_Hares[0].GetComponent<C_Hare>();
 		Vector3 at = new Vector3(104, 0, 50);
 		at.y = Terrain.activeTerrain.SampleHeight(at) + 0.2f;
 		hare.transform.position = at;
 		hare.m_PatrolSpots.Clear();
 		hare.m_PatrolSpots.Add(at + new Vector3(-20, 0, 10));
-		hare.m_PatrolSpots.Add(at + new Vector3(20, 0, 10));
+		hare.m_PatrolSpots.Add(at + new Vector3(-20, 0, -10));
 		GameObject stone = new GameObject("Stone");
-		stone.transform.position = at + new Vector3(5, 0, 0);
+		stone.transform.position = at + new Vector3(5, 0, 5);
 		C_AudioBroadcaster.MakeSound(stone, stone.transform.position, 50);
 		Assert.True(hare.m_ScaredTimer > Time.time);
-		Assert.Equal(at + new Vector3(-20, 0, 10), hare.m_CurrentDestination);
+		Assert.Equal(at + new Vector3(-20, 0, -10), hare.m_CurrentDestination);
 		UnityHost.RunSeconds(3, kStep);
 		Assert.True(hare.transform.position.x < 93 && hare.transform.position.y > 5, "ran from the sound, up the bank " + hare.transform.position);
 		Assert.Empty(UnityHost.Exceptions);

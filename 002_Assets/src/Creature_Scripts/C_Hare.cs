@@ -277,11 +277,11 @@ public class C_Hare : MonoBehaviour
             xMax = true;
         }
 
-        bool zMax = true;
+        bool zMax = false;
 
         if (dangerpoint.z < transform.position.z)
         {
-            zMax = false;
+            zMax = true;
         }
 
         if (m_PatrolSpots.Count > 0)
