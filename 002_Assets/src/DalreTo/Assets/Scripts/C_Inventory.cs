@@ -64,7 +64,8 @@ public class C_Inventory : MonoBehaviour {
         {
             int lootNumber = C_SaveManager.m_Instance.InventoryRegister(this);
             m_InventoryName += " " + (lootNumber - 1);
-            m_InventoryName += " for " + transform.parent.name;
+            if (transform.parent != null)
+                m_InventoryName += " for " + transform.parent.name;
             m_InventoryName += " At ";
             int x, z;
             x = (int)transform.position.x;
@@ -125,11 +126,12 @@ public class C_Inventory : MonoBehaviour {
 
     public C_PickupItem GetItemAtPosition(int left, int top)
     {
-        var item = Items.SingleOrDefault(i => 
+        var item = Items.FirstOrDefault(i => 
             i.InventoryPositionLeft <= left && 
             i.InventoryPositionTop <= top && 
             i.InventoryPositionLeft + i.LayoutWidth - 1 >= left &&
-            !(i.InventoryPositionTop + i.LayoutHeight - 1 < top));
+            !(i.InventoryPositionTop + i.LayoutHeight - 1 < top) &&
+            i.Layout[(left - i.InventoryPositionLeft) + i.LayoutWidth * (top - i.InventoryPositionTop)]);
 
         return item;
     }
