@@ -27,6 +27,8 @@ public class C_TeleportPeiceEater : MonoBehaviour
             Result = true;
         if (itemBeingMoved.ItemName == "TeleportPeice1x2")
             Result = true;
+        if (!Result)
+            return false;
 
         GetComponent<C_Inventory>().RemoveItem(itemBeingMoved, true);   //从物品栏移除碎片
         C_ProgressManager.m_Instance.ReturnAPeice();    //记录归还的碎片
