@@ -267,7 +267,7 @@ public class InventoryPanelManager : MonoBehaviour
 		}
 		C_Inventory inventory = component._inventory;
 		bool flag = false;
-		for (int num = _inventory.Items.Count - 1; num >= 0; num--)
+		for (int num = _inventory.Items.Count - 1; num >= 0 && _inventory != null; num--)
 		{
 			int inventoryPositionLeft = _inventory.Items[num].InventoryPositionLeft;
 			int inventoryPositionTop = _inventory.Items[num].InventoryPositionTop;
