@@ -772,10 +772,9 @@ public class C_BotAICore : MonoBehaviour
 
                 diff = transform.position - member.transform.position;
 
-                if (diff.magnitude < m_AvoidanceDistance)
+                if (diff.magnitude < m_AvoidanceDistance && diff.magnitude > 0)
                 {
-                    avg += diff.normalized;
-                    avg /= diff.magnitude;
+                    avg += diff.normalized / diff.magnitude;
                     count++;
                 }
             }
