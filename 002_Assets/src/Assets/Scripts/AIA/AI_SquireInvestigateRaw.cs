@@ -133,6 +133,7 @@ public class AI_SquireInvestigate : C_BasePriorityStateMachineState<C_BotAICore>
 			if (this._bot.m_pC_BotNavigator.m_HasReachedPathEnd)
 			{
 				this.FinishInvestigateState();
+				return;
 			}
 			if (Vector3.Distance(base.transform.position, this._currentDestination) > 2f)
 			{

@@ -386,6 +386,7 @@ public class AI_PoacherInvestigate : C_BasePriorityStateMachineState<C_BotAICore
             if (_bot.m_pC_BotNavigator.m_HasReachedPathEnd)
             {
                 FinishInvestigateState();
+                return;
             }
 
             if (Vector3.Distance(this.transform.position, _currentDestination) > 2.0f)  // Simple distance test, should add path node hugging here 简单的距离测试，应该在这里添加路径节点拥抱
