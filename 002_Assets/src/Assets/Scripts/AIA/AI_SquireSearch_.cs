@@ -121,7 +121,7 @@ public class AI_SquireSearch : C_BasePriorityStateMachineState<C_BotAICore>
 	private void SetCurrentDestinationToRandomScoutPoint()
 	{
 		this.m_SearchAngle += this.m_WidenSearchPerStep;
-		Vector3 position = base.transform.position;
+		Vector3 position = this._SearchAroundPoint;
 		float num = Mathf.Atan2(this.m_SuggestedDirection.x, this.m_SuggestedDirection.z);
 		float num2 = this.m_SearchAngle * 0.017453292f;
 		if (this.m_SuggestedDirection.x == 0f && this.m_SuggestedDirection.z == 0f)

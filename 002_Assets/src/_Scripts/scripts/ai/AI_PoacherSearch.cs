@@ -231,7 +231,7 @@ public class AI_PoacherSearch : C_BasePriorityStateMachineState<C_BotAICore>
         // 我们扩大搜索角度，看到第一个搜索45为宽度不能到达但是探测到的物体，在第二个搜索，1代表45度，。
         m_SearchAngle += m_WidenSearchPerStep;
 
-        Vector3 pos = this.transform.position;
+        Vector3 pos = _SearchAroundPoint;
         float theta = Mathf.Atan2(m_SuggestedDirection.x, m_SuggestedDirection.z);
 
         float searchVariance = m_SearchAngle * (Mathf.PI / 180.0f);

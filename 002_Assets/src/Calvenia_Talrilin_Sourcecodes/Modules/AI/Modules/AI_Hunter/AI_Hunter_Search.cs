@@ -126,7 +126,7 @@ using UnityEngine;
 		
 		void SetCurrentDestinationToRandomScoutPoint() {
 			m_SearchAngle += m_WidenSearchPerStep;
-			Vector3 pNewPoint =  this.transform.position;
+			Vector3 pNewPoint =  _SearchAroundPoint;
 			float pOriginalAngle = Mathf.Atan2(m_SuggestedDirection.x, m_SuggestedDirection.z);
 			float pSA = m_SearchAngle * Mathf.Deg2Rad;
 			if(m_SuggestedDirection.x == 0 && m_SuggestedDirection.z == 0) { pSA = Mathf.PI; }
