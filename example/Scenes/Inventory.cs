@@ -39,7 +39,8 @@ public static partial class SceneSetup
 		InventoryUiManager ui = BuildInventoryUi(facing);
 		if (player == null) return;
 
-		C_Inventory inventory = player.GetComponent<C_Inventory>() ?? player.AddComponent<C_Inventory>();
+		C_Inventory inventory = player.GetComponent<C_Inventory>();
+		if (inventory == null) inventory = player.AddComponent<C_Inventory>();
 		inventory.m_Width = 6;
 		inventory.m_Height = 8;
 		inventory.m_DestroyOnEmpty = false;
