@@ -300,7 +300,8 @@ public static partial class SceneSetup
 	static partial void BuildGameMenuParts()
 	{
 		GameObject uiCamera = s_UiCamera;
-		C_GuiControllerSupport controllerSupport = uiCamera.GetComponent<C_GuiControllerSupport>() ?? uiCamera.AddComponent<C_GuiControllerSupport>();
+		C_GuiControllerSupport controllerSupport = uiCamera.GetComponent<C_GuiControllerSupport>();
+		if (controllerSupport == null) controllerSupport = uiCamera.AddComponent<C_GuiControllerSupport>();
 		controllerSupport.CurrentControlMarker = Prefab("ControlMarker", go => Quad("Marker", go));
 		C_UIMenuToggler toggler = uiCamera.GetComponent<C_UIMenuToggler>();
 		if (toggler != null) toggler.m_GuiControllerSupport = controllerSupport;
