@@ -422,7 +422,7 @@ public class BotsTests
 		return region;
 	}
 
-	// The navigator (issue 6): keeps its path while the destination stays, asks for a new one when it moves, and
+	// The navigator: keeps its path while the destination stays, asks for a new one when it moves, and
 	// reports reaching the end (cleared by a new destination).
 	[Fact]
 	public void NavigatorRepathsOnlyWhenTheDestinationMoves()

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 // Jobs 18, 22, 23, 24, 27, 28: the player in the game scene (no world generated: the flat placeholder island),
-// driven through the stand-in's input as a player would; then the rules they rest on (issues 5 and 11).
+// driven through the stand-in's input as a player would; then the rules they rest on.
 public class PlayerTests
 {
 	const float Dt = 1f / 30f;
