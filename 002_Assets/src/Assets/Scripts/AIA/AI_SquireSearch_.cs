@@ -123,10 +123,10 @@ public class AI_SquireSearch : C_BasePriorityStateMachineState<C_BotAICore>
 		this.m_SearchAngle += this.m_WidenSearchPerStep;
 		Vector3 position = this._SearchAroundPoint;
 		float num = Mathf.Atan2(this.m_SuggestedDirection.x, this.m_SuggestedDirection.z);
-		float num2 = this.m_SearchAngle * 0.017453292f;
+		float num2 = this.m_SearchAngle * Mathf.Deg2Rad;
 		if (this.m_SuggestedDirection.x == 0f && this.m_SuggestedDirection.z == 0f)
 		{
-			num2 = 3.14159274f;
+			num2 = Mathf.PI;
 		}
 		float num3 = num + UnityEngine.Random.Range(-num2, num2);
 		float num4 = UnityEngine.Random.Range(this.m_MinSearchDist, this.m_MaxSearchDist);

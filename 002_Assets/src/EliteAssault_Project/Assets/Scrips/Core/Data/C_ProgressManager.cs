@@ -177,7 +177,7 @@ public class C_CompassPoints : MonoBehaviour
     {
         m_Angle1 = Mathf.Atan2(target.x - m_pPlayerFacingObject.transform.position.x, target.z - m_pPlayerFacingObject.transform.position.z);
         float f1 = m_pPlayerFacingObject.transform.eulerAngles.y;
-        f1 *= 0.0174532925f;        //角度转弧度
+        f1 *= Mathf.Deg2Rad;        //角度转弧度
         if (f1 > Mathf.PI)      //处理适用范围
             f1 -= 6.2831855f;    //在此减去
         m_Angle1 -= f1;         //角度相减
