@@ -101,9 +101,9 @@ public class AI_SquireHunt : C_BasePriorityStateMachineState<C_BotAICore>
 	private void MoveToSearch(C_HostileTargetInfo targetAggro)
 	{
 		this._targetChasePosition = targetAggro.Target.transform.position;
-		Vector3 vector = this._targetChasePosition - base.transform.position;
-		vector = vector.normalized;
-		base.GetComponent<AI_SquireSearch>().SetSearchPoint(this._targetChasePosition, vector);
+		Vector3 direction = this._targetChasePosition - base.transform.position;
+		direction = direction.normalized;
+		base.GetComponent<AI_SquireSearch>().SetSearchPoint(this._targetChasePosition, direction);
 		base.GetComponent<AI_SquireInvestigate>().StopInvestigations();
 		this.m_HuntTimeOut = Time.time;
 		this.m_IsActive = false;

@@ -58,16 +58,16 @@ public class AI_SquireIdle : C_BasePriorityStateMachineState<C_BotAICore>
 	public override void Act(C_BotAICore target)
 	{
 		base.Act(target);
-		bool flag = false;
+		bool playerIsNear = false;
 		if (C_FPSPlayer.m_Instance != null)
 		{
-			float num = Vector3.Distance(base.transform.position, C_FPSPlayer.m_Instance.transform.position);
-			if (num < 50f)
+			float playerDistance = Vector3.Distance(base.transform.position, C_FPSPlayer.m_Instance.transform.position);
+			if (playerDistance < 50f)
 			{
-				flag = true;
+				playerIsNear = true;
 			}
 		}
-		if (flag)
+		if (playerIsNear)
 		{
 			this._bot.m_DesiredFacingDirection = C_FPSPlayer.m_Instance.transform.position - base.transform.position;
 			this._bot.m_DesiredFacingDirection = this._bot.m_DesiredFacingDirection.normalized;

@@ -100,8 +100,8 @@ public class AI_SquirePatrol : C_BasePriorityStateMachineState<C_BotAICore>
 		{
 			return;
 		}
-		float num = Vector3.Distance(base.transform.position, C_FPSPlayer.m_Instance.transform.position);
-		if (Time.time > this.m_WaveCooldown && C_FPSPlayer.m_Instance != null && this._bot.CanSee(C_FPSPlayer.m_Instance.gameObject) && num < 8f && base.GetComponent<AI_SquireAttack>().m_Passive)
+		float playerDistance = Vector3.Distance(base.transform.position, C_FPSPlayer.m_Instance.transform.position);
+		if (Time.time > this.m_WaveCooldown && C_FPSPlayer.m_Instance != null && this._bot.CanSee(C_FPSPlayer.m_Instance.gameObject) && playerDistance < 8f && base.GetComponent<AI_SquireAttack>().m_Passive)
 		{
 			this._bot.PlayAnimation("Anim_Wave", 2f);
 			this.m_WaveCooldown = Time.time + this.m_WaveCooldownPeriod;
@@ -124,28 +124,28 @@ public class AI_SquirePatrol : C_BasePriorityStateMachineState<C_BotAICore>
 		{
 			return false;
 		}
-		int num = this.m_CurrentNodeDest;
-		int num2 = 0;
-		float num3 = 0f;
-		int num4 = 0;
-		while (num == this.m_CurrentNodeDest)
+		int picked = this.m_CurrentNodeDest;
+		int candidate = 0;
+		float distance = 0f;
+		int tries = 0;
+		while (picked == this.m_CurrentNodeDest)
 		{
-			num2 = UnityEngine.Random.Range(0, this.m_LocalPatrolNodes.Count);
-			num3 = Vector3.Distance(base.transform.position, this.m_LocalPatrolNodes[num2]);
-			if (num3 > 8f)
+			candidate = UnityEngine.Random.Range(0, this.m_LocalPatrolNodes.Count);
+			distance = Vector3.Distance(base.transform.position, this.m_LocalPatrolNodes[candidate]);
+			if (distance > 8f)
 			{
-				this._currentDestination = this.m_LocalPatrolNodes[num2];
-				num = num2;
+				this._currentDestination = this.m_LocalPatrolNodes[candidate];
+				picked = candidate;
 			}
-			num4++;
-			if (num4 > 20)
+			tries++;
+			if (tries > 20)
 			{
-				num2 = UnityEngine.Random.Range(0, this.m_LocalPatrolNodes.Count);
-				this._currentDestination = this.m_LocalPatrolNodes[num2];
+				candidate = UnityEngine.Random.Range(0, this.m_LocalPatrolNodes.Count);
+				this._currentDestination = this.m_LocalPatrolNodes[candidate];
 				break;
 			}
 		}
-		this.m_CurrentNodeDest = num2;
+		this.m_CurrentNodeDest = candidate;
 		return true;
 	}
 
@@ -161,32 +161,32 @@ public class AI_SquirePatrol : C_BasePriorityStateMachineState<C_BotAICore>
 		{
 			for (int i = 0; i < 5; i++)
 			{
-				Vector3 vector;
+				Vector3 tempPoint;
 				if (this.m_HomeRegion != null)
 				{
-					vector = this.m_HomeRegion.m_Data.m_Centre;
+					tempPoint = this.m_HomeRegion.m_Data.m_Centre;
 				}
 				else
 				{
-					vector = new Vector3(520f, 10f, 520f);
+					tempPoint = new Vector3(520f, 10f, 520f);
 				}
 				if (UnityEngine.Random.Range(0, 100) > 50)
 				{
-					vector.x += UnityEngine.Random.Range(2f, 10f);
+					tempPoint.x += UnityEngine.Random.Range(2f, 10f);
 				}
 				else
 				{
-					vector.x -= UnityEngine.Random.Range(5f, 15f);
+					tempPoint.x -= UnityEngine.Random.Range(5f, 15f);
 				}
 				if (UnityEngine.Random.Range(0, 100) > 50)
 				{
-					vector.z += UnityEngine.Random.Range(2f, 10f);
+					tempPoint.z += UnityEngine.Random.Range(2f, 10f);
 				}
 				else
 				{
-					vector.z -= UnityEngine.Random.Range(5f, 15f);
+					tempPoint.z -= UnityEngine.Random.Range(5f, 15f);
 				}
-				this.m_LocalPatrolNodes.Add(vector);
+				this.m_LocalPatrolNodes.Add(tempPoint);
 			}
 		}
 	}

@@ -24,9 +24,9 @@ public class AI_SquireSearch : C_BasePriorityStateMachineState<C_BotAICore>
 		{
 			return;
 		}
-		Vector3 vector = damageInfo.Origin - base.transform.position;
-		vector = vector.normalized;
-		this.SetSearchPoint(base.transform.position, vector);
+		Vector3 direction = damageInfo.Origin - base.transform.position;
+		direction = direction.normalized;
+		this.SetSearchPoint(base.transform.position, direction);
 	}
 
 	public void SetSearchPoint(Vector3 searchPoint, Vector3 direction)
@@ -122,16 +122,16 @@ public class AI_SquireSearch : C_BasePriorityStateMachineState<C_BotAICore>
 	{
 		this.m_SearchAngle += this.m_WidenSearchPerStep;
 		Vector3 position = this._SearchAroundPoint;
-		float num = Mathf.Atan2(this.m_SuggestedDirection.x, this.m_SuggestedDirection.z);
-		float num2 = this.m_SearchAngle * Mathf.Deg2Rad;
+		float theta = Mathf.Atan2(this.m_SuggestedDirection.x, this.m_SuggestedDirection.z);
+		float searchVariance = this.m_SearchAngle * Mathf.Deg2Rad;
 		if (this.m_SuggestedDirection.x == 0f && this.m_SuggestedDirection.z == 0f)
 		{
-			num2 = Mathf.PI;
+			searchVariance = Mathf.PI;
 		}
-		float num3 = num + UnityEngine.Random.Range(-num2, num2);
-		float num4 = UnityEngine.Random.Range(this.m_MinSearchDist, this.m_MaxSearchDist);
-		position.x += num4 * Mathf.Sin(num3);
-		position.z += num4 * Mathf.Cos(num3);
+		float heading = theta + UnityEngine.Random.Range(-searchVariance, searchVariance);
+		float dist = UnityEngine.Random.Range(this.m_MinSearchDist, this.m_MaxSearchDist);
+		position.x += dist * Mathf.Sin(heading);
+		position.z += dist * Mathf.Cos(heading);
 		this.m_CurrentDestination = position;
 		this.m_CurrentDestination = this.m_pAI_SquireLeash.ConstrainMoveToLeash(this.m_CurrentDestination);
 	}
