@@ -464,19 +464,19 @@ public class C_ChangeIslands : MonoBehaviour
 			if (this.m_MakeAll == 6)
 			{
 				Debug.Log("_____ Generating island: StartMovie");
-				Vignetting component = GameObject.Find("UiCamera").GetComponent<Vignetting>();
-				if (component != null)
+				Vignetting vignetting = GameObject.Find("UiCamera").GetComponent<Vignetting>();
+				if (vignetting != null)
 				{
-					component.enabled = false;
+					vignetting.enabled = false;
 				}
-				SepiaToneEffect component2 = GameObject.Find("UiCamera").GetComponent<SepiaToneEffect>();
-				if (component2 != null)
+				SepiaToneEffect sepiaTone = GameObject.Find("UiCamera").GetComponent<SepiaToneEffect>();
+				if (sepiaTone != null)
 				{
-					component2.enabled = false;
+					sepiaTone.enabled = false;
 				}
 				C_VoiceOverManager.m_Instance.TriggerEvent(VoEvents.m_FirstSpeech);
-				C_IntroMovie component3 = GameObject.Find("P_IntroMovie").GetComponent<C_IntroMovie>();
-				component3.StartMovie();
+				C_IntroMovie introMovie = GameObject.Find("P_IntroMovie").GetComponent<C_IntroMovie>();
+				introMovie.StartMovie();
 				this.m_pCurtain.renderer.enabled = true;
 				this.m_pCurtainLabel.Text = "按Esc键跳过介绍";
 				this.m_pCurtainName.Text = "world generated";
@@ -490,8 +490,8 @@ public class C_ChangeIslands : MonoBehaviour
 		{
 			if (this.m_MakeAll == 6)
 			{
-				C_IntroMovie component4 = GameObject.Find("P_IntroMovie").GetComponent<C_IntroMovie>();
-				if (component4.m_PlayState > 1)
+				C_IntroMovie introMovie = GameObject.Find("P_IntroMovie").GetComponent<C_IntroMovie>();
+				if (introMovie.m_PlayState > 1)
 				{
 					this.m_Stage++;
 				}
@@ -512,12 +512,12 @@ public class C_ChangeIslands : MonoBehaviour
 			{
 				UnityEngine.Object.Destroy(C_IslandMapImage.m_Instance.gameObject);
 			}
-			int num = C_PlayerClassLoadOuts.m_Instance.m_WhichClassChosen;
-			if (num == -1)
+			int whichClass = C_PlayerClassLoadOuts.m_Instance.m_WhichClassChosen;
+			if (whichClass == -1)
 			{
-				num = 0;
+				whichClass = 0;
 			}
-			C_SaveManager.m_Instance.m_PlayerData.m_WhichClass = num;
+			C_SaveManager.m_Instance.m_PlayerData.m_WhichClass = whichClass;
 			C_SaveManager.m_Instance.PlayerSaveData();
 			this.m_Done = true;
 			this.m_Stage = -1;
@@ -537,9 +537,9 @@ public class C_ChangeIslands : MonoBehaviour
 			Debug.Log("______________________________UpdateIslandLoad____________________________________________________________");
 			Application.LoadLevel("_GameScene");
 			Debug.Log("_____ Loading island: IslandInventoriesClear etc");
-			int num = this.m_pGameTips.Length;
+			int numTips = this.m_pGameTips.Length;
 			this.m_pGameTipRenderer.enabled = true;
-			this.m_pGameTipRenderer.material.SetTexture("_MainTex", this.m_pGameTips[UnityEngine.Random.Range(0, num)]);
+			this.m_pGameTipRenderer.material.SetTexture("_MainTex", this.m_pGameTips[UnityEngine.Random.Range(0, numTips)]);
 			this.m_AskedForAStar = false;
 			this.LoadIslandTemplate();
 			C_SaveManager.m_Instance.IslandInventoriesClear();
@@ -624,11 +624,11 @@ public class C_ChangeIslands : MonoBehaviour
 			Debug.Log("_____ Loading island: Making Sea");
 			if (this.m_SeaLevel >= 0f && GameObject.Find("P_SeaWater") == null)
 			{
-				float num = (float)C_WorldGraph.m_Instance.m_WorldDefinition.WorldSize;
-				num /= 2f;
-				GameObject gameObject = UnityEngine.Object.Instantiate(this.m_pSeaPrefab, new Vector3(num, this.m_SeaLevel, num), Quaternion.identity) as GameObject;
-				gameObject.transform.localScale = new Vector3(160f, 1f, 160f);
-				gameObject.name = "P_SeaWater";
+				float centre = C_WorldGraph.m_Instance.m_WorldDefinition.WorldSize;
+				centre /= 2f;
+				GameObject sea = UnityEngine.Object.Instantiate(this.m_pSeaPrefab, new Vector3(centre, this.m_SeaLevel, centre), Quaternion.identity) as GameObject;
+				sea.transform.localScale = new Vector3(160f, 1f, 160f);
+				sea.name = "P_SeaWater";
 			}
 			this.m_pCurtainLabel.Text = "下一步:扫描星星";
 			this.m_Stage++;
@@ -667,10 +667,10 @@ public class C_ChangeIslands : MonoBehaviour
 		else if (this.m_Stage == 12)
 		{
 			Debug.Log("_____ Loading island: Starting Player");
-			GameObject gameObject2 = GameObject.Find("P_PlayerSystem");
-			gameObject2.GetComponent<C_FPSPlayer>().InitPosition(this.m_ArrivalPoint);
-			gameObject2.GetComponent<C_CharacterHealth>().JogDisplay();
-			gameObject2.GetComponent<C_CharacterVitality>().JogDisplay();
+			GameObject player = GameObject.Find("P_PlayerSystem");
+			player.GetComponent<C_FPSPlayer>().InitPosition(this.m_ArrivalPoint);
+			player.GetComponent<C_CharacterHealth>().JogDisplay();
+			player.GetComponent<C_CharacterVitality>().JogDisplay();
 			C_SaveManager.m_Instance.PlayerSaveData();
 			if (C_MenuGFXOptions.m_Instance != null)
 			{
