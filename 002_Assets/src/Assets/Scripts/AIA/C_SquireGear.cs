@@ -41,12 +41,12 @@ public class C_SquireGear : C_DropsAndDolls
 			}
 			if (this.m_RagDollPrefab != null)
 			{
-				GameObject gameObject = UnityEngine.Object.Instantiate(this.m_RagDollPrefab, base.transform.position, base.transform.rotation) as GameObject;
-				gameObject.name = "RaggyDoll";
-				gameObject.transform.parent = C_DropsAndDolls._ragdollParent;
-				this.CopyTransformsRecurse(this.m_pModel.transform, gameObject.transform);
-				Vector3 desiredMovementDirection = base.GetComponent<C_BotAICore>().m_DesiredMovementDirection;
-				desiredMovementDirection.y = 0f;
+				GameObject go = UnityEngine.Object.Instantiate(this.m_RagDollPrefab, base.transform.position, base.transform.rotation) as GameObject;
+				go.name = "RaggyDoll";
+				go.transform.parent = C_DropsAndDolls._ragdollParent;
+				this.CopyTransformsRecurse(this.m_pModel.transform, go.transform);
+				Vector3 direction = base.GetComponent<C_BotAICore>().m_DesiredMovementDirection;
+				direction.y = 0f;
 			}
 		}
 	}
@@ -55,19 +55,17 @@ public class C_SquireGear : C_DropsAndDolls
 	{
 		dst.position = src.position;
 		dst.rotation = src.rotation;
-		Dictionary<string, Transform> dictionary = new Dictionary<string, Transform>();
-		foreach (object obj in src)
+		Dictionary<string, Transform> src_children = new Dictionary<string, Transform>();
+		foreach (Transform child in src)
 		{
-			Transform transform = (Transform)obj;
-			dictionary.Add(transform.name, transform);
+			src_children.Add(child.name, child);
 		}
-		foreach (object obj2 in dst)
+		foreach (Transform dst_child in dst)
 		{
-			Transform transform2 = (Transform)obj2;
-			Transform src2;
-			if (dictionary.TryGetValue(transform2.name, out src2))
+			Transform src_child;
+			if (src_children.TryGetValue(dst_child.name, out src_child))
 			{
-				this.CopyTransformsRecurse(src2, transform2);
+				this.CopyTransformsRecurse(src_child, dst_child);
 			}
 		}
 	}
