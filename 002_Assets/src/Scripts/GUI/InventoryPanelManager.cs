@@ -127,8 +127,8 @@ public class InventoryPanelManager : MonoBehaviour
 	{
 		if (_inventory != null)
 		{
-			C_TeleportPeiceEater component = _inventory.gameObject.GetComponent<C_TeleportPeiceEater>();
-			if ((bool)component)
+			C_TeleportPeiceEater teleEater = _inventory.gameObject.GetComponent<C_TeleportPeiceEater>();
+			if ((bool)teleEater)
 			{
 				m_IsTeleportEater = true;
 			}
@@ -177,51 +177,51 @@ public class InventoryPanelManager : MonoBehaviour
 			{
 				BackgroundButton.GetComponent<Renderer>().material = m_BackgroundGreen;
 			}
-			float num = (float)_inventory.m_Width / 2f - 0.5f;
-			float num2 = 0f;
-			BackgroundButton.transform.Translate(num, 0f, 0f, Space.World);
-			MeshRenderer component = BackgroundButton.GetComponent<MeshRenderer>();
-			component.material.mainTextureScale = new Vector2(_inventory.m_Width, _inventory.m_Height);
+			float offsetX = (float)_inventory.m_Width / 2f - 0.5f;
+			float offsetY = 0f;
+			BackgroundButton.transform.Translate(offsetX, 0f, 0f, Space.World);
+			MeshRenderer backgroundRenderer = BackgroundButton.GetComponent<MeshRenderer>();
+			backgroundRenderer.material.mainTextureScale = new Vector2(_inventory.m_Width, _inventory.m_Height);
 			if (m_pFrameTop == null)
 			{
 				return;
 			}
-			num2 = (float)_inventory.m_Height / 2f + 0.5f;
+			offsetY = (float)_inventory.m_Height / 2f + 0.5f;
 			m_pFrameTitleBack.transform.localPosition = new Vector3(0f, 0f, 0f);
-			m_pFrameTitleBack.transform.Translate(0f, num2 - 0.25f, 0f, Space.World);
+			m_pFrameTitleBack.transform.Translate(0f, offsetY - 0.25f, 0f, Space.World);
 			m_pFrameTop.transform.localPosition = new Vector3(0f, 0f, 0f);
-			m_pFrameTop.transform.Translate(0f, num2, 0f, Space.World);
+			m_pFrameTop.transform.Translate(0f, offsetY, 0f, Space.World);
 			m_pFrameTop.transform.localScale = new Vector3((float)_inventory.m_Width + 0.02f, 1f, 1f);
-			MeshRenderer component2 = m_pFrameTop.GetComponent<MeshRenderer>();
-			component2.material.mainTextureScale = new Vector2(_inventory.m_Width, 1f);
+			MeshRenderer frameTopRenderer = m_pFrameTop.GetComponent<MeshRenderer>();
+			frameTopRenderer.material.mainTextureScale = new Vector2(_inventory.m_Width, 1f);
 			m_pFrameBottom.transform.localPosition = new Vector3(0f, 0f, 0f);
-			m_pFrameBottom.transform.Translate(0f, 0f - num2, 0f, Space.World);
+			m_pFrameBottom.transform.Translate(0f, 0f - offsetY, 0f, Space.World);
 			m_pFrameBottom.transform.localScale = new Vector3((float)_inventory.m_Width + 0.02f, 1f, 1f);
-			MeshRenderer component3 = m_pFrameBottom.GetComponent<MeshRenderer>();
-			component3.material.mainTextureScale = new Vector2(_inventory.m_Width, 1f);
+			MeshRenderer frameBottomRenderer = m_pFrameBottom.GetComponent<MeshRenderer>();
+			frameBottomRenderer.material.mainTextureScale = new Vector2(_inventory.m_Width, 1f);
 			m_pFrameLeft.transform.localPosition = new Vector3(0f, 0f, 0f);
-			num = (float)_inventory.m_Width / 2f + 0.5f;
-			m_pFrameLeft.transform.Translate(0f - num, 0f, 0f, Space.World);
+			offsetX = (float)_inventory.m_Width / 2f + 0.5f;
+			m_pFrameLeft.transform.Translate(0f - offsetX, 0f, 0f, Space.World);
 			m_pFrameLeft.transform.localScale = new Vector3(1f, (float)_inventory.m_Height + 0.02f, 1f);
-			MeshRenderer component4 = m_pFrameLeft.GetComponent<MeshRenderer>();
-			component4.material.mainTextureScale = new Vector2(1f, _inventory.m_Height);
+			MeshRenderer frameLeftRenderer = m_pFrameLeft.GetComponent<MeshRenderer>();
+			frameLeftRenderer.material.mainTextureScale = new Vector2(1f, _inventory.m_Height);
 			m_pFrameRight.transform.localPosition = new Vector3(0f, 0f, 0f);
-			m_pFrameRight.transform.Translate(num, 0f, 0f, Space.World);
+			m_pFrameRight.transform.Translate(offsetX, 0f, 0f, Space.World);
 			m_pFrameRight.transform.localScale = new Vector3(1f, (float)_inventory.m_Height + 0.02f, 1f);
-			MeshRenderer component5 = m_pFrameRight.GetComponent<MeshRenderer>();
-			component5.material.mainTextureScale = new Vector2(1f, _inventory.m_Height);
+			MeshRenderer frameRightRenderer = m_pFrameRight.GetComponent<MeshRenderer>();
+			frameRightRenderer.material.mainTextureScale = new Vector2(1f, _inventory.m_Height);
 			m_pFrameTopRight.transform.localPosition = new Vector3(0f, 0f, 0f);
-			m_pFrameTopRight.transform.Translate(num, num2, 0f, Space.World);
+			m_pFrameTopRight.transform.Translate(offsetX, offsetY, 0f, Space.World);
 			m_pFrameTopLeft.transform.localPosition = new Vector3(0f, 0f, 0f);
-			m_pFrameTopLeft.transform.Translate(0f - num, num2, 0f, Space.World);
+			m_pFrameTopLeft.transform.Translate(0f - offsetX, offsetY, 0f, Space.World);
 			m_pFrameBottomLeft.transform.localPosition = new Vector3(0f, 0f, 0f);
-			m_pFrameBottomLeft.transform.Translate(0f - num, 0f - num2, 0f, Space.World);
+			m_pFrameBottomLeft.transform.Translate(0f - offsetX, 0f - offsetY, 0f, Space.World);
 			m_pFrameBottomRight.transform.localPosition = new Vector3(0f, 0f, 0f);
-			m_pFrameBottomRight.transform.Translate(num, 0f - num2, 0f, Space.World);
+			m_pFrameBottomRight.transform.Translate(offsetX, 0f - offsetY, 0f, Space.World);
 			if (m_pTakeAllButton != null)
 			{
 				m_pTakeAllButton.transform.localPosition = new Vector3(0f, 0f, 0f);
-				m_pTakeAllButton.transform.Translate(0f, 0f - num2 - 0.5f, 0f, Space.World);
+				m_pTakeAllButton.transform.Translate(0f, 0f - offsetY - 0.5f, 0f, Space.World);
 			}
 		}
 	}
@@ -233,14 +233,14 @@ public class InventoryPanelManager : MonoBehaviour
 		{
 			foreach (C_PickupItem item in _inventory.Items)
 			{
-				GameObject gameObject = UnityEngine.Object.Instantiate(item.InventoryButtonPrefab.gameObject) as GameObject;
-				UIButton component = gameObject.GetComponent<UIButton>();
-				component.SetDragDropDelegate(OnInventoryItemDragDrop);
-				_currentButtons.Add(component);
-				component.scriptWithMethodToInvoke = item;
-				component.transform.parent = BackgroundButton.transform;
+				GameObject buttonObject = UnityEngine.Object.Instantiate(item.InventoryButtonPrefab.gameObject) as GameObject;
+				UIButton itemButton = buttonObject.GetComponent<UIButton>();
+				itemButton.SetDragDropDelegate(OnInventoryItemDragDrop);
+				_currentButtons.Add(itemButton);
+				itemButton.scriptWithMethodToInvoke = item;
+				itemButton.transform.parent = BackgroundButton.transform;
 				Vector3 gameObjectLocalPosition = GetGameObjectLocalPosition(item);
-				component.transform.localPosition = gameObjectLocalPosition;
+				itemButton.transform.localPosition = gameObjectLocalPosition;
 			}
 		}
 	}
@@ -259,70 +259,68 @@ public class InventoryPanelManager : MonoBehaviour
 
 	public void TakeAllFromLoot()
 	{
-		InventoryPanelManager component = base.transform.parent.FindChild("InventoryPanel-Player").GetComponent<InventoryPanelManager>();
-		if (component == null)
+		InventoryPanelManager playerPanel = base.transform.parent.FindChild("InventoryPanel-Player").GetComponent<InventoryPanelManager>();
+		if (playerPanel == null)
 		{
 			UnityEngine.Debug.Log("无法找到目标物品栏面板管理者");
 			return;
 		}
-		C_Inventory inventory = component._inventory;
-		bool flag = false;
-		for (int num = _inventory.Items.Count - 1; num >= 0 && _inventory != null; num--)
+		bool added = false;
+		for (int i = _inventory.Items.Count - 1; i >= 0 && _inventory != null; i--)
 		{
-			int inventoryPositionLeft = _inventory.Items[num].InventoryPositionLeft;
-			int inventoryPositionTop = _inventory.Items[num].InventoryPositionTop;
-			_inventory.Items[num].InventoryPositionLeft = -1;
-			_inventory.Items[num].InventoryPositionTop = -1;
-			flag = AddAndCheckItem(_inventory.Items[num], component, _inventory, null);
-			if (!flag)
+			int inventoryPositionLeft = _inventory.Items[i].InventoryPositionLeft;
+			int inventoryPositionTop = _inventory.Items[i].InventoryPositionTop;
+			_inventory.Items[i].InventoryPositionLeft = -1;
+			_inventory.Items[i].InventoryPositionTop = -1;
+			added = AddAndCheckItem(_inventory.Items[i], playerPanel, _inventory, null);
+			if (!added)
 			{
-				_inventory.Items[num].InventoryPositionLeft = inventoryPositionLeft;
-				_inventory.Items[num].InventoryPositionTop = inventoryPositionTop;
+				_inventory.Items[i].InventoryPositionLeft = inventoryPositionLeft;
+				_inventory.Items[i].InventoryPositionTop = inventoryPositionTop;
 			}
-			component.PopulateList();
+			playerPanel.PopulateList();
 		}
 		PopulateList();
 	}
 
 	public bool SendItemToOtherPanel(C_PickupItem pickupItem)
 	{
-		InventoryPanelManager component;
+		InventoryPanelManager targetPanel;
 		if (base.transform.name == "InventoryPanel-Player")
 		{
-			component = base.transform.parent.FindChild("InventoryPanel-Loot").GetComponent<InventoryPanelManager>();
+			targetPanel = base.transform.parent.FindChild("InventoryPanel-Loot").GetComponent<InventoryPanelManager>();
 		}
 		else
 		{
-			component = base.transform.parent.FindChild("InventoryPanel-Player").GetComponent<InventoryPanelManager>();
+			targetPanel = base.transform.parent.FindChild("InventoryPanel-Player").GetComponent<InventoryPanelManager>();
 		}
-		if (component == null)
+		if (targetPanel == null)
 		{
 			UnityEngine.Debug.Log("无法找到目标物品栏面板管理者");
 			return false;
 		}
-		if (!component.gameObject.activeInHierarchy)
+		if (!targetPanel.gameObject.activeInHierarchy)
 		{
 			return false;
 		}
-		C_TeleportPeiceEater component2 = component._inventory.gameObject.GetComponent<C_TeleportPeiceEater>();
-		if (!CheckTargetInventory(pickupItem, component, component2))
+		C_TeleportPeiceEater teleEater = targetPanel._inventory.gameObject.GetComponent<C_TeleportPeiceEater>();
+		if (!CheckTargetInventory(pickupItem, targetPanel, teleEater))
 		{
 			return false;
 		}
-		C_Inventory inventory = component._inventory;
 		int inventoryPositionLeft = pickupItem.InventoryPositionLeft;
 		int inventoryPositionTop = pickupItem.InventoryPositionTop;
 		pickupItem.InventoryPositionLeft = -1;
 		pickupItem.InventoryPositionTop = -1;
-		bool flag = AddAndCheckItem(pickupItem, component, _inventory, component2);
-		if (!flag)
+		bool added = AddAndCheckItem(pickupItem, targetPanel, _inventory, teleEater);
+		if (!added)
 		{
 			pickupItem.InventoryPositionLeft = inventoryPositionLeft;
 			pickupItem.InventoryPositionTop = inventoryPositionTop;
 			return false;
 		}
 		PopulateList();
-		component.PopulateList();
+		targetPanel.PopulateList();
 		return true;
 	}
 
@@ -330,88 +328,88 @@ public class InventoryPanelManager : MonoBehaviour
 	{
 		if (e.evt == EZDragDropEvent.Update)
 		{
-			UIButton component = e.dragObj.gameObject.GetComponent<UIButton>();
-			if (component == null)
+			UIButton draggedButton = e.dragObj.gameObject.GetComponent<UIButton>();
+			if (draggedButton == null)
 			{
 				throw new InvalidOperationException("Item dropped on inventoryPanel was not a button.");
 			}
-			Vector3 position = component.transform.position;
+			Vector3 position = draggedButton.transform.position;
 			position.x = e.ptr.ray.origin.x;
 			position.y = e.ptr.ray.origin.y;
-			component.transform.position = position;
+			draggedButton.transform.position = position;
 		}
 		if (e.evt != EZDragDropEvent.Dropped || e.ptr.targetObj.DropTarget == null)
 		{
 			return;
 		}
-		C_EquipUISlot component2 = e.ptr.targetObj.DropTarget.GetComponent<C_EquipUISlot>();
-		if (component2 != null)
+		C_EquipUISlot equipSlot = e.ptr.targetObj.DropTarget.GetComponent<C_EquipUISlot>();
+		if (equipSlot != null)
 		{
-			UIButton component3 = e.dragObj.gameObject.GetComponent<UIButton>();
-			if (component3 == null)
+			UIButton draggedButton = e.dragObj.gameObject.GetComponent<UIButton>();
+			if (draggedButton == null)
 			{
 				throw new InvalidOperationException("掉落于装备槽的物品不是按键.");
 			}
-			C_PickupItem c_PickupItem = component3.scriptWithMethodToInvoke as C_PickupItem;
+			C_PickupItem draggedItem = draggedButton.scriptWithMethodToInvoke as C_PickupItem;
 			e.dragObj.CancelDrag();
-			if (c_PickupItem.IsEquippable)
+			if (draggedItem.IsEquippable)
 			{
-				e.dragObj.gameObject.GetComponent<C_InventoryItemButton>().Equip(component2.m_SlotID);
-				component2.UpdateSlotGraphic();
+				e.dragObj.gameObject.GetComponent<C_InventoryItemButton>().Equip(equipSlot.m_SlotID);
+				equipSlot.UpdateSlotGraphic();
 				return;
 			}
-			UnityEngine.Debug.Log("装备槽" + component2.m_SlotID);
+			UnityEngine.Debug.Log("装备槽" + equipSlot.m_SlotID);
 		}
 		if (!(e.ptr.targetObj.DropTarget != null))
 		{
 			return;
 		}
-		InventoryPanelManager value;
-		if (!_validDropTargets.TryGetValue(e.ptr.targetObj.DropTarget.gameObject, out value))
+		InventoryPanelManager targetPanel;
+		if (!_validDropTargets.TryGetValue(e.ptr.targetObj.DropTarget.gameObject, out targetPanel))
 		{
 			return;
 		}
 		try
 		{
-			UIButton component4 = e.dragObj.gameObject.GetComponent<UIButton>();
-			if (component4 == null)
+			UIButton draggedButton = e.dragObj.gameObject.GetComponent<UIButton>();
+			if (draggedButton == null)
 			{
 				throw new InvalidOperationException("Item dropped on inventoryPanel was not a button.");
 			}
-			C_PickupItem c_PickupItem2 = component4.scriptWithMethodToInvoke as C_PickupItem;
-			if (c_PickupItem2 == null)
+			C_PickupItem draggedItem = draggedButton.scriptWithMethodToInvoke as C_PickupItem;
+			if (draggedItem == null)
 			{
 				throw new InvalidOperationException("Button dropped on inventoryPanel had no associated PickupItem.");
 			}
-			C_TeleportPeiceEater component5 = value._inventory.gameObject.GetComponent<C_TeleportPeiceEater>();
-			if (!CheckTargetInventory(c_PickupItem2, value, component5))
+			C_TeleportPeiceEater teleEater = targetPanel._inventory.gameObject.GetComponent<C_TeleportPeiceEater>();
+			if (!CheckTargetInventory(draggedItem, targetPanel, teleEater))
 			{
 				e.dragObj.CancelDrag();
 				return;
 			}
 			Vector3 localPosition = Vector3.zero;
-			RaycastHit[] array = Physics.RaycastAll(e.ptr.ray, 5f, _layerMask);
-			foreach (RaycastHit rhit in array)
+			RaycastHit[] hits = Physics.RaycastAll(e.ptr.ray, 5f, _layerMask);
+			foreach (RaycastHit hit in hits)
 			{
-				if (rhit.collider.gameObject == value.BackgroundButton.gameObject)
+				if (hit.collider.gameObject == targetPanel.BackgroundButton.gameObject)
 				{
-					localPosition = value.BackgroundButton.gameObject.transform.InverseTransformPoint(rhit.point);
+					localPosition = targetPanel.BackgroundButton.gameObject.transform.InverseTransformPoint(hit.point);
 					break;
 				}
 			}
-			localPosition.x -= (float)c_PickupItem2.LayoutWidth / 2f - 0.5f;
-			localPosition.y += (float)c_PickupItem2.LayoutHeight / 2f - 0.5f;
+			localPosition.x -= (float)draggedItem.LayoutWidth / 2f - 0.5f;
+			localPosition.y += (float)draggedItem.LayoutHeight / 2f - 0.5f;
 			int left, top;
-			value.GetInventoryPositionFromLocalPosition(localPosition, out left, out top);
-			if (value._inventory.TrySetPosition(c_PickupItem2, left, top))
+			targetPanel.GetInventoryPositionFromLocalPosition(localPosition, out left, out top);
+			if (targetPanel._inventory.TrySetPosition(draggedItem, left, top))
 			{
-				if (value != this)
+				if (targetPanel != this)
 				{
-					AddAndCheckItem(c_PickupItem2, value, _inventory, component5);
+					AddAndCheckItem(draggedItem, targetPanel, _inventory, teleEater);
 					PopulateList();
 				}
 				e.dragObj.DropHandled = true;
-				value.PopulateList();
+				targetPanel.PopulateList();
 			}
 			else
 			{
@@ -444,15 +442,15 @@ public class InventoryPanelManager : MonoBehaviour
 
 	public bool AddAndCheckItem(C_PickupItem itemBeingMoved, InventoryPanelManager targetManager, C_Inventory SrcInv, C_TeleportPeiceEater pTeleEater)
 	{
-		bool flag = targetManager.AddToInventory(itemBeingMoved);
-		if (!flag)
+		bool added = targetManager.AddToInventory(itemBeingMoved);
+		if (!added)
 		{
 			return false;
 		}
-		bool flag2 = false;
+		bool wasFullHolder = false;
 		if (SrcInv.name == "P_TelePeiceHolderFull")
 		{
-			flag2 = true;
+			wasFullHolder = true;
 		}
 		_inventory.RemoveItem(itemBeingMoved, false);
 		if (pTeleEater != null)
@@ -464,7 +462,7 @@ public class InventoryPanelManager : MonoBehaviour
 			ExtractAmmo(itemBeingMoved, targetManager);
 			if (itemBeingMoved.ItemName == "TeleportPeice4x4" || itemBeingMoved.ItemName == "TeleportPeice2x2" || itemBeingMoved.ItemName == "TeleportPeice1x1" || itemBeingMoved.ItemName == "TeleportPeice1x2")
 			{
-				if (flag2)
+				if (wasFullHolder)
 				{
 					C_ProgressManager.m_Instance.SwitchCacheToEmpty(_inventory.gameObject);
 					SetInventory(null);
@@ -487,43 +485,43 @@ public class InventoryPanelManager : MonoBehaviour
 
 	public bool UnloadItem(C_PickupItem newItem)
 	{
-		string text = string.Empty;
-		int num = 0;
-		C_AmmoOnGun component = newItem.GetComponent<C_AmmoOnGun>();
-		if (component != null)
+		string ammoItemName = string.Empty;
+		int ammoCount = 0;
+		C_AmmoOnGun ammoOnGun = newItem.GetComponent<C_AmmoOnGun>();
+		if (ammoOnGun != null)
 		{
-			text = component.AmmoItemName;
-			num = component._currentAmmo;
-			UnityEngine.Debug.Log("这把枪有" + component._currentAmmo + "of " + text);
+			ammoItemName = ammoOnGun.AmmoItemName;
+			ammoCount = ammoOnGun._currentAmmo;
+			UnityEngine.Debug.Log("这把枪有" + ammoOnGun._currentAmmo + "of " + ammoItemName);
 		}
-		if (num == 0)
+		if (ammoCount == 0)
 		{
 			return false;
 		}
-		int num2 = -1;
+		int ammoPrefabIndex = -1;
 		for (int i = 0; i < C_SaveManager.m_Instance.m_PickupItems.Length; i++)
 		{
-			if (C_SaveManager.m_Instance.m_PickupItems[i].ItemName == text)
+			if (C_SaveManager.m_Instance.m_PickupItems[i].ItemName == ammoItemName)
 			{
-				num2 = i;
+				ammoPrefabIndex = i;
 				break;
 			}
 		}
-		if (num2 == -1)
+		if (ammoPrefabIndex == -1)
 		{
 			return false;
 		}
-		C_PickupItem c_PickupItem = UnityEngine.Object.Instantiate(C_SaveManager.m_Instance.m_PickupItems[num2]) as C_PickupItem;
-		if (c_PickupItem != null)
+		C_PickupItem ammoItem = UnityEngine.Object.Instantiate(C_SaveManager.m_Instance.m_PickupItems[ammoPrefabIndex]) as C_PickupItem;
+		if (ammoItem != null)
 		{
-			c_PickupItem.GetComponent<C_AmmoInClip>().m_CurrentAmmo = num;
-			if (!AddToInventory(c_PickupItem))
+			ammoItem.GetComponent<C_AmmoInClip>().m_CurrentAmmo = ammoCount;
+			if (!AddToInventory(ammoItem))
 			{
-				UnityEngine.Object.Destroy(c_PickupItem.gameObject);
+				UnityEngine.Object.Destroy(ammoItem.gameObject);
 				return false;
 			}
 		}
-		component._currentAmmo = 0;
+		ammoOnGun._currentAmmo = 0;
 		return true;
 	}
 
@@ -535,59 +533,59 @@ public class InventoryPanelManager : MonoBehaviour
 			return true;
 		}
 		bool result = true;
-		int num = 0;
-		string text = string.Empty;
-		int num2 = 0;
+		int sameGunCount = 0;
+		string ammoItemName = string.Empty;
+		int ammoCount = 0;
 		foreach (C_PickupItem item in targetManager._inventory.Items)
 		{
 			if (!(item.ItemName == itemName))
 			{
 				continue;
 			}
-			num++;
-			if (num <= 1)
+			sameGunCount++;
+			if (sameGunCount <= 1)
 			{
 				continue;
 			}
-			C_AmmoOnGun component = item.GetComponent<C_AmmoOnGun>();
-			if (component != null)
+			C_AmmoOnGun ammoOnGun = item.GetComponent<C_AmmoOnGun>();
+			if (ammoOnGun != null)
 			{
-				text = component.AmmoItemName;
-				num2 = component._currentAmmo;
-				UnityEngine.Debug.Log("这把枪有" + component._currentAmmo + "of " + text);
+				ammoItemName = ammoOnGun.AmmoItemName;
+				ammoCount = ammoOnGun._currentAmmo;
+				UnityEngine.Debug.Log("这把枪有" + ammoOnGun._currentAmmo + "of " + ammoItemName);
 			}
 			targetManager.DiscardItem(item);
 			break;
 		}
-		if (num == 1)
+		if (sameGunCount == 1)
 		{
 			return false;
 		}
 		targetManager.PopulateList();
-		if (num2 == 0)
+		if (ammoCount == 0)
 		{
 			return false;
 		}
-		int num3 = -1;
+		int ammoPrefabIndex = -1;
 		for (int i = 0; i < C_SaveManager.m_Instance.m_PickupItems.Length; i++)
 		{
-			if (C_SaveManager.m_Instance.m_PickupItems[i].ItemName == text)
+			if (C_SaveManager.m_Instance.m_PickupItems[i].ItemName == ammoItemName)
 			{
-				num3 = i;
+				ammoPrefabIndex = i;
 				break;
 			}
 		}
-		if (num3 == -1)
+		if (ammoPrefabIndex == -1)
 		{
 			return false;
 		}
-		C_PickupItem c_PickupItem = UnityEngine.Object.Instantiate(C_SaveManager.m_Instance.m_PickupItems[num3]) as C_PickupItem;
-		if (c_PickupItem != null)
+		C_PickupItem ammoItem = UnityEngine.Object.Instantiate(C_SaveManager.m_Instance.m_PickupItems[ammoPrefabIndex]) as C_PickupItem;
+		if (ammoItem != null)
 		{
-			c_PickupItem.GetComponent<C_AmmoInClip>().m_CurrentAmmo = num2;
-			if (!targetManager.AddToInventory(c_PickupItem))
+			ammoItem.GetComponent<C_AmmoInClip>().m_CurrentAmmo = ammoCount;
+			if (!targetManager.AddToInventory(ammoItem))
 			{
-				UnityEngine.Object.Destroy(c_PickupItem.gameObject);
+				UnityEngine.Object.Destroy(ammoItem.gameObject);
 			}
 		}
 		return result;
@@ -609,10 +607,10 @@ public class InventoryPanelManager : MonoBehaviour
 
 	public void UseItem(C_PickupItem whichitem)
 	{
-		C_UsableItem component = whichitem.GetComponent<C_UsableItem>();
+		C_UsableItem usableItem = whichitem.GetComponent<C_UsableItem>();
 		Ray ray = new Ray(PlayerFacingTransform.position, PlayerFacingTransform.forward);
 		string itemName = whichitem.ItemName;
-		if (component != null && !component.TryToUse(ray, C_PlayerStealthMonitor.m_Instance.gameObject))
+		if (usableItem != null && !usableItem.TryToUse(ray, C_PlayerStealthMonitor.m_Instance.gameObject))
 		{
 			if (itemName == whichitem.ItemName)
 			{
@@ -632,15 +630,15 @@ public class InventoryPanelManager : MonoBehaviour
 		UnityEngine.Debug.Log("Input!");
 		if (e.evt == POINTER_INFO.INPUT_EVENT.TAP)
 		{
-			UIListItem uIListItem = e.targetObj as UIListItem;
-			C_PickupItem c_PickupItem = uIListItem.scriptWithMethodToInvoke as C_PickupItem;
-			if (c_PickupItem != null)
+			UIListItem listItem = e.targetObj as UIListItem;
+			C_PickupItem pickupItem = listItem.scriptWithMethodToInvoke as C_PickupItem;
+			if (pickupItem != null)
 			{
 				UnityEngine.Debug.Log("发现可用道具");
-				C_UsableItem component = c_PickupItem.GetComponent<C_UsableItem>();
-				if (!component.TryToUse(default(Ray), _inventory.gameObject))
+				C_UsableItem usableItem = pickupItem.GetComponent<C_UsableItem>();
+				if (!usableItem.TryToUse(default(Ray), _inventory.gameObject))
 				{
-					_inventory.RemoveItem(c_PickupItem, true);
+					_inventory.RemoveItem(pickupItem, true);
 					PopulateList();
 				}
 			}
@@ -654,37 +652,37 @@ public class InventoryPanelManager : MonoBehaviour
 			return null;
 		}
 		C_PickupItem item = _inventory.GetItemAtPosition(left, top);
-		return _currentButtons.SingleOrDefault(delegate(UIButton b)
+		return _currentButtons.SingleOrDefault(delegate(UIButton button)
 		{
-			return (!(b.scriptWithMethodToInvoke == item)) ? false : true;
+			return (!(button.scriptWithMethodToInvoke == item)) ? false : true;
 		});
 	}
 
 	internal Vector3 GetWorldPositionForInventoryGrid(int left, int top)
 	{
 		Vector3 origin = -(new Vector3(_inventory.m_Width - 1f, _inventory.m_Height - 1f) / 2f);
-		Vector3 vector = new Vector3((float)left + origin.x, (float)top * -1f + -1f * origin.y, -0.2f);
-		return vector + BackgroundButton.transform.position;
+		Vector3 gridOffset = new Vector3((float)left + origin.x, (float)top * -1f + -1f * origin.y, -0.2f);
+		return gridOffset + BackgroundButton.transform.position;
 	}
 
 	private Vector3 GetGameObjectLocalPosition(C_PickupItem item)
 	{
-		float num = (float)(_inventory.m_Width - 1) / -2f;
-		float num2 = (float)(_inventory.m_Height - 1) / 2f;
-		float num3 = (float)(item.LayoutWidth - 1) / 2f;
-		float num4 = (float)(item.LayoutHeight - 1) / -2f;
-		float x = num + num3 + (float)item.InventoryPositionLeft;
-		float y = num2 + num4 - (float)item.InventoryPositionTop;
+		float originX = (float)(_inventory.m_Width - 1) / -2f;
+		float originY = (float)(_inventory.m_Height - 1) / 2f;
+		float itemOffsetX = (float)(item.LayoutWidth - 1) / 2f;
+		float itemOffsetY = (float)(item.LayoutHeight - 1) / -2f;
+		float x = originX + itemOffsetX + (float)item.InventoryPositionLeft;
+		float y = originY + itemOffsetY - (float)item.InventoryPositionTop;
 		return new Vector3(x, y, -0.1f);
 	}
 
 	private void GetInventoryPositionFromLocalPosition(Vector3 localPosition, out int left, out int top)
 	{
-		float num = (float)_inventory.m_Width / -2f;
-		float num2 = (float)_inventory.m_Height / 2f;
-		float num3 = localPosition.x - num;
-		float num4 = num2 - localPosition.y;
-		left = (int)num3;
-		top = (int)num4;
+		float leftEdge = (float)_inventory.m_Width / -2f;
+		float topEdge = (float)_inventory.m_Height / 2f;
+		float fromLeft = localPosition.x - leftEdge;
+		float fromTop = topEdge - localPosition.y;
+		left = (int)fromLeft;
+		top = (int)fromTop;
 	}
 }
