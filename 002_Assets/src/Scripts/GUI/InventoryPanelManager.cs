@@ -128,7 +128,7 @@ public class InventoryPanelManager : MonoBehaviour
 		if (_inventory != null)
 		{
 			C_TeleportPeiceEater teleEater = _inventory.gameObject.GetComponent<C_TeleportPeiceEater>();
-			if ((bool)teleEater)
+			if (teleEater)
 			{
 				m_IsTeleportEater = true;
 			}
@@ -177,7 +177,7 @@ public class InventoryPanelManager : MonoBehaviour
 			{
 				BackgroundButton.GetComponent<Renderer>().material = m_BackgroundGreen;
 			}
-			float offsetX = (float)_inventory.m_Width / 2f - 0.5f;
+			float offsetX = _inventory.m_Width / 2f - 0.5f;
 			float offsetY = 0f;
 			BackgroundButton.transform.Translate(offsetX, 0f, 0f, Space.World);
 			MeshRenderer backgroundRenderer = BackgroundButton.GetComponent<MeshRenderer>();
@@ -186,28 +186,28 @@ public class InventoryPanelManager : MonoBehaviour
 			{
 				return;
 			}
-			offsetY = (float)_inventory.m_Height / 2f + 0.5f;
+			offsetY = _inventory.m_Height / 2f + 0.5f;
 			m_pFrameTitleBack.transform.localPosition = new Vector3(0f, 0f, 0f);
 			m_pFrameTitleBack.transform.Translate(0f, offsetY - 0.25f, 0f, Space.World);
 			m_pFrameTop.transform.localPosition = new Vector3(0f, 0f, 0f);
 			m_pFrameTop.transform.Translate(0f, offsetY, 0f, Space.World);
-			m_pFrameTop.transform.localScale = new Vector3((float)_inventory.m_Width + 0.02f, 1f, 1f);
+			m_pFrameTop.transform.localScale = new Vector3(_inventory.m_Width + 0.02f, 1f, 1f);
 			MeshRenderer frameTopRenderer = m_pFrameTop.GetComponent<MeshRenderer>();
 			frameTopRenderer.material.mainTextureScale = new Vector2(_inventory.m_Width, 1f);
 			m_pFrameBottom.transform.localPosition = new Vector3(0f, 0f, 0f);
 			m_pFrameBottom.transform.Translate(0f, 0f - offsetY, 0f, Space.World);
-			m_pFrameBottom.transform.localScale = new Vector3((float)_inventory.m_Width + 0.02f, 1f, 1f);
+			m_pFrameBottom.transform.localScale = new Vector3(_inventory.m_Width + 0.02f, 1f, 1f);
 			MeshRenderer frameBottomRenderer = m_pFrameBottom.GetComponent<MeshRenderer>();
 			frameBottomRenderer.material.mainTextureScale = new Vector2(_inventory.m_Width, 1f);
 			m_pFrameLeft.transform.localPosition = new Vector3(0f, 0f, 0f);
-			offsetX = (float)_inventory.m_Width / 2f + 0.5f;
+			offsetX = _inventory.m_Width / 2f + 0.5f;
 			m_pFrameLeft.transform.Translate(0f - offsetX, 0f, 0f, Space.World);
-			m_pFrameLeft.transform.localScale = new Vector3(1f, (float)_inventory.m_Height + 0.02f, 1f);
+			m_pFrameLeft.transform.localScale = new Vector3(1f, _inventory.m_Height + 0.02f, 1f);
 			MeshRenderer frameLeftRenderer = m_pFrameLeft.GetComponent<MeshRenderer>();
 			frameLeftRenderer.material.mainTextureScale = new Vector2(1f, _inventory.m_Height);
 			m_pFrameRight.transform.localPosition = new Vector3(0f, 0f, 0f);
 			m_pFrameRight.transform.Translate(offsetX, 0f, 0f, Space.World);
-			m_pFrameRight.transform.localScale = new Vector3(1f, (float)_inventory.m_Height + 0.02f, 1f);
+			m_pFrameRight.transform.localScale = new Vector3(1f, _inventory.m_Height + 0.02f, 1f);
 			MeshRenderer frameRightRenderer = m_pFrameRight.GetComponent<MeshRenderer>();
 			frameRightRenderer.material.mainTextureScale = new Vector2(1f, _inventory.m_Height);
 			m_pFrameTopRight.transform.localPosition = new Vector3(0f, 0f, 0f);
@@ -397,8 +397,8 @@ public class InventoryPanelManager : MonoBehaviour
 					break;
 				}
 			}
-			localPosition.x -= (float)draggedItem.LayoutWidth / 2f - 0.5f;
-			localPosition.y += (float)draggedItem.LayoutHeight / 2f - 0.5f;
+			localPosition.x -= draggedItem.LayoutWidth / 2f - 0.5f;
+			localPosition.y += draggedItem.LayoutHeight / 2f - 0.5f;
 			int left, top;
 			targetPanel.GetInventoryPositionFromLocalPosition(localPosition, out left, out top);
 			if (targetPanel._inventory.TrySetPosition(draggedItem, left, top))
@@ -661,25 +661,25 @@ public class InventoryPanelManager : MonoBehaviour
 	internal Vector3 GetWorldPositionForInventoryGrid(int left, int top)
 	{
 		Vector3 origin = -(new Vector3(_inventory.m_Width - 1f, _inventory.m_Height - 1f) / 2f);
-		Vector3 gridOffset = new Vector3((float)left + origin.x, (float)top * -1f + -1f * origin.y, -0.2f);
+		Vector3 gridOffset = new Vector3(left + origin.x, top * -1f + -1f * origin.y, -0.2f);
 		return gridOffset + BackgroundButton.transform.position;
 	}
 
 	private Vector3 GetGameObjectLocalPosition(C_PickupItem item)
 	{
-		float originX = (float)(_inventory.m_Width - 1) / -2f;
-		float originY = (float)(_inventory.m_Height - 1) / 2f;
-		float itemOffsetX = (float)(item.LayoutWidth - 1) / 2f;
-		float itemOffsetY = (float)(item.LayoutHeight - 1) / -2f;
-		float x = originX + itemOffsetX + (float)item.InventoryPositionLeft;
-		float y = originY + itemOffsetY - (float)item.InventoryPositionTop;
+		float originX = (_inventory.m_Width - 1) / -2f;
+		float originY = (_inventory.m_Height - 1) / 2f;
+		float itemOffsetX = (item.LayoutWidth - 1) / 2f;
+		float itemOffsetY = (item.LayoutHeight - 1) / -2f;
+		float x = originX + itemOffsetX + item.InventoryPositionLeft;
+		float y = originY + itemOffsetY - item.InventoryPositionTop;
 		return new Vector3(x, y, -0.1f);
 	}
 
 	private void GetInventoryPositionFromLocalPosition(Vector3 localPosition, out int left, out int top)
 	{
-		float leftEdge = (float)_inventory.m_Width / -2f;
-		float topEdge = (float)_inventory.m_Height / 2f;
+		float leftEdge = _inventory.m_Width / -2f;
+		float topEdge = _inventory.m_Height / 2f;
 		float fromLeft = localPosition.x - leftEdge;
 		float fromTop = topEdge - localPosition.y;
 		left = (int)fromLeft;
