@@ -519,23 +519,19 @@ public class C_FPSPlayer : MonoBehaviour {
 
 			if( CurrentWeapon.name == "equip_c_2shotgun" )
 			{
-				ZoomSpreadInfo = tWeapon.gameObject.GetComponent<C_Gun>().ProjectileSpread;
 				tWeapon.gameObject.GetComponent<C_Gun>().ProjectileSpread *= ShotgunZoomAccMod;
 				
 			}
 			if( CurrentWeapon.name == "equip_b_1rifle" )
 			{
-				ZoomSpreadInfo = tWeapon.gameObject.GetComponent<C_Gun>().ProjectileSpread;
 				tWeapon.gameObject.GetComponent<C_Gun>().ProjectileSpread *= RifleZoomAccMod;
 			}
 			if( CurrentWeapon.name == "equip_i_8revolver" )
 			{
-				ZoomSpreadInfo = tWeapon.gameObject.GetComponent<C_Gun>().ProjectileSpread;
 				tWeapon.gameObject.GetComponent<C_Gun>().ProjectileSpread *= RevolverZoomAccMod;
 			}
 			if( CurrentWeapon.name == "equip_p_15blunderbuss" )
 			{
-				ZoomSpreadInfo = tWeapon.gameObject.GetComponent<C_Gun>().ProjectileSpread;
 				tWeapon.gameObject.GetComponent<C_Gun>().ProjectileSpread *= BlunderbussZoomAccMod;
 			}
 		}
