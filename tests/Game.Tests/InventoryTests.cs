@@ -199,6 +199,11 @@ public class InventoryTests
 		Choose(PlayerPanel, "Mushrooms", "Use");
 		Assert.Equal(60, vitality.CurrentVitality);
 		Assert.NotEqual(0, m_Player.GetComponent<C_WastedMonitor>().m_GettingWasted);
+		Object.Destroy(God.m_Instance.gameObject);   // without the scene's God the talisman is refused and kept
+		UnityHost.Run(1, kStep);
+		Choose(PlayerPanel, "Talisman", "Use");
+		Assert.False(God.Settings.Invisible);
+		new GameObject("God").AddComponent<God>();
 		Choose(PlayerPanel, "Talisman", "Use");
 		Assert.True(God.Settings.Invisible);
 		Choose(PlayerPanel, "Whistle", "Use");

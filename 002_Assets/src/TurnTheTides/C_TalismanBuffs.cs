@@ -35,12 +35,12 @@ public class C_TalismanBuffs : MonoBehaviour
         {
             return false;
         }
-        m_TimeOut = Time.time + duration;
-        m_TalismanType = type;
         if (null == God.m_Instance)
         {
             return false;
         }
+        m_TimeOut = Time.time + duration;
+        m_TalismanType = type;
         
         if (1 == m_TalismanType)
         {
@@ -48,8 +48,8 @@ public class C_TalismanBuffs : MonoBehaviour
             if (God.m_Instance.cheats.Notification)
             {
                 God.m_Instance.cheats.Notification.m_pLabel.Text = "你现在隐形了";
+                God.m_Instance.cheats.Notification.m_FadeTimer = 1.0f;
             }
-            God.m_Instance.cheats.Notification.m_FadeTimer = 1.0f;
         }
         else if (2 == m_TalismanType)
         {
@@ -57,8 +57,8 @@ public class C_TalismanBuffs : MonoBehaviour
             if (God.m_Instance.cheats.Notification)
             {
                 God.m_Instance.cheats.Notification.m_pLabel.Text = "你现在无敌了";
+                God.m_Instance.cheats.Notification.m_FadeTimer = 1.0f;
             }
-            God.m_Instance.cheats.Notification.m_FadeTimer = 1.0f;
         }
 
         return true;
@@ -85,8 +85,8 @@ public class C_TalismanBuffs : MonoBehaviour
                     if (God.m_Instance.cheats.Notification)
                     {
                         God.m_Instance.cheats.Notification.m_pLabel.Text = "你不再隐形";
+                        God.m_Instance.cheats.Notification.m_FadeTimer = 1.0f;
                     }
-                    God.m_Instance.cheats.Notification.m_FadeTimer = 1.0f;
                     m_TalismanType = -1;
                     m_pTalismanIndicator.renderer.enabled = false;
                 }
@@ -96,8 +96,8 @@ public class C_TalismanBuffs : MonoBehaviour
                     if (God.m_Instance.cheats.Notification)
                     {
                         God.m_Instance.cheats.Notification.m_pLabel.Text = "你不再无敌";
+                        God.m_Instance.cheats.Notification.m_FadeTimer = 1.0f;
                     }
-                    God.m_Instance.cheats.Notification.m_FadeTimer = 1.0f;
                     m_TalismanType = -1;
                     m_pTalismanIndicator.renderer.enabled = false;
                 }
