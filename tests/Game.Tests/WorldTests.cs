@@ -10,7 +10,7 @@ using Xunit;
 public class WorldFixture
 {
 	public const int kSize = 384;
-	public const int kSeed = 141;
+	public const int kSeed = 496;
 	public const string kWorld = "世界1";
 	public readonly string Folder;
 	public readonly Dictionary<string, Island> Islands = new Dictionary<string, Island>();
@@ -189,6 +189,11 @@ public class WorldTests : IDisposable
 				if (edge < 10f) Assert.True(name == "Sea" || name.StartsWith("Boat"), island + " cell " + i + " at the edge is " + name);
 				if (s.Types[i] == s.ShoreType) Assert.Contains(s.Neighbours[i], n => s.Types[n] == s.SeaType || s.RegionNames[s.Types[n]].StartsWith("Boat"));
 			}
+			// the sea beyond the coastline: a star of 2 to 6 waves, one for the whole island
+			float half = s.Boundary / 2f;
+			Assert.Contains(Enumerable.Range(2, 5), waves => Enumerable.Range(0, s.Types.Length).All(i =>
+				Vector2.Distance(s.Centres[i], new Vector2(half, half)) <= half - half / 5f * (Mathf.Sin(Mathf.Atan2(half - s.Centres[i].x, half - s.Centres[i].y) * waves) + 1f)
+				|| s.Types[i] == s.SeaType || s.RegionNames[s.Types[i]].StartsWith("Boat")));
 			int boats = s.Types.Count(t => s.RegionNames[t].StartsWith("Boat"));
 			Assert.Equal(island == "Centre" ? 4 : 1, boats);
 		}
@@ -390,12 +395,16 @@ public class WorldTests : IDisposable
 			float[][] xs = new float[2][];
 			for (int run = 0; run < 2; run++)
 			{
-				UnityEngine.Random.seed = 99;
+				UnityEngine.Random.seed = 2;
+				C_RegionManager.m_Instance.LoadRarities();   // as the island's generation does before its graph
 				graph.Init();
 				graph.m_Data.m_IslandName = "Centre";
 				graph.Regenerate();
 				made[run] = graph.m_Data.m_C_VoronoiCellList.Select(c => c.m_Type).ToArray();
 				xs[run] = graph.m_Data.m_C_VoronoiCellList.Select(c => c.m_CentrePoint.X).ToArray();
+				// the terrain's coastline is the cells': no sea cell wholly raised
+				C_WorldGraphData d = graph.m_Data;
+				Assert.DoesNotContain(d.m_C_VoronoiCellList, c => c.m_Type == C_RegionManager.m_Instance.FindType("Sea") && c.m_CornerIndexes.All(i => d.m_VoronoiCornerList[i].Height > 0.05f));
 			}
 			Assert.Equal(made[0], made[1]);
 			Assert.Equal(xs[0], xs[1]);

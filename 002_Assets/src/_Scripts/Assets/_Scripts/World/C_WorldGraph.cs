@@ -27,6 +27,7 @@ public class C_WorldGraph : MonoBehaviour
     public Vector2 m_CanalPointA = Vector2.zero;
     public Vector2 m_CanalPointB = Vector2.zero;
     public Vector2 m_KeepPoint = Vector2.zero;
+    private float m_CoastFrequency;                                     //waves in the coastline, drawn once per island
     public bool m_MakeIsland;
     public bool m_MarkShore;
     public bool m_MakeAstar;
@@ -84,6 +85,7 @@ public class C_WorldGraph : MonoBehaviour
     public void Regenerate()
     {
         m_Done = false;
+        m_CoastFrequency = Random.Range(2, 7);
 
         C_Point p;
         C_VoronoiCell cell;
@@ -1830,7 +1832,7 @@ public class C_WorldGraph : MonoBehaviour
 
         //calculate the surrounding spire
         float t120;
-        float i120 = Random.Range(2, 7);
+        float i120 = m_CoastFrequency;
         #region Spikes
 
         for (int i = 0; i < m_Data.m_VoronoiCornerList.Count; i++)
@@ -2045,7 +2047,7 @@ public class C_WorldGraph : MonoBehaviour
         halfSide /= 2.0f;
         float tdist = halfSide / 5.0f;
         float scaleHeight;
-        float i120 = Random.Range(2, 7);
+        float i120 = m_CoastFrequency;
 
         Vector2 center = new Vector2(halfSide, halfSide);
 
