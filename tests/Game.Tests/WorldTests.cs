@@ -402,13 +402,13 @@ public class WorldTests : IDisposable
 				graph.Regenerate();
 				made[run] = graph.m_Data.m_C_VoronoiCellList.Select(c => c.m_Type).ToArray();
 				xs[run] = graph.m_Data.m_C_VoronoiCellList.Select(c => c.m_CentrePoint.X).ToArray();
-				// the terrain's coastline is the cells': no sea cell wholly raised
-				C_WorldGraphData d = graph.m_Data;
-				Assert.DoesNotContain(d.m_C_VoronoiCellList, c => c.m_Type == C_RegionManager.m_Instance.FindType("Sea") && c.m_CornerIndexes.All(i => d.m_VoronoiCornerList[i].Height > 0.05f));
 			}
 			Assert.Equal(made[0], made[1]);
 			Assert.Equal(xs[0], xs[1]);
 			Assert.True(made[0].Length > 20);
+			// the terrain's coastline is the cells': no sea cell wholly raised
+			C_WorldGraphData d = graph.m_Data;
+			Assert.DoesNotContain(d.m_C_VoronoiCellList, c => c.m_Type == C_RegionManager.m_Instance.FindType("Sea") && c.m_CornerIndexes.All(i => d.m_VoronoiCornerList[i].Height > 0.05f));
 		}
 		finally { graph.m_Data = kept; }
 	}
